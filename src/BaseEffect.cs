@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// 基本のEffectクラス
 /// </summary>
@@ -28,7 +30,22 @@ public class BaseEffect : DispatcherObject
 	/// </summary>
 	public virtual void PlayEffect()
 	{
+		// Every effect announces itself on EVENT.PLAY with its own game object as the target, so
+		// one listener can serve many effects.
+		DispatchEvent(new BaseEvent(EVENT.PLAY, gameObject));
+	}
 
+	public virtual void AddHandlerFinishFunction(GameObject _eventObj, System.Action _function)
+	{
+		// Listeners on this dispatcher may hear COMPLETE from other objects, so the callback runs
+		// only when the event targets this effect's game object.
+		AddEventListener (EVENT.COMPLETE, delegate(BaseEvent e)
+		{
+			if (e.target == this.gameObject)
+			{
+				_function ();
+			}
+		});
 	}
 
 	/// <summary>
@@ -36,7 +53,7 @@ public class BaseEffect : DispatcherObject
 	/// </summary>
 	public virtual void Reset()
 	{
-
+		DispatchEvent(new BaseEvent(EVENT.RESET, gameObject));
 	}
 
 	/// <summary>
@@ -44,7 +61,7 @@ public class BaseEffect : DispatcherObject
 	/// </summary>
 	public virtual void RollBack()
 	{
-		
+		DispatchEvent(new BaseEvent(EVENT.ROLLBACK, gameObject));
 	}
 
 	/// <summary>

@@ -1,0 +1,125 @@
+// Host-facing side of the engine stand-in (not a Unity API): scenes, the frame loop, input feeding and settings
+// for the console player and the tests.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class EngineHost
+	{
+		public const float FrameTime = 1f / 30f;
+
+		static readonly Dictionary<string, Type[]> s_scenes = new Dictionary<string, Type[]>();
+		static string s_pendingScene;
+		static AsyncOperation s_pendingOp;
+		static int s_pendingFrame;
+		static string s_dataPath;
+
+		// Application.internetReachability is NotReachable while true.
+		public static bool Offline { get; set; }
+
+		// Set by Application.Quit.
+		public static bool QuitRequested { get; internal set; }
+
+		// The player's data folder (PlayerPrefs); by default "PlayerData" next to the program.
+		public static string DataPath
+		{
+			get { return s_dataPath ?? Path.Combine(AppContext.BaseDirectory, "PlayerData"); }
+			set { s_dataPath = value; PlayerPrefs.Forget(); }
+		}
+
+		// A scene: on load each type gets a root GameObject named after it, carrying that component (filled).
+		public static void RegisterScene(string name, params Type[] rootComponents) { s_scenes[name] = rootComponents; }
+
+		// Loads a registered scene now (destroying what is not DontDestroyOnLoad).
+		public static void LoadScene(string name)
+		{
+			if (!s_scenes.ContainsKey(name)) throw new ArgumentException("Scene '" + name + "' is not registered.");
+			Load(name);
+		}
+
+		internal static void RequestLoad(string name, AsyncOperation op)
+		{
+			if (!s_scenes.ContainsKey(name))
+			{
+				Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been registered.");
+				return;
+			}
+			s_pendingScene = name;
+			s_pendingOp = op;
+			s_pendingFrame = Time.frameCount + (op is null ? 0 : 1);
+		}
+
+		static void Load(string name)
+		{
+			Engine.FlushDestroys();
+			foreach (GameObject go in Engine.Objects.ToArray())
+				if (go.transform.m_parent is null && !go.m_persistent) Engine.DestroyNow(go);
+			Engine.FlushDestroys();
+			Application.loadedLevelName = name;
+			Engine.BeginCreate();
+			try
+			{
+				foreach (Type t in s_scenes[name]) new GameObject(t.Name).AddComponent(t);
+			}
+			finally { Engine.EndCreate(); }
+		}
+
+		// One frame: time and input advance; Start for new behaviours, Update, Invoke, coroutines;
+		// end-of-frame destruction; then a pending scene load.
+		public static void Step()
+		{
+			Time.frameCount++;
+			Time.s_time += FrameTime * Time.timeScale;
+			Input.NextFrame();
+			Engine.Frame();
+			if (s_pendingScene is not null && Time.frameCount >= s_pendingFrame)
+			{
+				string name = s_pendingScene;
+				AsyncOperation op = s_pendingOp;
+				s_pendingScene = null;
+				s_pendingOp = null;
+				Load(name);
+				if (op is not null) op.isDone = true;
+			}
+		}
+
+		// Runs frames for the given seconds of frame time (stops early once Application.Quit was called).
+		public static void Run(float seconds)
+		{
+			int frames = (int)Math.Ceiling(seconds / FrameTime - 1e-3);
+			for (int i = 0; i < frames && !QuitRequested; i++) Step();
+		}
+
+		// Touch 0 at a screen point (pixels, origin bottom-left); each fed event takes one frame.
+		public static void TouchBegin(float x, float y) { Input.Feed(TouchPhase.Began, new Vector2(x, y)); }
+		public static void TouchMove(float x, float y) { Input.Feed(TouchPhase.Moved, new Vector2(x, y)); }
+		public static void TouchEnd(float x, float y) { Input.Feed(TouchPhase.Ended, new Vector2(x, y)); }
+
+		// The key reads as down (Input.GetKeyDown) during the next frame.
+		public static void KeyDown(KeyCode key) { Input.FeedKey(key); }
+
+		// The scene's root objects (active or not), in creation order.
+		public static GameObject[] Roots() { return Engine.Objects.Where(g => g.transform.m_parent is null).ToArray(); }
+
+		// Destroys every object (persistent ones too) and resets time, scenes, input, settings and cached prefs.
+		public static void Clear()
+		{
+			Engine.Reset();
+			Resources.Forget();
+			s_scenes.Clear();
+			s_pendingScene = null;
+			s_pendingOp = null;
+			Application.loadedLevelName = "";
+			Time.s_time = 0;
+			Time.frameCount = 0;
+			Time.timeScale = 1f;
+			Input.Reset();
+			Offline = false;
+			QuitRequested = false;
+			PlayerPrefs.Forget();
+		}
+	}
+}

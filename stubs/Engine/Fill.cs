@@ -1,0 +1,170 @@
+// Stand-in for Unity's deserialisation of scenes and prefabs: new components get their fields filled
+// (blank child objects, references to game scripts above, art placeholders), and Instantiate clones
+// hierarchies copying the serialised fields.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal static class Fill
+	{
+		internal const int ArrayLength = 16;  // blank entries per array field: above the highest index the scripts use
+		const int MaxDepth = 12;              // last guard against endless nesting (stand-in types included)
+
+		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
+
+		// Serialised fields, as Unity picks them: public or [SerializeField], not [NonSerialized], not readonly.
+		internal static FieldInfo[] Fields(Type type)
+		{
+			if (s_fields.TryGetValue(type, out FieldInfo[] found)) return found;
+			var list = new List<FieldInfo>();
+			for (Type t = type; t is not null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Declared))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+						list.Add(f);
+			return s_fields[type] = list.ToArray();
+		}
+
+		internal static bool Creatable(Type t)
+		{
+			return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Component) && t != typeof(Behaviour)
+				&& t != typeof(MonoBehaviour) && t != typeof(Transform) && t.GetConstructor(Declared & ~BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) is not null;
+		}
+
+		// AddComponent: required components first, then the component, then its fields. Awake waits for the batch end.
+		internal static Component Add(GameObject go, Type type, int depth)
+		{
+			if (type == typeof(Transform)) return go.transform;
+			if (!Creatable(type)) { Debug.LogError("AddComponent: '" + type + "' cannot be added."); return null; }
+			foreach (RequireComponentAttribute r in type.GetCustomAttributes(typeof(RequireComponentAttribute), true))
+				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+					if (req is not null && go.Find(req) is null && Creatable(req)) Add(go, req, depth);
+			var c = (Component)Activator.CreateInstance(type, true);
+			c.m_gameObject = go;
+			go.m_components.Add(c);
+			Engine.Created(c);
+			FillFields(c, depth);
+			return c;
+		}
+
+		static void FillFields(Component c, int depth)
+		{
+			foreach (FieldInfo f in Fields(c.GetType()))
+			{
+				Type t = f.FieldType;
+				if (t.IsValueType || f.GetValue(c) is not null) continue;
+				if (t.IsArray && t.GetArrayRank() == 1 && Fillable(t.GetElementType()))
+				{
+					Array a = Array.CreateInstance(t.GetElementType(), ArrayLength);
+					for (int i = 0; i < ArrayLength; i++) a.SetValue(Make(c, t.GetElementType(), f.Name + "[" + i + "]", depth), i);
+					f.SetValue(c, a);
+				}
+				else if (Fillable(t)) f.SetValue(c, Make(c, t, f.Name, depth));
+			}
+		}
+
+		static bool Fillable(Type t) { return typeof(Object).IsAssignableFrom(t) && t != typeof(Object) && t != typeof(TextAsset); }
+
+		static object Make(Component owner, Type t, string name, int depth)
+		{
+			GameObject go = owner.gameObject;
+			if (t == typeof(GameObject)) return new GameObject(name, go.transform, false);
+			if (t == typeof(Transform)) return new GameObject(name, go.transform, false).transform;
+			if (typeof(Component).IsAssignableFrom(t))
+			{
+				Component near = Nearby(owner, t);
+				if (near is not null) return near;
+				if (!Creatable(t) || depth >= MaxDepth) return null;
+				return Add(new GameObject(name, go.transform, false), t, depth + 1);
+			}
+			// Art (textures, materials ...): a blank placeholder.
+			if (t.IsAbstract || t.GetConstructor(Declared & ~BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) is null) return null;
+			var art = (Object)Activator.CreateInstance(t, true);
+			art.name = name;
+			return art;
+		}
+
+		// A game script (not a stand-in type) of the wanted type on the owner's object or above it.
+		static Component Nearby(Component owner, Type t)
+		{
+			for (Transform p = owner.transform; p is not null; p = p.m_parent)
+				foreach (Component c in p.gameObject.m_components)
+					if (!ReferenceEquals(c, owner) && t.IsInstanceOfType(c) && c.GetType().Assembly != typeof(Fill).Assembly) return c;
+			return null;
+		}
+
+		// ---- Instantiate
+
+		// Clones the hierarchy; references into it are remapped through `map` (original -> clone).
+		internal static GameObject Clone(GameObject src, Dictionary<Object, Object> map)
+		{
+			Engine.BeginCreate();
+			try
+			{
+				GameObject root = CloneTree(src, null, map);
+				root.name = src.name + "(Clone)";
+				root.transform.localPosition = src.transform.position;
+				root.transform.localRotation = src.transform.rotation;
+				foreach (var pair in map)
+					if (pair.Key is Component c && c is not Transform)
+						foreach (FieldInfo f in Fields(c.GetType()))
+							if (Copyable(f.FieldType)) f.SetValue(pair.Value, Copy(f.GetValue(c), map));
+				return root;
+			}
+			finally { Engine.EndCreate(); }
+		}
+
+		static GameObject CloneTree(GameObject g, Transform parent, Dictionary<Object, Object> map)
+		{
+			var copy = new GameObject(g.name, parent, false) { m_active = g.m_active, m_fromPrefab = g.m_fromPrefab };
+			copy.transform.localPosition = g.transform.localPosition;
+			copy.transform.localRotation = g.transform.localRotation;
+			copy.transform.localScale = g.transform.localScale;
+			map[g] = copy;
+			map[g.transform] = copy.transform;
+			foreach (Component c in g.m_components)
+			{
+				if (c is Transform) continue;
+				var cc = (Component)Activator.CreateInstance(c.GetType(), true);
+				cc.m_gameObject = copy;
+				if (c is Behaviour b) ((Behaviour)cc).m_enabled = b.m_enabled;
+				copy.m_components.Add(cc);
+				Engine.Created(cc);
+				map[c] = cc;
+			}
+			foreach (Transform child in g.transform.m_children)
+				CloneTree(child.gameObject, copy.transform, map);
+			return copy;
+		}
+
+		// What Unity serialises: values, strings, object references, and arrays / lists of those.
+		static bool Copyable(Type t)
+		{
+			if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return t.GetArrayRank() == 1 && Copyable(t.GetElementType());
+			return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Copyable(t.GetGenericArguments()[0]);
+		}
+
+		static object Copy(object v, Dictionary<Object, Object> map)
+		{
+			switch (v)
+			{
+				case Object o:
+					return map.TryGetValue(o, out Object m) ? m : o;
+				case Array a:
+					Array b = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+					for (int i = 0; i < a.Length; i++) b.SetValue(Copy(a.GetValue(i), map), i);
+					return b;
+				case IList l when !(v is string):
+					var n = (IList)Activator.CreateInstance(v.GetType());
+					foreach (object x in l) n.Add(Copy(x, map));
+					return n;
+				default:
+					return v;
+			}
+		}
+	}
+}
