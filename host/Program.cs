@@ -34,19 +34,37 @@ static class Program
 	// Runs one command; false means stop.
 	static bool Run(string[] args)
 	{
+		if (args[0] == "text" && args.Length >= 2)
+		{
+			EZHost.Type(At(args[1]), string.Join(" ", args, 2, args.Length - 2));
+			EngineHost.Step();
+			return true;
+		}
 		switch (args[0] + "/" + args.Length)
 		{
 			case "wait/2":
-				EngineHost.Run(float.Parse(args[1], CultureInfo.InvariantCulture));
+				EngineHost.Run(F(args[1]));
 				return true;
 			case "show/1":
 				foreach (GameObject root in EngineHost.Roots())
 					if (root.activeInHierarchy) Show(root.transform, 0);
 				return true;
 			case "show/2":
-				GameObject found = GameObject.Find(args[1].Contains("/") ? args[1] : "/" + args[1]);
-				if (found == null) Console.WriteLine("error: no active object at " + args[1]);
-				else Show(found.transform, 0);
+				Show(At(args[1]).transform, 0);
+				return true;
+			case "tap/2":
+				EZHost.Tap(At(args[1]));
+				EngineHost.Step();
+				return true;
+			case "press/2":
+				EZHost.Press(At(args[1]));
+				EngineHost.Step();
+				return true;
+			case "touch/3":
+				Touch(F(args[1]), F(args[2]), F(args[1]), F(args[2]), 0);
+				return true;
+			case "swipe/5":
+				Touch(F(args[1]), F(args[2]), F(args[3]), F(args[4]), 3);
 				return true;
 			case "key/2" when args[1] == "escape":
 				EngineHost.KeyDown(KeyCode.Escape);
@@ -63,9 +81,29 @@ static class Program
 		}
 	}
 
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	// The active object at a path from a scene root.
+	static GameObject At(string path)
+	{
+		GameObject found = GameObject.Find(path.Contains("/") ? path : "/" + path);
+		if (found == null) throw new InvalidOperationException("no active object at " + path);
+		return found;
+	}
+
+	// Touch 0 begins at (x1, y1), makes `moves` even steps, ends at (x2, y2): one frame per event.
+	static void Touch(float x1, float y1, float x2, float y2, int moves)
+	{
+		EngineHost.TouchBegin(x1, y1);
+		for (int i = 1; i <= moves; i++)
+			EngineHost.TouchMove(x1 + (x2 - x1) * i / (moves + 1), y1 + (y2 - y1) * i / (moves + 1));
+		EngineHost.TouchEnd(x2, y2);
+		for (int i = 0; i < moves + 2; i++) EngineHost.Step();
+	}
+
 	static void Show(Transform t, int depth)
 	{
-		Console.WriteLine(new string(' ', depth * 2) + t.gameObject.name);
+		Console.WriteLine(new string(' ', depth * 2) + t.gameObject.name + EZHost.Describe(t.gameObject));
 		for (int i = 0; i < t.childCount; i++)
 			if (t.GetChild(i).gameObject.activeSelf) Show(t.GetChild(i), depth + 1);
 	}

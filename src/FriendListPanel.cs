@@ -32,7 +32,7 @@ public class FriendListPanel : BasePanel
 	private 	int 							m_currentPageIndex 		= 0;
 	private 	int 							m_totalPageCount 		= 0;
 	
-	private 	AccountFriendInfo				m_selectedFriendInfo 	= null;
+	private 	AccountFriendInfo				m_selectedFriendInfo 	= new AccountFriendInfo();
 
 	private 	List<AccountFriendInfo> 		m_friendInfoList 		= null;
 	

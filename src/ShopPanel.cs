@@ -55,7 +55,7 @@ public class ShopPanel : TabPanel {
         GUIText_VIPDesc.SetVisible(false);
     }
     private void updateText() {
-        string desc = StringManager.Instance.GetData(SelveLin.LabelType.VIP_MESSAGE_4);
+        string desc = StringManager.Instance.GetData((int)SelveLin.LabelType.VIP_MESSAGE_4);
 
         GUIText_VIPDesc.SetText(desc);
         GUIText_VIPDesc.SetVisible(true);
@@ -153,7 +153,7 @@ public class ShopPanel : TabPanel {
 
         TabPanelList[m_selectedIndex].SetEnable(false);
 
-        string message = StringManager.Instance.GetData(SelveLin.LabelType.VIP_MESSAGE_1) + "\n" + StringManager.Instance.GetData(SelveLin.LabelType.VIP_MESSAGE_2);
+        string message = StringManager.Instance.GetData((int)SelveLin.LabelType.VIP_MESSAGE_1) + "\n" + StringManager.Instance.GetData((int)SelveLin.LabelType.VIP_MESSAGE_2);
         Panel_MessagePopup.SetMessage(message, string.Empty, true, false);
         Panel_MessagePopup.AddEventListener(SelveLin.BaseEvent.CONFIRM, onConfirmMessagePopup);
         Panel_MessagePopup.BringIn();

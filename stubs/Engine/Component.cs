@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's Component and Behaviour: the link to the GameObject, GetComponent, enabled.
+// Stand-in for UnityEngine's Component and Behaviour: the link to the GameObject, GetComponent, the renderer and
+// collider shortcuts, enabled.
 using System;
 
 namespace UnityEngine
@@ -12,6 +13,10 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
+
+		// Unity 4's shortcuts (see GameObject).
+		public Renderer renderer { get { return m_gameObject.renderer; } }
+		public Collider collider { get { return m_gameObject.collider; } }
 	}
 
 	public class Behaviour : Component

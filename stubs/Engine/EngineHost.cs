@@ -67,13 +67,14 @@ namespace UnityEngine
 			finally { Engine.EndCreate(); }
 		}
 
-		// One frame: time and input advance; Start for new behaviours, Update, Invoke, coroutines;
-		// end-of-frame destruction; then a pending scene load.
+		// One frame: time and input advance; messages from the Android side (pay SDK answers) arrive; Start for
+		// new behaviours, Update, Invoke, coroutines; end-of-frame destruction; then a pending scene load.
 		public static void Step()
 		{
 			Time.frameCount++;
 			Time.s_time += FrameTime * Time.timeScale;
 			Input.NextFrame();
+			AndroidBridge.Deliver();
 			Engine.Frame();
 			if (s_pendingScene is not null && Time.frameCount >= s_pendingFrame)
 			{
@@ -104,7 +105,8 @@ namespace UnityEngine
 		// The scene's root objects (active or not), in creation order.
 		public static GameObject[] Roots() { return Engine.Objects.Where(g => g.transform.m_parent is null).ToArray(); }
 
-		// Destroys every object (persistent ones too) and resets time, scenes, input, settings and cached prefs.
+		// Destroys every object (persistent ones too) and resets time, scenes, input, settings, cached prefs and the
+		// billing stand-in (pending SDK answers dropped; payments unpaid again).
 		public static void Clear()
 		{
 			Engine.Reset();
@@ -120,6 +122,7 @@ namespace UnityEngine
 			Offline = false;
 			QuitRequested = false;
 			PlayerPrefs.Forget();
+			Billing.Reset();
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's GameObject: components, activation, Find, SendMessage.
+// Stand-in for UnityEngine's GameObject: components, activation, Find, SendMessage, the renderer/collider shortcuts.
 using System;
 using System.Collections.Generic;
 
@@ -71,6 +71,11 @@ namespace UnityEngine
 				c = AddComponent(type);
 			return c;
 		}
+
+		// Unity 4's shortcuts; a missing component is added (the scene's renderers and colliders are not loaded).
+		public Renderer renderer { get { return GetOrAdd<Renderer>(); } }
+		public Collider collider { get { return GetOrAdd<Collider>(); } }
+		internal T GetOrAdd<T>() where T : Component { return Find(typeof(T)) as T ?? (m_destroyed ? null : AddComponent<T>()); }
 
 		internal Component Find(Type type)
 		{

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's Resources and TextAsset: data files come from the Resources folder next to the
 // program; prefabs (Prefabs/..., and any path that is not a file) are blank GameObjects outside the scene;
-// art folders give blank placeholders once their types exist.
+// the art folders give blank Texture2D / Material placeholders named after the file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,11 +25,11 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
 
-		// Resources folders that hold art, with the type of their blank placeholders (resolved by name).
-		static readonly (string folder, string type)[] s_art =
+		// Resources folders that hold art, with the type of their blank placeholders.
+		static readonly (string folder, Type type)[] s_art =
 		{
-			("EnemiesImage/", "UnityEngine.Texture2D"), ("HelpTextures/", "UnityEngine.Texture2D"),
-			("EnemiesPosterMaterials/", "UnityEngine.Material"), ("TileMaterials/", "UnityEngine.Material"),
+			("EnemiesImage/", typeof(Texture2D)), ("HelpTextures/", typeof(Texture2D)), ("Clothes/", typeof(Texture2D)), ("Sounds/", typeof(AudioClip)),
+			("EnemiesPosterMaterials/", typeof(Material)), ("TileMaterials/", typeof(Material)),
 		};
 
 		internal static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
@@ -42,7 +42,7 @@ namespace UnityEngine
 			Object found = path.StartsWith("Prefabs/") ? null : LoadText(path);
 			if (found is null)
 				foreach (var art in s_art)
-					if (path.StartsWith(art.folder) && Type.GetType(art.type) is Type t) { found = (Object)Activator.CreateInstance(t, true); found.name = name; }
+					if (path.StartsWith(art.folder)) { found = (Object)Activator.CreateInstance(art.type, true); found.name = name; }
 			return s_loaded[path] = found ?? new GameObject(name, null, true);
 		}
 

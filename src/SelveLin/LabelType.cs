@@ -1,0 +1,71 @@
+namespace SelveLin
+{
+	/// <summary>
+	/// Titles and button captions. Apart from None, each value is the index of its text in the
+	/// string table (the block from 1000 on, clear of the indices the scripts use by number).
+	/// </summary>
+	public enum LabelType
+	{
+		None = 0,
+		NONE = None,
+
+		Title_Achievement_Stage = 1000,
+		Title_Achievement_Infinity = 1001,
+		Title_Character_GOBILE = 1002,
+		Title_Character_SLIME = 1003,
+		Title_Character_ORCU = 1004,
+		Title_Character_GGOUL = 1005,
+		Title_Character_SKELTON = 1006,
+		Title_Character_OWOOGA = 1007,
+		Title_Crafting_Failed = 1008,
+		Title_Crafting_Success = 1009,
+		Title_CutScene_Sub1 = 1010,
+		Title_CutScene_Sub2 = 1011,
+		Title_CutScene_Sub6 = 1012,
+		Title_CutScene_Sub10 = 1013,
+		Title_CutScene_Sub11 = 1014,
+		Title_DailyQuest = 1015,
+		Title_CompleteCompensate = 1016,
+		Title_EnemySkill1 = 1017,
+		Title_EnemySkill2 = 1018,
+		Title_EnemySkill3 = 1019,
+		Title_EnemySkill4 = 1020,
+		Title_EnemySkill5 = 1021,
+		Title_EnemySkill6 = 1022,
+		Title_EnemySkill7 = 1023,
+		Title_EnemySkill8 = 1024,
+		Title_EnemySkill9 = 1025,
+		Title_EnemySkill10 = 1026,
+		Title_Main_Score = 1027,
+		Title_Main_Rank = 1028,
+		Title_Stage_Zone_1 = 1029,
+		Title_Stage_Zone_2 = 1030,
+		Title_Stage_Zone_3 = 1031,
+		Title_Stage_Zone_4 = 1032,
+		Title_Stage_Zone_5 = 1033,
+		Title_Stage_Zone_6 = 1034,
+		Title_GoldShop = 1035,
+		Title_DiamondShop = 1036,
+		Title_HourglassShop = 1037,
+		Title_PackageShop = 1038,
+		Title_MyRank = 1039,
+		Title_RuneEncyclopedia = 1040,
+		Title_RuneEquipped = 1041,
+		Title_RuneImprove = 1042,
+		Title_VIPPrivilege = 1043,
+		Title_VIPRamainDay = 1044,
+		Title_Day = 1045,
+
+		Button_TabCharacter = 1046,
+		Button_TabCloth = 1047,
+		Button_TabRune = 1048,
+		Button_ClothCraft = 1049,
+		Button_PurchaseClothMaterials = 1050,
+		Button_Free = 1051,
+		Button_Cancel = 1052,
+
+		VIP_MESSAGE_1 = 1053,
+		VIP_MESSAGE_2 = 1054,
+		VIP_MESSAGE_4 = 1055,
+	}
+}
