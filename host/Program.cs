@@ -7,10 +7,7 @@ static class Program
 {
 	static int Main()
 	{
-		// LoginScene carries the persistent managers.
-		EngineHost.RegisterScene("LoginScene", typeof(StringManager));
-		EngineHost.RegisterScene("WorldMapScene");
-		EngineHost.RegisterScene("GameScene");
+		Scenes.Register();
 		EngineHost.LoadScene("LoginScene");
 		EngineHost.Step();
 
@@ -46,6 +43,7 @@ static class Program
 				EngineHost.Run(F(args[1]));
 				return true;
 			case "show/1":
+				Console.WriteLine("[" + Application.loadedLevelName + "]");
 				foreach (GameObject root in EngineHost.Roots())
 					if (root.activeInHierarchy) Show(root.transform, 0);
 				return true;

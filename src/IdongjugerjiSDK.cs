@@ -38,12 +38,6 @@ public class IdongjugerjiSDK : DispatcherObject
 		InitApp();
 	}
 
-	public int GetItemIndex() { return m_itemIndex; }
-	public string GetPayCode() { return m_payCode; }
-	public string GetOrderID() { return m_orderID; }
-	public string GetOrderTime() { return m_orderReqTime; }
-	public string GetResultCode() { return m_resultCode; }
-
 	public void InitApp()
 	{
 		// Each native call is posted to the Android UI thread; its result comes back later through

@@ -37,12 +37,6 @@ public class JSPaySDK : DispatcherObject
 		InitApp();
 	}
 
-	public int GetItemID() { return m_itemID; }
-	public int GetCostCash() { return m_costCash; }
-	public string GetOrderID() { return m_orderID; }
-	public string GetOrderTime() { return m_orderReqTime; }
-	public string GetResultCode() { return m_resultCode; }
-
 	public void InitApp()
 	{
 		// Each native call is posted to the Android UI thread; its result comes back later through

@@ -43,9 +43,8 @@ public class NicknamePanel : BasePanel
     protected override void bringInStart()
     {
         base.bringInStart();
-        // Line breaks in the warning are flattened to spaces to fit the single-line message.
-        string result = NicknameUtility.CreateWarningText(NickNameWarningType.Valid, false).Replace('\n', ' ');
-        GUIText_Message.SetText(result);
+        // The message is the one SetValidate gave before the opening (the server's Duplicate
+        // answer included); it is not reset to the Valid text here.
 
         GUIText_Guide.SetText(StringManager.Instance.GetData(137));
     }

@@ -321,7 +321,7 @@ public static class WebResultFactory
 			RuneGrade grade = ReadGrade(row, "grade");
 			if (!result.ContainsKey(grade)) result[grade] = new Dictionary<int, RuneRefineInfo>();
 			result[grade][ReadInt(row, "level", 0)] = new RuneRefineInfo(ReadInt(row, "gold", 0), ReadInt(row, "material", 0),
-				ReadFloat(row, "rate", 0f), ReadInt(row, "failfix", 0), ReadInt(row, "fp", 0));
+				ReadFloat(row, "rate", 0f), ReadFloat(row, "failfix", 0f), ReadInt(row, "fp", 0));
 		}
 		return result;
 	}

@@ -10,7 +10,7 @@ namespace GameServerStandIn
 	{
 		// SelveLin.Errors codes of the nickname, reset and Google+ replies.
 		const int NICK_EXIST = -1, NOT_ENOUGH_DIA = -2, INVALID_WORD = -3, DEVICE_NOT_EQUAL = -4, NOT_LOGIN = -5, DUPLICATED_ACCOUNT = -6;
-		const int NICKNAME_PRICE = 10, MAX_NICKNAME_LENGTH = 12;
+		const int NICKNAME_PRICE = 10, MIN_NICKNAME_LENGTH = 6, MAX_NICKNAME_LENGTH = 12;
 
 		void AddAccountPackets()
 		{
@@ -78,10 +78,10 @@ namespace GameServerStandIn
 			return Ok("accseq", a.Seq, "certkey", a.CertKey, "nickname", a.Nickname);
 		}
 
-		/// <summary>0, or INVALID_WORD (empty, too long, not letters and digits) or NICK_EXIST (another account's).</summary>
+		/// <summary>0, or INVALID_WORD (not 6-12 letters and digits, as NicknameUtility) or NICK_EXIST (another account's).</summary>
 		int CheckNickname(string name, Account self)
 		{
-			if (name.Length == 0 || name.Length > MAX_NICKNAME_LENGTH || !name.All(char.IsLetterOrDigit)) return INVALID_WORD;
+			if (name.Length < MIN_NICKNAME_LENGTH || name.Length > MAX_NICKNAME_LENGTH || !name.All(char.IsLetterOrDigit)) return INVALID_WORD;
 			return m_accounts.Values.Any(o => o != self && string.Equals(o.Nickname, name, StringComparison.OrdinalIgnoreCase)) ? NICK_EXIST : 0;
 		}
 

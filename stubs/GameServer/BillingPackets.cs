@@ -1,6 +1,7 @@
 // Stands in for the game's server (not rebuilt): the billing packets of the operator pay SDKs (MMPaySDK,
 // YTPaySDK). The server believes the SDK result the client relays (the billing stand-in answers unpaid unless a test
-// made it paid); an order confirmed paid becomes one credit that one tSetBuyStoreItem(Cash) spends.
+// made it paid); an order confirmed paid becomes one credit that one tSetBuyStoreItem(Cash) spends. JSPay and
+// Idongjugerji report nothing to the server, so cash purchases through them are refused.
 using System.Collections.Generic;
 
 namespace GameServerStandIn
