@@ -5,7 +5,7 @@ using UnityEngine;
 /// and a password. Confirm checks them: an ID of GameVariables.MIN_ACCOUNT_ID_LENGTH to
 /// MAX_ACCOUNT_ID_LENGTH letters or digits and a password of MIN_PASSWORD_LENGHT to
 /// MAX_PASSWORD_LENGTH characters without spaces. Accepted, the panel dispatches "update" (tab 0)
-/// or "change" (tab 1) and dismisses itself; the listener reads GetUserID and GetPassword.
+/// or "change" (tab 1) and dismisses itself.
 /// Refused, the rule shows in red and the password is cleared.
 /// </summary>
 public class AccountPanel : TabPanel
@@ -21,23 +21,6 @@ public class AccountPanel : TabPanel
 	public UITextField Textfield_Password;
 	public BaseUIButton Button_Confirm;
 	public GUITextDelegator GUIText_Message;
-
-	// It's stored all member variables in the code
-	private string m_userID = string.Empty;
-	private string m_password = string.Empty;
-
-	/**********************************************************************
-     * Public method : Control method
-     **********************************************************************/
-	public string GetUserID()
-	{
-		return m_userID;
-	}
-
-	public string GetPassword()
-	{
-		return m_password;
-	}
 
 	/**********************************************************************
      * Family method : Basic execution routine
@@ -131,14 +114,9 @@ public class AccountPanel : TabPanel
 
 		if (isValidID(id) && isValidPassword(password))
 		{
-			m_userID = id;
-			m_password = password;
-
 			Button_Confirm.RemoveEventListener("selected", onSelectConfirm);
 			enableInputs(false);
 
-			// Dispatched before the panel goes, so the listener reads the ID and the password
-			// while it is still open.
 			DispatchEvent(new BaseEvent(m_selectedIndex == 0 ? "update" : "change", gameObject));
 			Dismiss();
 		}

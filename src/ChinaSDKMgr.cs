@@ -81,7 +81,7 @@ public class ChinaSDKMgr : DispatcherObject
 	/// GAME_CHINA_SDK when set, else the text of Settings/ChinaSDK: an SDK name, compared ignoring
 	/// case and surrounding blanks. Anything else is DEFAULT_SDK.
 	/// </summary>
-	public static CHINA_SDK ReadSetting()
+	private static CHINA_SDK ReadSetting()
 	{
 		string text = Environment.GetEnvironmentVariable(SETTING_ENVIRONMENT);
 		string source = SETTING_ENVIRONMENT;

@@ -32,11 +32,6 @@ public class EventShopItem : BaseUIButton
 		updateTexts();
 	}
 
-	public int GetItemID()
-	{
-		return m_itemID;
-	}
-
 	/// <summary>
 	/// The texts are GUITexts outside this object, so they are shown and hidden with it.
 	/// </summary>

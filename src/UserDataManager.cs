@@ -209,21 +209,6 @@ public class UserDataManager : DispatcherObject
 		return true;
 	}
 
-	// The non-negative balances of a reply (game start, results, continue): level, exp, gold,
-	// diamond, star, friend point, rune material, and the fabrics it lists.
-	public void ApplyGoods(AccountGoodsInfo _goods)
-	{
-		if (_goods.Level >= 0) m_level = _goods.Level;
-		if (_goods.Exp >= 0) m_exp = _goods.Exp;
-		if (_goods.Gold >= 0) m_gold = _goods.Gold;
-		if (_goods.Diamond >= 0) m_diamond = _goods.Diamond;
-		if (_goods.Star >= 0) m_star = _goods.Star;
-		if (_goods.FriendPoint >= 0) m_friendPoint = _goods.FriendPoint;
-		if (_goods.RuneUpgradeMaterialCount >= 0) m_runeUpgradeMaterial = _goods.RuneUpgradeMaterialCount;
-		if (_goods.ClothMaterialList != null)
-			foreach (KeyValuePair<ClothMaterialType, int> pair in _goods.ClothMaterialList) m_clothMaterialList[pair.Key] = pair.Value;
-	}
-
 //=========================================================
 // session
 //---------------------------------------------------------
@@ -248,7 +233,6 @@ public class UserDataManager : DispatcherObject
 
 	// The current run's id, from the game-start reply.
 	public string GetPlaySeq() { return m_playSeq; }
-	public void SetPlaySeq(string _playSeq) { m_playSeq = _playSeq ?? string.Empty; }
 
 //=========================================================
 // profile and flags
@@ -262,7 +246,6 @@ public class UserDataManager : DispatcherObject
 	public int GetLevel() { return m_level; }
 
 	public bool IsCompleteTutorial() { return m_isCompleteTutorial; }
-	public void SetCompleteTutorial(bool _value) { m_isCompleteTutorial = _value; }
 
 	public void CheckUsedIAP() { m_isUsedIAP = true; }
 
@@ -270,7 +253,6 @@ public class UserDataManager : DispatcherObject
 
 	// Days of VIP left; 0 when none.
 	public int GetRemainVIPDay() { return m_remainVIPDay; }
-	public void SetRemainVIPDay(int _days) { m_remainVIPDay = Math.Max(0, _days); }
 
 //=========================================================
 // balances
@@ -323,9 +305,6 @@ public class UserDataManager : DispatcherObject
 	public void SetCompensationGoldCount(int _count) { m_compensationGold = _count; }
 	public void SetCompensationDiamondCount(int _count) { m_compensationDiamond = _count; }
 	public void SetCompensationStarCount(int _count) { m_compensationStar = _count; }
-	public int GetCompensationGoldCount() { return m_compensationGold; }
-	public int GetCompensationDiamondCount() { return m_compensationDiamond; }
-	public int GetCompensationStarCount() { return m_compensationStar; }
 
 //=========================================================
 // characters
@@ -577,7 +556,7 @@ public class UserDataManager : DispatcherObject
 	}
 
 	// Keeps the best star count of the stage.
-	public void SetClearStageInfo(int _zone, int _stage, int _starCount)
+	private void SetClearStageInfo(int _zone, int _stage, int _starCount)
 	{
 		if (_starCount <= GetClearStageInfo(_zone, _stage).StarCount) return;
 		m_clearStageList[stageKey(_zone, _stage)] = new UserClearStageInfo(_zone, _stage, _starCount);
@@ -610,11 +589,6 @@ public class UserDataManager : DispatcherObject
 	// -1 when nothing was played yet.
 	public int GetLastPlayZoneNumber() { return m_lastPlayZone; }
 	public int GetLastPlayStageNumber() { return m_lastPlayStage; }
-	public void SetLastPlayStage(int _zone, int _stage)
-	{
-		m_lastPlayZone = _zone;
-		m_lastPlayStage = _stage;
-	}
 
 //=========================================================
 // endless mode
@@ -638,7 +612,6 @@ public class UserDataManager : DispatcherObject
 	public int GetAccumulateScoreByInfinity() { return m_accumulateScoreByInfinity; }
 	public void SetAccumulateScoreByInfinity(int _score) { m_accumulateScoreByInfinity = _score; }
 
-	public int GetInfinityMaxGold() { return m_infinityMaxGold; }
 	public void SetInfinityMaxGold(int _gold) { m_infinityMaxGold = _gold; }
 
 //=========================================================
@@ -650,11 +623,8 @@ public class UserDataManager : DispatcherObject
 		m_randomFriendNickname = _nickname ?? string.Empty;
 	}
 
-	public string GetRandomFriendAccountSeq() { return m_randomFriendAccountSeq; }
-
 	// True when the chosen friend is still waiting (used recently) and costs diamonds.
 	public void SetUseWaitingFriend(bool _value) { m_isUseWaitingFriend = _value; }
-	public bool IsUseWaitingFriend() { return m_isUseWaitingFriend; }
 
 //=========================================================
 // private functions

@@ -42,14 +42,6 @@ public static class WebPacketFactory
 		return create("tGetAccountInfo", _accSeq, _certKey);
 	}
 
-	// tSetTutorial: tutorial (the finished tutorial number). Marks tutorial progress.
-	public static Dictionary<string, string> CreateSetTutorial(string _accSeq, string _certKey, int _tutorialNumber)
-	{
-		Dictionary<string, string> packet = create("tSetTutorial", _accSeq, _certKey);
-		packet.Add("tutorial", str(_tutorialNumber));
-		return packet;
-	}
-
 //=========================================================
 // game start, result and continue (names chosen here)
 //---------------------------------------------------------

@@ -338,7 +338,7 @@ public static class WebResultFactory
 		return entries[_index] as Hashtable;
 	}
 
-	public static string ReadString(Hashtable _entry, string _key, string _default)
+	private static string ReadString(Hashtable _entry, string _key, string _default)
 	{
 		if (_entry == null || _entry[_key] == null) return _default;
 		object value = _entry[_key];
@@ -346,7 +346,7 @@ public static class WebResultFactory
 		return value.ToString();
 	}
 
-	public static long ReadLong(Hashtable _entry, string _key, long _default)
+	private static long ReadLong(Hashtable _entry, string _key, long _default)
 	{
 		if (_entry == null || _entry[_key] == null) return _default;
 		object value = _entry[_key];
@@ -365,7 +365,7 @@ public static class WebResultFactory
 		return (int)value;
 	}
 
-	public static float ReadFloat(Hashtable _entry, string _key, float _default)
+	private static float ReadFloat(Hashtable _entry, string _key, float _default)
 	{
 		if (_entry == null || _entry[_key] == null) return _default;
 		object value = _entry[_key];
@@ -374,7 +374,7 @@ public static class WebResultFactory
 		return float.TryParse(value.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? number : _default;
 	}
 
-	public static bool ReadBool(Hashtable _entry, string _key, bool _default)
+	private static bool ReadBool(Hashtable _entry, string _key, bool _default)
 	{
 		if (_entry == null || _entry[_key] == null) return _default;
 		object value = _entry[_key];
@@ -385,7 +385,7 @@ public static class WebResultFactory
 		return ReadLong(_entry, _key, _default ? 1 : 0) != 0;
 	}
 
-	public static DateTime ReadDate(Hashtable _entry, string _key, DateTime _default)
+	private static DateTime ReadDate(Hashtable _entry, string _key, DateTime _default)
 	{
 		if (_entry == null || _entry[_key] == null) return _default;
 		object value = _entry[_key];
@@ -397,7 +397,7 @@ public static class WebResultFactory
 	}
 
 	// The list _key of the entry, its objects only; empty when missing.
-	public static List<Hashtable> ReadList(Hashtable _entry, string _key)
+	private static List<Hashtable> ReadList(Hashtable _entry, string _key)
 	{
 		List<Hashtable> result = new List<Hashtable>();
 		ArrayList list = (_entry != null) ? _entry[_key] as ArrayList : null;
@@ -408,7 +408,7 @@ public static class WebResultFactory
 	}
 
 	// A grade by number (1 C, 2 B, 3 A) or name; C when missing.
-	public static RuneGrade ReadGrade(Hashtable _entry, string _key)
+	private static RuneGrade ReadGrade(Hashtable _entry, string _key)
 	{
 		return ReadEnum(_entry, _key, RuneGrade.C);
 	}
@@ -425,7 +425,7 @@ public static class WebResultFactory
 	}
 
 	// Goods fields (see CreateAccountInfoList).
-	public static AccountGoodsInfo ReadGoods(Hashtable _entry)
+	private static AccountGoodsInfo ReadGoods(Hashtable _entry)
 	{
 		AccountGoodsInfo info = new AccountGoodsInfo(-1, -1, -1, -1, -1, -1, -1);
 		info.Level = ReadInt(_entry, "level", -1);
@@ -448,7 +448,7 @@ public static class WebResultFactory
 
 	// { "<fabric item id>": count } -> the four fabrics (item 10101 is RedFebric ... 10104
 	// PurpleFebric); only the fabrics present.
-	public static Dictionary<ClothMaterialType, int> ReadClothMaterials(Hashtable _entry, string _key)
+	private static Dictionary<ClothMaterialType, int> ReadClothMaterials(Hashtable _entry, string _key)
 	{
 		Dictionary<ClothMaterialType, int> result = new Dictionary<ClothMaterialType, int>();
 		Hashtable table = (_entry != null) ? _entry[_key] as Hashtable : null;
@@ -465,7 +465,7 @@ public static class WebResultFactory
 	}
 
 	// { "<item id>": count } -> counts by item id.
-	public static Dictionary<int, int> ReadCounts(Hashtable _entry, string _key)
+	private static Dictionary<int, int> ReadCounts(Hashtable _entry, string _key)
 	{
 		Dictionary<int, int> result = new Dictionary<int, int>();
 		Hashtable table = (_entry != null) ? _entry[_key] as Hashtable : null;
@@ -480,7 +480,7 @@ public static class WebResultFactory
 	}
 
 	// A rune: id, grade, level, isnew, suboptid, suboptvalue (a sub option only when suboptid > 0).
-	public static UserRuneInfo ReadRune(Hashtable _rune)
+	private static UserRuneInfo ReadRune(Hashtable _rune)
 	{
 		UserRuneInfo info = new UserRuneInfo(ReadInt(_rune, "id", 0), ReadGrade(_rune, "grade"), ReadInt(_rune, "level", 0), ReadBool(_rune, "isnew", false));
 		int optionID = ReadInt(_rune, "suboptid", 0);
@@ -491,7 +491,7 @@ public static class WebResultFactory
 	// A friend: accseq, nickname, character (index), level, charrefine, clothid, clothgrade,
 	// runeid, runegrade, runelevel, type (FriendRelationShipType by number or name), lastactivity,
 	// useabletime (when a used friend is free again; earlier than now = free).
-	public static AccountFriendInfo ReadFriend(Hashtable _friend)
+	private static AccountFriendInfo ReadFriend(Hashtable _friend)
 	{
 		AccountFriendInfo info = new AccountFriendInfo(ReadString(_friend, "accseq", string.Empty), ReadInt(_friend, "level", 0),
 			ReadString(_friend, "nickname", string.Empty), ReadEnum(_friend, "character", CharacterName.None),
@@ -505,7 +505,7 @@ public static class WebResultFactory
 
 	// A ranking row: accseq, nickname, level, charrefine, clothid, clothgrade, runeid, runegrade,
 	// runelevel, score.
-	public static InfinityRankInfo ReadRank(Hashtable _rank, bool _isFriend)
+	private static InfinityRankInfo ReadRank(Hashtable _rank, bool _isFriend)
 	{
 		return new InfinityRankInfo(ReadString(_rank, "accseq", string.Empty), ReadString(_rank, "nickname", string.Empty), _isFriend,
 			ReadInt(_rank, "level", 0), ReadInt(_rank, "charrefine", 0), ReadInt(_rank, "clothid", 0), ReadInt(_rank, "clothgrade", 0),

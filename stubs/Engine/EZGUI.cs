@@ -78,11 +78,8 @@ public class AutoSpriteControlBase : SpriteRoot, IUIObject
 	public bool controlIsEnabled { get { return m_controlIsEnabled; } set { m_controlIsEnabled = value; } }
 
 	public void AddInputDelegate(EZInputDelegate d) { m_input += d; }
-	public void RemoveInputDelegate(EZInputDelegate d) { m_input -= d; }
-	public void SetInputDelegate(EZInputDelegate d) { m_input = d; }
 	public void AddValueChangedDelegate(EZValueChangedDelegate d) { m_changed += d; }
 	public void RemoveValueChangedDelegate(EZValueChangedDelegate d) { m_changed -= d; }
-	public void SetValueChangedDelegate(EZValueChangedDelegate d) { m_changed = d; }
 
 	internal void OnInput(POINTER_INFO.INPUT_EVENT evt)
 	{
@@ -165,7 +162,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 	public bool controlIsEnabled { get; set; } = true;
 	public int Count { get { return m_items.Count; } }
 	public float ScrollPosition { get { return m_scroll; } set { m_scroll = Mathf.Clamp01(value); } }
-	public IUIListObject GetItem(int index) { return m_items[index]; }
 
 	public void AddItem(IUIListObject item)
 	{
@@ -185,7 +181,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		else go.SetActive(false);
 	}
 
-	public void ClearList(bool destroy) { while (m_items.Count > 0) RemoveItem(0, destroy); }
 	public void UpdateCamera() { }
 }
 

@@ -23,7 +23,6 @@ namespace UnityEngine
 			t = -2f * t * t * t + 3f * t * t;
 			return to * t + from * (1f - t);
 		}
-		public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f); }
 
 		// Rounding halves to even, as Unity does.
 		public static float Floor(float f) { return (float)Math.Floor(f); }

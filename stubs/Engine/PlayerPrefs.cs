@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's PlayerPrefs: int, float and string values kept in a file in the player's
+// Stand-in for UnityEngine's PlayerPrefs: int and string values kept in a file in the player's
 // data folder (EngineHost.DataPath), written on every change.
 using System;
 using System.Collections.Generic;
@@ -27,7 +27,6 @@ namespace UnityEngine
 						if (p.Length != 3) continue;
 						string key = Uri.UnescapeDataString(p[1]), value = Uri.UnescapeDataString(p[2]);
 						if (p[0] == "i") s_values[key] = int.Parse(value, CultureInfo.InvariantCulture);
-						else if (p[0] == "f") s_values[key] = float.Parse(value, CultureInfo.InvariantCulture);
 						else s_values[key] = value;
 					}
 				return s_values;
@@ -35,24 +34,21 @@ namespace UnityEngine
 		}
 
 		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 
 		public static void SetInt(string key, int value) { Values[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
 		public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 
 		public static void Save()
 		{
 			var sb = new StringBuilder();
 			foreach (var kv in Values)
 			{
-				string kind = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string value = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+				string kind = kv.Value is int ? "i" : "s";
+				string value = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
 				sb.Append(kind).Append('\t').Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(Uri.EscapeDataString(value)).Append('\n');
 			}
 			Directory.CreateDirectory(EngineHost.DataPath);

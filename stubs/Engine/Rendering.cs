@@ -34,7 +34,6 @@ namespace UnityEngine
 		}
 
 		public void SetTexture(int nameID, Texture value) { m_textures[nameID] = value; }
-		public Texture GetTexture(int nameID) { return m_textures.TryGetValue(nameID, out Texture t) ? t : null; }
 	}
 
 	public class Renderer : Component

@@ -33,11 +33,6 @@ namespace GameServerStandIn
 				return found == null ? Err(NOT_LOGIN, "No account for this device.") : SignIn(found);
 			};
 			m_packets["tGetAccountInfo"] = (q, a) => AccountView(a);
-			m_packets["tSetTutorial"] = (q, a) =>
-			{
-				a.Tutorial = Math.Max(a.Tutorial, q.Int("tutorial"));
-				return Ok("tutorial", a.Tutorial, "complete", a.TutorialDone);
-			};
 			m_packets["tGetCouponSerial"] = (q, a) => Ok("serial", "SL" + a.Seq.PadLeft(8, '0'));
 			// nickname: free once, then NICKNAME_PRICE diamonds -> nickname, diamond.
 			m_packets["tSetChangeNickName"] = (q, a) =>
