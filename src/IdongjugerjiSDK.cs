@@ -20,11 +20,8 @@ public class IdongjugerjiSDK : DispatcherObject
 	private AndroidJavaObject curActivity;
 	private AndroidJavaClass IdongClass;
 
-	private int m_itemIndex = 0;
 	private string m_payCode = string.Empty;
 	private string m_orderReqTime = string.Empty;
-	private string m_orderID = string.Empty;
-	private string m_resultCode = string.Empty;
 
 	void Start ()
 	{
@@ -56,9 +53,7 @@ public class IdongjugerjiSDK : DispatcherObject
 	/// </summary>
 	public void Pay(int _index)
 	{
-		m_itemIndex = _index;
 		m_payCode = string.Format("{0:000}", _index);
-		m_orderID = string.Empty;
 		m_orderReqTime = System.DateTime.Now.ToString("HHmmss");
 
 		StringBuilder sb = new StringBuilder();
@@ -96,10 +91,9 @@ public class IdongjugerjiSDK : DispatcherObject
 	{
 		Debug.Log("xxx Idongjugerji OnPayResult = " + result);
 		string[] strSplit = result.Split('|');
-		m_resultCode = strSplit.Length >= 1 ? strSplit[0].Trim() : string.Empty;
-		m_orderID = strSplit.Length >= 3 ? strSplit[2] : string.Empty;
+		string resultCode = strSplit.Length >= 1 ? strSplit[0].Trim() : string.Empty;
 
-		switch (m_resultCode)
+		switch (resultCode)
 		{
 		case RESULT_CODE_SUCCESS:
 			DispatchEvent(new BaseEvent(BaseEvent.COMPLETE, gameObject));

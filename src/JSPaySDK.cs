@@ -19,11 +19,7 @@ public class JSPaySDK : DispatcherObject
 	private AndroidJavaObject curActivity;
 	private AndroidJavaClass JSClass;
 
-	private int m_itemID = 0;
-	private int m_costCash = 0;
 	private string m_orderReqTime = string.Empty;
-	private string m_orderID = string.Empty;
-	private string m_resultCode = string.Empty;
 
 	void Start ()
 	{
@@ -54,9 +50,6 @@ public class JSPaySDK : DispatcherObject
 	/// </summary>
 	public void Pay(int _itemID, int _costCash)
 	{
-		m_itemID = _itemID;
-		m_costCash = _costCash;
-		m_orderID = string.Empty;
 		m_orderReqTime = System.DateTime.Now.ToString("HHmmss");
 
 		StringBuilder sb = new StringBuilder();
@@ -93,10 +86,9 @@ public class JSPaySDK : DispatcherObject
 	{
 		Debug.Log("xxx JS OnPayResult = " + result);
 		string[] strSplit = result.Split('|');
-		m_resultCode = strSplit.Length >= 1 ? strSplit[0].Trim() : string.Empty;
-		m_orderID = strSplit.Length >= 3 ? strSplit[2] : string.Empty;
+		string resultCode = strSplit.Length >= 1 ? strSplit[0].Trim() : string.Empty;
 
-		switch (m_resultCode)
+		switch (resultCode)
 		{
 		case RESULT_CODE_SUCCESS:
 			DispatchEvent(new BaseEvent(BaseEvent.COMPLETE, gameObject));
