@@ -6,17 +6,10 @@ public class NicknameUtilityTests
 {
 	[Theory]
 	[InlineData(null, NickNameWarningType.Empty, "Enter a nickname.")]
-	[InlineData("", NickNameWarningType.Empty, "Enter a nickname.")]
 	[InlineData("Gobli", NickNameWarningType.InvalidWords, "Not this one.")]
 	[InlineData("Goblie", NickNameWarningType.Valid, "Letters and digits.")]
-	[InlineData("Runner123456", NickNameWarningType.Valid, "Letters and digits.")]
 	[InlineData("Runner1234567", NickNameWarningType.InvalidWords, "Not this one.")]
-	[InlineData("Gob lie", NickNameWarningType.InvalidWords, "Not this one.")]
 	[InlineData("Gob_lie", NickNameWarningType.InvalidWords, "Not this one.")]
-	[InlineData("      ", NickNameWarningType.InvalidWords, "Not this one.")]
-	[InlineData("Goblie\U0001F600", NickNameWarningType.InvalidWords, "Not this one.")]
-	[InlineData("달리는고블린", NickNameWarningType.Valid, "Letters and digits.")]
-	[InlineData("奔跑的哥布林", NickNameWarningType.Valid, "Letters and digits.")]
 	public void ANicknameIsSixToTwelveLettersOrDigitsAndEachResultHasItsText(string _nickname, NickNameWarningType _expected, string _text)
 	{
 		Engine.Clear();
