@@ -103,6 +103,12 @@ static class Program
 	{
 		Console.WriteLine(new string(' ', depth * 2) + t.gameObject.name + EZHost.Describe(t.gameObject));
 		for (int i = 0; i < t.childCount; i++)
-			if (t.GetChild(i).gameObject.activeSelf) Show(t.GetChild(i), depth + 1);
+			if (t.GetChild(i).gameObject.activeSelf && Visible(t.GetChild(i))) Show(t.GetChild(i), depth + 1);
+	}
+
+	// A panel not brought in yet sits at zero scale.
+	static bool Visible(Transform t)
+	{
+		return t.localScale.x != 0f && t.localScale.y != 0f;
 	}
 }

@@ -185,6 +185,11 @@ public class DBManager : DispatcherObject
 		return getInfo(TABLE_CHAR, _id, new CharInfo(0, CharacterUnlockType.None, 0, CharacterGrade.C, string.Empty, 0, 0, 0, 0, 0, RuneGrade.C, 0, 0, string.Empty, string.Empty));
 	}
 
+	public Dictionary<int, ClothInfo> GetClothList()
+	{
+		return getTable<Dictionary<int, ClothInfo>>(TABLE_CLOTH);
+	}
+
 	public ClothInfo GetClothInfoByID(int _id)
 	{
 		return getInfo(TABLE_CLOTH, _id, emptyClothInfo());
@@ -212,6 +217,11 @@ public class DBManager : DispatcherObject
 		return count;
 	}
 
+	public Dictionary<int, ItemInfo> GetItemList()
+	{
+		return getTable<Dictionary<int, ItemInfo>>(TABLE_ITEM);
+	}
+
 	public ItemInfo GetItemInfoByID(int _id)
 	{
 		return getInfo(TABLE_ITEM, _id, new ItemInfo(0, 0, string.Empty, 0, 0, string.Empty, string.Empty));
@@ -229,6 +239,11 @@ public class DBManager : DispatcherObject
 				itemInfoList.Add(itemInfo);
 		}
 		return itemInfoList;
+	}
+
+	public Dictionary<int, RuneInfo> GetRuneList()
+	{
+		return getTable<Dictionary<int, RuneInfo>>(TABLE_RUNE);
 	}
 
 	public RuneInfo GetRuneInfoByID(int _id)
@@ -249,6 +264,11 @@ public class DBManager : DispatcherObject
 		}
 		runeIDList.Sort();
 		return runeIDList;
+	}
+
+	public LevelInfo GetLevelInfoByLevel(int _level)
+	{
+		return getInfo(TABLE_LEVEL, _level, new LevelInfo(_level, 0, 0, 0, 0, 0));
 	}
 
 	public OptionInfo GetOptionInfoByID(int _id)

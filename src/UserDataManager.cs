@@ -44,6 +44,14 @@ public class UserDataManager : DispatcherObject
 	private bool m_isTenPackPurchased;
 	private int m_remainVIPDay;
 
+	// what the world map shows once: the cut scene of a new account, the day's roulette reward,
+	// the notices ({ message, url }), and the alarms of unread mail and friend requests
+	private bool m_isNewAccount;
+	private RewardInfo m_dailyReward;
+	private List<string[]> m_noticeList = new List<string[]>();
+	private int m_mailCount;
+	private int m_friendRequestCount;
+
 	// balances
 	private int m_gold;
 	private int m_diamond;
@@ -113,6 +121,7 @@ public class UserDataManager : DispatcherObject
 
 		m_accountSeq = gameInfo.AccSeq;
 		m_certificationKey = sessionInfo.CertificationKey;
+		m_isNewAccount = (_packet == "tSetNewAccount");
 		if (gameInfo.Nickname != string.Empty) m_nickname = gameInfo.Nickname;
 		return true;
 	}
@@ -134,6 +143,10 @@ public class UserDataManager : DispatcherObject
 		m_isUsedIAP = gameInfo.IsUsedIAP;
 		m_isTenPackPurchased = gameInfo.IsPurchasedTenPack;
 		m_remainVIPDay = WebResultFactory.ReadInt(entry, "vipremainday", 0);
+		m_dailyReward = WebResultFactory.CreateDailyRewardInfo(_data);
+		m_noticeList = WebResultFactory.CreateNoticeList(_data);
+		m_mailCount = WebResultFactory.ReadInt(entry, "mailcount", 0);
+		m_friendRequestCount = WebResultFactory.ReadInt(entry, "friendrequestcount", 0);
 		m_runeRefineCount = gameInfo.RuneRefineCount;
 
 		AccountGoodsInfo goods = gameInfo.LevelInfo;
@@ -233,6 +246,7 @@ public class UserDataManager : DispatcherObject
 
 	// The current run's id, from the game-start reply.
 	public string GetPlaySeq() { return m_playSeq; }
+	public void SetPlaySeq(string _playSeq) { m_playSeq = _playSeq ?? string.Empty; }
 
 //=========================================================
 // profile and flags
@@ -245,6 +259,9 @@ public class UserDataManager : DispatcherObject
 
 	public int GetLevel() { return m_level; }
 
+	// The exp gathered since the account began (LevelInfo.AccumulationExp counts from there).
+	public int GetExp() { return m_exp; }
+
 	public bool IsCompleteTutorial() { return m_isCompleteTutorial; }
 
 	public void CheckUsedIAP() { m_isUsedIAP = true; }
@@ -253,6 +270,19 @@ public class UserDataManager : DispatcherObject
 
 	// Days of VIP left; 0 when none.
 	public int GetRemainVIPDay() { return m_remainVIPDay; }
+	public void SetRemainVIPDay(int _day) { m_remainVIPDay = Math.Max(0, _day); }
+
+	public bool IsNewAccount() { return m_isNewAccount; }
+	public void SetNewAccount(bool _value) { m_isNewAccount = _value; }
+
+	// RewardID 0 when there is none (or it was shown).
+	public RewardInfo GetDailyReward() { return m_dailyReward; }
+	public void SetDailyReward(RewardInfo _reward) { m_dailyReward = _reward; }
+
+	public List<string[]> GetNoticeList() { return m_noticeList; }
+
+	public int GetMailCount() { return m_mailCount; }
+	public int GetFriendRequestCount() { return m_friendRequestCount; }
 
 //=========================================================
 // balances

@@ -326,6 +326,29 @@ public static class WebResultFactory
 		return result;
 	}
 
+	// tGetAccountInfo entry 0: dailyreward { rewardid, count, seq, grade } on the day's first
+	// load (already granted by the server); RewardID 0 when none.
+	public static RewardInfo CreateDailyRewardInfo(Hashtable _data)
+	{
+		Hashtable reward = (GetEntry(_data, "tGetAccountInfo", 0) ?? new Hashtable())["dailyreward"] as Hashtable;
+		return (reward == null) ? new RewardInfo() : ReadReward(reward);
+	}
+
+	// tGetAccountInfo entry 0: notices [ { message, url } ].
+	public static List<string[]> CreateNoticeList(Hashtable _data)
+	{
+		List<string[]> result = new List<string[]>();
+		foreach (Hashtable notice in ReadList(GetEntry(_data, "tGetAccountInfo", 0), "notices"))
+			result.Add(new string[] { ReadString(notice, "message", string.Empty), ReadString(notice, "url", string.Empty) });
+		return result;
+	}
+
+	// tSetGameStart entry 0: playseq (the run's id for its result packets).
+	public static string CreatePlaySeq(Hashtable _data)
+	{
+		return ReadString(GetEntry(_data, "tSetGameStart", 0), "playseq", string.Empty);
+	}
+
 //=========================================================
 // readers shared with UserDataManager (account load) and the login code
 //---------------------------------------------------------
@@ -518,12 +541,14 @@ public static class WebResultFactory
 	private static List<RewardInfo> ReadRewards(Hashtable _entry)
 	{
 		List<RewardInfo> result = new List<RewardInfo>();
-		foreach (Hashtable reward in ReadList(_entry, "rewards"))
-		{
-			result.Add(new RewardInfo(ReadFloat(reward, "rate", 0f), ReadInt(reward, "rewardid", 0), ReadInt(reward, "count", 0),
-				ReadInt(reward, "seq", -1), ReadGrade(reward, "grade")));
-		}
+		foreach (Hashtable reward in ReadList(_entry, "rewards")) result.Add(ReadReward(reward));
 		return result;
+	}
+
+	private static RewardInfo ReadReward(Hashtable _reward)
+	{
+		return new RewardInfo(ReadFloat(_reward, "rate", 0f), ReadInt(_reward, "rewardid", 0), ReadInt(_reward, "count", 0),
+			ReadInt(_reward, "seq", -1), ReadGrade(_reward, "grade"));
 	}
 
 	private static List<InfinityRankInfo> ReadRanks(Hashtable _entry, string _key, bool _isFriend)

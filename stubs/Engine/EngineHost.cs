@@ -12,6 +12,9 @@ namespace UnityEngine
 		public const float FrameTime = 1f / 30f;
 
 		static readonly Dictionary<string, Type[]> s_scenes = new Dictionary<string, Type[]>();
+		static readonly Dictionary<(Type, string), Type[]> s_fields = new Dictionary<(Type, string), Type[]>();
+		static readonly Dictionary<(Type, string), object> s_values = new Dictionary<(Type, string), object>();
+		internal static readonly Dictionary<string, Type[]> s_prefabs = new Dictionary<string, Type[]>();
 		static string s_pendingScene;
 		static AsyncOperation s_pendingOp;
 		static int s_pendingFrame;
@@ -32,6 +35,42 @@ namespace UnityEngine
 
 		// A scene: on load each type gets a root GameObject named after it, carrying that component (filled).
 		public static void RegisterScene(string name, params Type[] rootComponents) { s_scenes[name] = rootComponents; }
+
+		// Scene content (what Unity's scene and prefab files say): the field `field` of an `owner` component (or of a
+		// subclass) holds a component of the given concrete class; an array field holds one entry per class given, in
+		// order; with none the field is left empty (the script finds its object itself).
+		public static void RegisterField(Type owner, string field, params Type[] content) { s_fields[(owner, field)] = content; }
+
+		// The components a Resources prefab carries (path as given to Resources.Load).
+		public static void RegisterPrefab(string path, params Type[] components) { s_prefabs[path] = components; }
+
+		// A value field's setting in the scene (an enum, a number ...) for `owner` components and subclasses; as
+		// "Child.Field" (or "Array[i].Field") it is the field of the component held in the owner's field Child.
+		public static void RegisterValue(Type owner, string field, object value) { s_values[(owner, field)] = value; }
+
+		// The settings registered for the component that `owner` holds under `child`: (field name, value).
+		internal static IEnumerable<(string field, object value)> ChildValues(Type owner, string child)
+		{
+			foreach (var pair in s_values)
+				if (pair.Key.Item1.IsAssignableFrom(owner) && pair.Key.Item2.StartsWith(child + "."))
+					yield return (pair.Key.Item2.Substring(child.Length + 1), pair.Value);
+		}
+
+		internal static bool FieldValue(Type owner, string field, out object value)
+		{
+			for (Type t = owner; t is not null; t = t.BaseType)
+				if (s_values.TryGetValue((t, field), out value)) return true;
+			value = null;
+			return false;
+		}
+
+		// The registered content of a field, or null.
+		internal static Type[] FieldContent(Type owner, string field)
+		{
+			for (Type t = owner; t is not null; t = t.BaseType)
+				if (s_fields.TryGetValue((t, field), out Type[] content)) return content;
+			return null;
+		}
 
 		// Loads a registered scene now (destroying what is not DontDestroyOnLoad).
 		public static void LoadScene(string name)
@@ -112,6 +151,9 @@ namespace UnityEngine
 			Engine.Reset();
 			Resources.Forget();
 			s_scenes.Clear();
+			s_fields.Clear();
+			s_values.Clear();
+			s_prefabs.Clear();
 			s_pendingScene = null;
 			s_pendingOp = null;
 			Application.loadedLevelName = "";

@@ -45,8 +45,9 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.m_gameObject = go;
 			go.m_components.Add(c);
-			Engine.Created(c);
 			FillFields(c, depth);
+			// After its fields: the objects a component refers to wake before it (the scene's parts before their owner).
+			Engine.Created(c);
 			return c;
 		}
 
@@ -55,15 +56,28 @@ namespace UnityEngine
 			foreach (FieldInfo f in Fields(c.GetType()))
 			{
 				Type t = f.FieldType;
+				if (t.IsValueType && EngineHost.FieldValue(c.GetType(), f.Name, out object value)) f.SetValue(c, value);
 				if (t.IsValueType || f.GetValue(c) is not null) continue;
+				Type[] content = EngineHost.FieldContent(c.GetType(), f.Name);
+				if (content is not null && content.Length == 0) continue;
 				if (t.IsArray && t.GetArrayRank() == 1 && Fillable(t.GetElementType()))
 				{
-					Array a = Array.CreateInstance(t.GetElementType(), ArrayLength);
-					for (int i = 0; i < ArrayLength; i++) a.SetValue(Make(c, t.GetElementType(), f.Name + "[" + i + "]", depth), i);
+					int n = content?.Length ?? ArrayLength;
+					Array a = Array.CreateInstance(t.GetElementType(), n);
+					for (int i = 0; i < n; i++) a.SetValue(Settle(c, Make(c, content?[i] ?? t.GetElementType(), f.Name + "[" + i + "]", depth), f.Name + "[" + i + "]"), i);
 					f.SetValue(c, a);
 				}
-				else if (Fillable(t)) f.SetValue(c, Make(c, t, f.Name, depth));
+				else if (Fillable(t)) f.SetValue(c, Settle(c, Make(c, content?[0] ?? t, f.Name, depth), f.Name));
 			}
+		}
+
+		// The owner's registered settings for the component it holds under `name`.
+		static object Settle(Component owner, object made, string name)
+		{
+			if (made is Component child && !ReferenceEquals(child.gameObject, owner.gameObject))
+				foreach (var (field, value) in EngineHost.ChildValues(owner.GetType(), name))
+					Array.Find(Fields(child.GetType()), x => x.Name == field)?.SetValue(child, value);
+			return made;
 		}
 
 		static bool Fillable(Type t) { return typeof(Object).IsAssignableFrom(t) && t != typeof(Object) && t != typeof(TextAsset); }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Resources and TextAsset: data files come from the Resources folder next to the
-// program; prefabs (Prefabs/..., and any path that is not a file) are blank GameObjects outside the scene;
+// program; prefabs (Prefabs/..., and any path that is not a file) are blank GameObjects outside the scene, with
+// the components the host registered for them;
 // the art folders give blank Texture2D / Material placeholders named after the file.
 using System;
 using System.Collections.Generic;
@@ -43,7 +44,11 @@ namespace UnityEngine
 			if (found is null)
 				foreach (var art in s_art)
 					if (path.StartsWith(art.folder)) { found = (Object)Activator.CreateInstance(art.type, true); found.name = name; }
-			return s_loaded[path] = found ?? new GameObject(name, null, true);
+			if (found is not null) return s_loaded[path] = found;
+			var prefab = new GameObject(name, null, true);
+			if (EngineHost.s_prefabs.TryGetValue(path, out Type[] components))
+				foreach (Type t in components) prefab.AddComponent(t);
+			return s_loaded[path] = prefab;
 		}
 
 		public static T Load<T>(string path) where T : Object

@@ -1,40 +1,27 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
 public class LoginFlowTests
 {
-	// LoginScene registered and loaded as the console player does it, against the server stand-in on a free
-	// port, with a fresh player data folder; the settings are restored afterwards.
+	// LoginScene loaded as the console player does it, against the server stand-in, with the pay SDK setting.
 	private static void runLoginScene(string _chinaSDK, Action<GameServer> _body)
 	{
-		Engine.Clear();
-		string savedURL = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 		string savedSDK = Environment.GetEnvironmentVariable("GAME_CHINA_SDK");
-		string savedDataPath = EngineHost.DataPath;
-		string dataPath = Path.Combine(Path.GetTempPath(), "LoginFlowTests." + Guid.NewGuid().ToString("N"));
-		GameServer server = new GameServer();
-		server.Start();
 		try
 		{
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 			Environment.SetEnvironmentVariable("GAME_CHINA_SDK", _chinaSDK);
-			EngineHost.DataPath = dataPath;
-			Scenes.Register();
-			EngineHost.LoadScene("LoginScene");
-			_body(server);
+			Engine.WithServer(server =>
+			{
+				EngineHost.LoadScene("LoginScene");
+				_body(server);
+			});
 		}
 		finally
 		{
-			server.Stop();
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", savedURL);
 			Environment.SetEnvironmentVariable("GAME_CHINA_SDK", savedSDK);
-			Engine.Clear();
-			EngineHost.DataPath = savedDataPath;
-			if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 		}
 	}
 

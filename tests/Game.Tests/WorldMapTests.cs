@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+public class WorldMapTests
+{
+	// An account the server made for this device, logged in from LoginScene as the console player does it and
+	// taken to the world map's home screen. The day's roulette reward is drawn beforehand unless it is to show.
+	private static void runWorldMap(bool _withDailyReward, Action<GameServer, WorldMapPanelManager> _body)
+	{
+		Engine.WithServer(server =>
+		{
+			string account = server.Handle(new Dictionary<string, string> { { "header", "tSetNewAccount" }, { "deviceid", "device1" }, { "nickname", "Runner01" } });
+			string seq = between(account, "\"accseq\":\"", "\"");
+			if (!_withDailyReward)
+				server.Handle(new Dictionary<string, string> { { "header", "tGetAccountInfo" }, { "accseq", seq }, { "certkey", between(account, "\"certkey\":\"", "\"") } });
+			PlayerPrefs.SetString("DeviceID", "device1");
+			PlayerPrefs.SetString("AccountSeq", seq);
+
+			EngineHost.LoadScene("LoginScene");
+			Engine.RunUntil(() => WorldMapGUIManager.Instance != null && WorldMapGUIManager.Instance.Indicator_User.GUIText_Nickname.GetText() == "Runner01", 900);
+			Engine.RunUntil(() => WorldMapGUIManager.Instance.PopupPanelManager.HasOpenedPanel() == _withDailyReward, 60);
+			_body(server, WorldMapGUIManager.Instance.PopupPanelManager);
+		});
+	}
+
+	private static string between(string _text, string _before, string _after)
+	{
+		int start = _text.IndexOf(_before) + _before.Length;
+		return _text.Substring(start, _text.IndexOf(_after, start) - start);
+	}
+
+	private static void tap(BaseUIButton _button)
+	{
+		AutoSpriteControlBase control = _button.GetComponent<AutoSpriteControlBase>();
+		Engine.RunUntil(() => control.controlIsEnabled && !control.IsHidden(), 300);
+		EZHost.Tap(_button.gameObject);
+	}
+
+	[Fact]
+	public void TheWorldMapLoadsItsTablesToAHundredThenShowsTheAccountAndTheDaysRoulette()
+	{
+		runWorldMap(true, (server, panels) =>
+		{
+			WorldMapGUIManager worldMap = WorldMapGUIManager.Instance;
+			Assert.Equal(100f, ((LoadingPanel)panels.Panel_Loading).Progress_Loading.GetPercent(), 3);
+			Assert.Equal("Runner01", worldMap.Indicator_User.GUIText_Nickname.GetText());
+			Assert.Equal("1", worldMap.Indicator_User.Text_Level.Text);
+			Assert.Equal("3000", worldMap.Counter_Gold.Text_Goods.GetText());
+			Assert.Equal(UserDataManager.Instance.GetDiamondCount().ToString(), worldMap.Counter_Diamond.Text_Goods.GetText());
+			Assert.Equal(UserDataManager.Instance.GetStarCount().ToString(), worldMap.Counter_Star.Text_Goods.GetText());
+			Assert.Equal("--", worldMap.Selector_Game.GUIText_InfinityHighScore.GetText());
+
+			// The account load drew the day's reward: the roulette comes up once, with it.
+			Engine.RunUntil(() => panels.Panel_Roulette.IsOpended(), 120);
+			Assert.True(panels.Panel_Roulette.IsOpended());
+			Assert.Equal(0, UserDataManager.Instance.GetDailyReward().RewardID);
+		});
+	}
+
+	[Fact]
+	public void AMenuButtonOpensItsPanelAndTheBackKeyOnTheHomeScreenAsksToQuit()
+	{
+		runWorldMap(false, (server, panels) =>
+		{
+			tap(WorldMapGUIManager.Instance.Button_Letter);
+			Engine.RunUntil(() => panels.Panel_Letter.IsOpended(), 120);
+			Assert.True(panels.Panel_Letter.IsOpended());
+
+			EngineHost.KeyDown(KeyCode.Escape);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
+			EngineHost.KeyDown(KeyCode.Escape);
+			Engine.RunUntil(() => panels.Panel_Quit.IsOpended(), 120);
+			tap(panels.Panel_Quit.Button_Quit);
+			Engine.RunUntil(() => EngineHost.QuitRequested, 30);
+			Assert.True(EngineHost.QuitRequested);
+		});
+	}
+
+	[Fact]
+	public void AStageChosenAndStartedSendsTheStartPacketAndLoadsGameScene()
+	{
+		runWorldMap(false, (server, panels) =>
+		{
+			tap(WorldMapGUIManager.Instance.Selector_Game.Button_StageStart);
+			Engine.RunUntil(() => panels.Panel_StageSelect.IsOpended(), 120);
+			tap(panels.Panel_StageSelect.Page_Current.Button_PosterList[0]);
+			Engine.RunUntil(() => panels.Panel_GameStart.IsOpended(), 120);
+			tap(panels.Panel_GameStart.Button_GameStart);
+			Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 300);
+
+			Assert.Equal("GameScene", Application.loadedLevelName);
+			Assert.Equal(SelveLin.GameMode.Stage, GameDataManager.Instance.Mode);
+			Assert.Equal(1, GameDataManager.Instance.ZoneNumber);
+			Assert.Equal(1, GameDataManager.Instance.StageNumber);
+			Assert.NotEmpty(GameDataManager.Instance.StageIDList);
+			// The run the server started is the one the results will name.
+			string playSeq = UserDataManager.Instance.GetPlaySeq();
+			Assert.NotEqual(string.Empty, playSeq);
+			string continued = server.Handle(new Dictionary<string, string> { { "header", "tSetContinue" }, { "accseq", UserDataManager.Instance.GetAccountSeq() },
+				{ "certkey", UserDataManager.Instance.GetCertificationKey() }, { "playseq", playSeq } });
+			Assert.Contains("\"error\":0", continued);
+		});
+	}
+
+	[Fact]
+	public void TheEndlessStartIsRefusedWithoutFiveHourglassesAndOpensTheShop()
+	{
+		runWorldMap(false, (server, panels) =>
+		{
+			UserDataManager.Instance.SetStarCount(4);
+			tap(WorldMapGUIManager.Instance.Selector_Game.Button_InfinityStart);
+			Engine.RunUntil(() => panels.Panel_InfinityStart.IsOpended(), 120);
+			tap(panels.Panel_InfinityStart.Button_GameStart);
+			Engine.RunUntil(() => panels.Panel_Shop.IsOpended(), 300);
+
+			Assert.True(panels.Panel_Shop.IsOpended());
+			Assert.Equal("WorldMapScene", Application.loadedLevelName);
+			Assert.Equal(string.Empty, UserDataManager.Instance.GetPlaySeq());
+		});
+	}
+}
