@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using GameServerStandIn;
 using UnityEngine;
@@ -46,5 +47,38 @@ static class Engine
 			EngineHost.DataPath = savedDataPath;
 			if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 		}
+	}
+
+	// An account the server made for this device, logged in from LoginScene as the console player does it and
+	// taken to the world map's home screen. The day's roulette reward is drawn beforehand unless it is to show.
+	public static void WithWorldMap(bool _withDailyReward, Action<GameServer, WorldMapPanelManager> _body)
+	{
+		WithServer(server =>
+		{
+			string account = server.Handle(new Dictionary<string, string> { { "header", "tSetNewAccount" }, { "deviceid", "device1" }, { "nickname", "Runner01" } });
+			string seq = between(account, "\"accseq\":\"", "\"");
+			if (!_withDailyReward)
+				server.Handle(new Dictionary<string, string> { { "header", "tGetAccountInfo" }, { "accseq", seq }, { "certkey", between(account, "\"certkey\":\"", "\"") } });
+			PlayerPrefs.SetString("DeviceID", "device1");
+			PlayerPrefs.SetString("AccountSeq", seq);
+
+			EngineHost.LoadScene("LoginScene");
+			RunUntil(() => WorldMapGUIManager.Instance != null && WorldMapGUIManager.Instance.Indicator_User.GUIText_Nickname.GetText() == "Runner01", 900);
+			RunUntil(() => WorldMapGUIManager.Instance.PopupPanelManager.HasOpenedPanel() == _withDailyReward, 60);
+			_body(server, WorldMapGUIManager.Instance.PopupPanelManager);
+		});
+	}
+
+	static string between(string _text, string _before, string _after)
+	{
+		int start = _text.IndexOf(_before) + _before.Length;
+		return _text.Substring(start, _text.IndexOf(_after, start) - start);
+	}
+
+	public static void Tap(BaseUIButton _button)
+	{
+		AutoSpriteControlBase control = _button.GetComponent<AutoSpriteControlBase>();
+		RunUntil(() => control.controlIsEnabled && !control.IsHidden(), 300);
+		EZHost.Tap(_button.gameObject);
 	}
 }

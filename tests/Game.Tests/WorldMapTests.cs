@@ -6,43 +6,10 @@ using Xunit;
 
 public class WorldMapTests
 {
-	// An account the server made for this device, logged in from LoginScene as the console player does it and
-	// taken to the world map's home screen. The day's roulette reward is drawn beforehand unless it is to show.
-	private static void runWorldMap(bool _withDailyReward, Action<GameServer, WorldMapPanelManager> _body)
-	{
-		Engine.WithServer(server =>
-		{
-			string account = server.Handle(new Dictionary<string, string> { { "header", "tSetNewAccount" }, { "deviceid", "device1" }, { "nickname", "Runner01" } });
-			string seq = between(account, "\"accseq\":\"", "\"");
-			if (!_withDailyReward)
-				server.Handle(new Dictionary<string, string> { { "header", "tGetAccountInfo" }, { "accseq", seq }, { "certkey", between(account, "\"certkey\":\"", "\"") } });
-			PlayerPrefs.SetString("DeviceID", "device1");
-			PlayerPrefs.SetString("AccountSeq", seq);
-
-			EngineHost.LoadScene("LoginScene");
-			Engine.RunUntil(() => WorldMapGUIManager.Instance != null && WorldMapGUIManager.Instance.Indicator_User.GUIText_Nickname.GetText() == "Runner01", 900);
-			Engine.RunUntil(() => WorldMapGUIManager.Instance.PopupPanelManager.HasOpenedPanel() == _withDailyReward, 60);
-			_body(server, WorldMapGUIManager.Instance.PopupPanelManager);
-		});
-	}
-
-	private static string between(string _text, string _before, string _after)
-	{
-		int start = _text.IndexOf(_before) + _before.Length;
-		return _text.Substring(start, _text.IndexOf(_after, start) - start);
-	}
-
-	private static void tap(BaseUIButton _button)
-	{
-		AutoSpriteControlBase control = _button.GetComponent<AutoSpriteControlBase>();
-		Engine.RunUntil(() => control.controlIsEnabled && !control.IsHidden(), 300);
-		EZHost.Tap(_button.gameObject);
-	}
-
 	[Fact]
 	public void TheWorldMapLoadsItsTablesToAHundredThenShowsTheAccountAndTheDaysRoulette()
 	{
-		runWorldMap(true, (server, panels) =>
+		Engine.WithWorldMap(true, (server, panels) =>
 		{
 			WorldMapGUIManager worldMap = WorldMapGUIManager.Instance;
 			Assert.Equal(100f, ((LoadingPanel)panels.Panel_Loading).Progress_Loading.GetPercent(), 3);
@@ -63,9 +30,9 @@ public class WorldMapTests
 	[Fact]
 	public void AMenuButtonOpensItsPanelAndTheBackKeyOnTheHomeScreenAsksToQuit()
 	{
-		runWorldMap(false, (server, panels) =>
+		Engine.WithWorldMap(false, (server, panels) =>
 		{
-			tap(WorldMapGUIManager.Instance.Button_Letter);
+			Engine.Tap(WorldMapGUIManager.Instance.Button_Letter);
 			Engine.RunUntil(() => panels.Panel_Letter.IsOpended(), 120);
 			Assert.True(panels.Panel_Letter.IsOpended());
 
@@ -73,7 +40,7 @@ public class WorldMapTests
 			Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
 			EngineHost.KeyDown(KeyCode.Escape);
 			Engine.RunUntil(() => panels.Panel_Quit.IsOpended(), 120);
-			tap(panels.Panel_Quit.Button_Quit);
+			Engine.Tap(panels.Panel_Quit.Button_Quit);
 			Engine.RunUntil(() => EngineHost.QuitRequested, 30);
 			Assert.True(EngineHost.QuitRequested);
 		});
@@ -82,13 +49,13 @@ public class WorldMapTests
 	[Fact]
 	public void AStageChosenAndStartedSendsTheStartPacketAndLoadsGameScene()
 	{
-		runWorldMap(false, (server, panels) =>
+		Engine.WithWorldMap(false, (server, panels) =>
 		{
-			tap(WorldMapGUIManager.Instance.Selector_Game.Button_StageStart);
+			Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_StageStart);
 			Engine.RunUntil(() => panels.Panel_StageSelect.IsOpended(), 120);
-			tap(panels.Panel_StageSelect.Page_Current.Button_PosterList[0]);
+			Engine.Tap(panels.Panel_StageSelect.Page_Current.Button_PosterList[0]);
 			Engine.RunUntil(() => panels.Panel_GameStart.IsOpended(), 120);
-			tap(panels.Panel_GameStart.Button_GameStart);
+			Engine.Tap(panels.Panel_GameStart.Button_GameStart);
 			Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 300);
 
 			Assert.Equal("GameScene", Application.loadedLevelName);
@@ -108,12 +75,12 @@ public class WorldMapTests
 	[Fact]
 	public void TheEndlessStartIsRefusedWithoutFiveHourglassesAndOpensTheShop()
 	{
-		runWorldMap(false, (server, panels) =>
+		Engine.WithWorldMap(false, (server, panels) =>
 		{
 			UserDataManager.Instance.SetStarCount(4);
-			tap(WorldMapGUIManager.Instance.Selector_Game.Button_InfinityStart);
+			Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_InfinityStart);
 			Engine.RunUntil(() => panels.Panel_InfinityStart.IsOpended(), 120);
-			tap(panels.Panel_InfinityStart.Button_GameStart);
+			Engine.Tap(panels.Panel_InfinityStart.Button_GameStart);
 			Engine.RunUntil(() => panels.Panel_Shop.IsOpended(), 300);
 
 			Assert.True(panels.Panel_Shop.IsOpended());
