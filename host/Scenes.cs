@@ -78,6 +78,15 @@ public static class Scenes
 		Found(typeof(InfinityTopRankPanel), "Panel_FriendInfo");
 		Found(typeof(RunePanel), "Panel_DataLoading", "Panel_MessagePopup");
 		Found(typeof(ShopPanel), "Panel_MessagePopup");
+
+		// Options, account, coupon and notices (jobs 2-4, 24-30): the coupon page lists four notices; the letter and
+		// friend panels find the shared popup and loading panels by name, as the coupon and account tabs do.
+		Field(typeof(CouponPanel), "GUIText_NameList", Many(typeof(GUITextDelegator), 4));
+		Field(typeof(CouponPanel), "GUIText_DescList", Many(typeof(GUITextDelegator), 4));
+		Found(typeof(LetterPanel), "Panel_MessagePopup");
+		Found(typeof(FriendPanel), "Panel_DataLoading");
+		// The credits list every list item prefab under Prefabs: the credit item (Prefab_Credit_).
+		EngineHost.RegisterPrefab("Prefabs/Prefab_Credit_0", typeof(UIListItemContainer));
 	}
 
 	static void Field(Type owner, string field, params Type[] content) { EngineHost.RegisterField(owner, field, content); }

@@ -59,6 +59,8 @@ public class LoginGUIManager : DispatcherObject
 
 	// The pay SDK object ChinaSDKMgr made; null when it made none.
 	private DispatcherObject m_sdk;
+	// The SDK object whose start-up has ended: it lives on when this scene is loaded again.
+	private static DispatcherObject s_startedSDK;
 
 	private CSVParser m_csvParser;
 	private StringDBParser m_stringParser;
@@ -116,7 +118,8 @@ public class LoginGUIManager : DispatcherObject
 
 	/// <summary>
 	/// The SDK's start-up begins in its own Start and ends in "complete" (or "close" when it
-	/// fails). With no SDK object (its class is not in the game) there is nothing to wait for.
+	/// fails). With no SDK object (its class is not in the game), or one that has started already
+	/// (this scene loaded again), there is nothing to wait for.
 	/// </summary>
 	private void listenSDK()
 	{
@@ -128,8 +131,8 @@ public class LoginGUIManager : DispatcherObject
 				m_sdk = sdkObject.GetComponent<DispatcherObject>();
 		}
 
-		m_isSDKReady = (m_sdk == null);
-		if (m_sdk != null)
+		m_isSDKReady = (m_sdk == null || m_sdk == s_startedSDK);
+		if (m_isSDKReady == false)
 		{
 			m_sdk.AddEventListener(BaseEvent.COMPLETE, onCompleteSDK);
 			m_sdk.AddEventListener(BaseEvent.CLOSE, onFailSDK);
@@ -280,6 +283,7 @@ public class LoginGUIManager : DispatcherObject
 		m_sdk.RemoveEventListener(BaseEvent.CLOSE, onFailSDK);
 		m_sdk.RemoveEventListener(BaseEvent.CANCEL, onFailSDK);
 
+		s_startedSDK = m_sdk;
 		m_isSDKReady = true;
 		tryLogin();
 	}

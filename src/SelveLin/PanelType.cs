@@ -1,12 +1,12 @@
 namespace SelveLin
 {
 	/// <summary>
-	/// Which screen the help panel explains. The world map asks for Main while the help panel only
-	/// has guide images for MainScene (a first-commit mismatch kept as it is).
+	/// Which screen the help panel explains. Main and MainScene are the world map's one screen under
+	/// two names: the world map asks for Main, the help panel's guide images are under MainScene.
 	/// </summary>
 	public enum PanelType
 	{
 		Main = 0,
-		MainScene = 1,
+		MainScene = Main,
 	}
 }

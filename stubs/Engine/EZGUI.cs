@@ -293,7 +293,8 @@ namespace UnityEngine
 			Guard(() => f.Type(text));
 		}
 
-		// The EZ state of the object for `show`: a text's content, a control's kind, value and enabled state.
+		// The EZ state of the object for `show`: a text's content, a control's kind, value and enabled state; a sound
+		// source's clip.
 		public static string Describe(GameObject go)
 		{
 			var parts = new List<string>();
@@ -306,6 +307,7 @@ namespace UnityEngine
 					case UIButton b: parts.Add(State("button", b)); break;
 					case UITextField f: parts.Add(State("field \"" + f.Text + "\"", f)); break;
 					case UIProgressBar p: parts.Add(State("progress " + p.Value.ToString("0.###", CultureInfo.InvariantCulture), p)); break;
+					case AudioSource a when a.clip is not null: parts.Add("[sound " + a.clip.name + (a.mute ? ", muted" : "") + "]"); break;
 				}
 			return parts.Count == 0 ? "" : "  " + string.Join(" ", parts);
 		}

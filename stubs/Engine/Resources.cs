@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's Resources and TextAsset: data files come from the Resources folder next to the
 // program; prefabs (Prefabs/..., and any path that is not a file) are blank GameObjects outside the scene, with
-// the components the host registered for them;
+// the components the host registered for them (LoadAll finds those that carry a type);
 // the art folders give blank Texture2D / Material placeholders named after the file.
 using System;
 using System.Collections.Generic;
@@ -59,7 +59,12 @@ namespace UnityEngine
 			return o as T;
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+		// The registered prefabs under the folder that carry a T, in path order.
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			return EngineHost.s_prefabs.Where(p => p.Key.StartsWith(path + "/") && p.Value.Any(typeof(T).IsAssignableFrom))
+				.OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => Load<T>(p.Key)).ToArray();
+		}
 
 		// The file Resources/<path>.<any extension> (the name matched ignoring case), or null.
 		static TextAsset LoadText(string path)

@@ -12,6 +12,9 @@ namespace GameServerStandIn
 		const int NICK_EXIST = -1, NOT_ENOUGH_DIA = -2, INVALID_WORD = -3, DEVICE_NOT_EQUAL = -4, NOT_LOGIN = -5, DUPLICATED_ACCOUNT = -6;
 		const int NICKNAME_PRICE = 10, MIN_NICKNAME_LENGTH = 6, MAX_NICKNAME_LENGTH = 12;
 
+		/// <summary>The notices the operator posted (message, url; the url may be empty): every account load carries them.</summary>
+		public readonly List<string[]> Notices = new List<string[]>();
+
 		void AddAccountPackets()
 		{
 			// deviceid, nickname -> accseq, certkey, nickname. The device's new account replaces any older one.
@@ -113,7 +116,7 @@ namespace GameServerStandIn
 			e["runerefine"] = RefineTable();
 			e["mailcount"] = LiveMails(a).Count();
 			e["friendrequestcount"] = a.Requests.Count(m_accounts.ContainsKey);
-			e["notices"] = new List<object>();
+			e["notices"] = Notices.Select(n => (object)new Dictionary<string, object> { { "message", n[0] }, { "url", n[1] } }).ToList();
 			if (a.DailyRewardDay != now.Date)
 			{
 				a.DailyRewardDay = now.Date;
