@@ -78,6 +78,20 @@ public static class Scenes
 		Found(typeof(InfinityTopRankPanel), "Panel_FriendInfo");
 		Found(typeof(RunePanel), "Panel_DataLoading", "Panel_MessagePopup");
 		Found(typeof(ShopPanel), "Panel_MessagePopup");
+
+		// The letter panel finds the shared loading and message panels by name too; a message popup of its own would
+		// be the one the shop, gacha and event shop find.
+		Found(typeof(LetterPanel), "Panel_Loading", "Panel_MessagePopup");
+
+		// Job 17, the goods shop: the gold, diamond and hourglass tabs show five goods entries each, the package tab
+		// five packages (GoodsShopPanel.ITEM_COUNT; it lays out PackageShopItemController entries wider).
+		for (int i = 0; i < 3; i++) Field(typeof(ShopPanel), "TabPanelList[" + i + "].ItemList", Many(typeof(GoodsShopItemController), 5));
+		Field(typeof(ShopPanel), "TabPanelList[3].ItemList", Many(typeof(PackageShopItemController), 5));
+
+		// Job 18, the event shop: its pages turn by a sideways drag ("left" / "right") over the upper half of the screen
+		// (a DragableArea's area rises from its centre).
+		EngineHost.RegisterValue(typeof(EventShopPanel), "Area_Dragable.IsVertical", false);
+		EngineHost.RegisterValue(typeof(EventShopPanel), "Area_Dragable.TouchableArea", new Vector2(960f, 320f));
 	}
 
 	static void Field(Type owner, string field, params Type[] content) { EngineHost.RegisterField(owner, field, content); }

@@ -78,6 +78,31 @@ public class ChinaSDKMgr : DispatcherObject
 	public int GetIndex() { return m_index; }
 
 	/// <summary>
+	/// Starts the selected SDK's payment of a store item as GoodsShopPanel does: the SDK's item
+	/// index is the shop index less 4; JSPaySDK takes the item id and its price. Returns the SDK,
+	/// whose answer ("complete" when paid, "close" or "cancel") comes in a later frame.
+	/// </summary>
+	public DispatcherObject Pay(int _index, SelveLin.StoreDBInfo _storeInfo)
+	{
+		SetIndex(_index);
+		switch (SDK_Kind)
+		{
+			case CHINA_SDK.IdongjugerjiSDK:
+				IdongjugerjiSDK.Instance.Pay(_index - 4);
+				return IdongjugerjiSDK.Instance;
+			case CHINA_SDK.YTPaySDK:
+				YTPaySDK.Instance.Pay(_index - 4);
+				return YTPaySDK.Instance;
+			case CHINA_SDK.JSPaySDK:
+				JSPaySDK.Instance.Pay(_storeInfo.ItemID, _storeInfo.CostCash);
+				return JSPaySDK.Instance;
+			default:
+				MMPaySDK.Instance.Pay("YOUR_MM_PAYCODE_PREFIX" + (_index - 4));
+				return MMPaySDK.Instance;
+		}
+	}
+
+	/// <summary>
 	/// GAME_CHINA_SDK when set, else the text of Settings/ChinaSDK: an SDK name, compared ignoring
 	/// case and surrounding blanks. Anything else is DEFAULT_SDK.
 	/// </summary>

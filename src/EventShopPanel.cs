@@ -273,6 +273,54 @@ public class EventShopPanel : BasePanel
 		Area_Dragable.SetEnable(false);
 		Button_PrevPage.SetEnable(false);
 		Button_NextPage.SetEnable(false);
+		
+		// Paid in cash as in the goods shop: through the pay SDK ChinaSDKMgr selected.
+		EventShopPage page = m_pageList[m_currentPageIndex];
+		StoreDBInfo storeInfo = page.GetSelectedItemInfo();
+		m_selectedItemIndex = DBManager.Instance.GetStoreInfoByTabID(page.GetTapID()).FindIndex(info => info.ItemID == storeInfo.ItemID);
+		
+		Panel_DataLoading.BringIn();
+		Panel_MessagePopup.SetMessage(StringManager.Instance.GetData(251), string.Empty, false, true);	// Processing the payment...
+		Panel_MessagePopup.BringIn();
+		
+		DispatcherObject paySDK = ChinaSDKMgr.Instance.Pay(m_selectedItemIndex, storeInfo);
+		paySDK.AddEventListener("complete", onEventPaySDK);
+		paySDK.AddEventListener("close", onEventPaySDK);
+		paySDK.AddEventListener("cancel", onEventPaySDK);
+	}
+	
+	/// <summary>
+	/// Paid: the purchase goes to the server. Closed (253) or cancelled (174): a message, whose
+	/// confirm unlocks the panel.
+	/// </summary>
+	private void onEventPaySDK(BaseEvent _event)
+	{
+		DispatcherObject paySDK = _event.GetTarget().GetComponent<DispatcherObject>();
+		paySDK.RemoveEventListener("complete", onEventPaySDK);
+		paySDK.RemoveEventListener("close", onEventPaySDK);
+		paySDK.RemoveEventListener("cancel", onEventPaySDK);
+		
+		Panel_MessagePopup.Dismiss();
+		if( _event.GetEventType() == "complete" )
+		{
+			if( Application.internetReachability != NetworkReachability.NotReachable )
+			{
+				WebManager.Instance.AddEventListener("network error", onErrorNetwork);
+				WebManager.Instance.AddEventListener("complete", onCompletePurchaseTransferToServer);
+				WebManager.Instance.SendToWeb(WebPacketFactory.CreateSetBuyStoreItem(UserDataManager.Instance.GetAccountSeq(), UserDataManager.Instance.GetCertificationKey(),
+					m_pageList[m_currentPageIndex].GetSelectedItemInfo().ItemID, PurchaseDBType.Cash), false, false);
+			}
+			else
+				WorldMapGUIManager.Instance.PopupPanelManager.OpenDiscardNetwork();
+		}
+		else
+		{
+			Panel_DataLoading.Dismiss();
+			
+			Panel_MessagePopup.SetMessage(StringManager.Instance.GetData(_event.GetEventType() == "cancel" ? 174 : 253), string.Empty, true, false);
+			Panel_MessagePopup.AddEventListener("confirm", onConfirmMessage);
+			Panel_MessagePopup.BringIn();
+		}
 	}
 
 	private void onEventSlide( BaseEvent _event )

@@ -169,6 +169,8 @@ public class GoodsShopPanel : BasePanel
 	private void transferPurchaseInfo()
 	{
 		List<SelveLin.StoreDBInfo> storeInfoList = DBManager.Instance.GetStoreInfoByTabID(INDEX_OF_STORE_DB);
+		if(m_shopIndex == 3)
+			storeInfoList = DBManager.Instance.GetStoreInfoByTabID(INDEX_OF_STORE_DB_BY_PACKAGE);
 		SelveLin.StoreDBInfo storeInfo = storeInfoList[m_selectedItemIndex];
 		Debug.Log("xxx itemid =" + storeInfo.ItemID);
 		if(Application.internetReachability != NetworkReachability.NotReachable)

@@ -230,19 +230,14 @@ public class MMPaySDK : DispatcherObject
 
 	/// <summary>
 	/// Each run waits one frame and adds that frame's time, then starts itself again until 2 s have
-	/// gathered. At that point it asks the server once. When the total reaches 30 s, the total is
-	/// reset to 0. Both branches then need a total above 0, so the chain stops.
+	/// gathered. At that point it asks the server once. A reply still pending after 30 s in all
+	/// closes the purchase (onCompleteValidReceiptMM).
 	/// </summary>
 	IEnumerator callEverySecond()
 	{
 		yield return null;
 		m_origin_time += Time.deltaTime;
 		m_flow_time += Time.deltaTime;
-		
-		if( m_origin_time >= 30f ) // 서버 처리결과(BILLING_XXX_MESSAGE_FROMSERVER)가 오지 않아 비정상 종료될 경우를 대비. (결제를 권장하는 시간)
-		{
-			m_origin_time = 0f;
-		}
 		
 		if( m_flow_time >= 2f && m_origin_time > 0f )// 2초
 		{
@@ -257,7 +252,7 @@ public class MMPaySDK : DispatcherObject
 
 	/// <summary>
 	/// The server's "error" field means: "-1" is still pending, so polling continues; "0" is
-	/// confirmed. Any other value dispatches nothing.
+	/// confirmed. Any other value closes the purchase.
 	/// </summary>
 	private void onCompleteValidReceiptMM(BaseEvent _event)
 	{
@@ -284,6 +279,10 @@ public class MMPaySDK : DispatcherObject
 		else if(resultData["error"].ToString() == "0")
 		{
 			DispatchEvent(new BaseEvent(BaseEvent.COMPLETE, gameObject));
+		}
+		else
+		{
+			DispatchEvent(new BaseEvent(BaseEvent.CLOSE, gameObject));
 		}
 	}
   

@@ -266,6 +266,7 @@ public class UserDataManager : DispatcherObject
 
 	public void CheckUsedIAP() { m_isUsedIAP = true; }
 
+	public bool IsTenPackPurchased() { return m_isTenPackPurchased; }
 	public void SetTenPackPurchased(bool _value) { m_isTenPackPurchased = _value; }
 
 	// Days of VIP left; 0 when none.

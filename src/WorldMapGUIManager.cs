@@ -212,6 +212,9 @@ public class WorldMapGUIManager : DispatcherObject
 
 		SetLetterButtonAlarm(user.GetMailCount() > 0);
 		SetFriendButtonAlarm(user.GetFriendRequestCount() > 0);
+		// The event shop's ten-pack is sold once.
+		if (user.IsTenPackPurchased())
+			PopupPanelManager.Panel_EventShop.DisableTenPackPage();
 
 		setVisibleHome(true);
 		Indicator_VIP.UpdateVIPExpire();

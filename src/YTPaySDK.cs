@@ -463,19 +463,14 @@ public class YTPaySDK : DispatcherObject
   }
 
   /// <summary>
-  /// This runs the same frame-by-frame 2 s poll as the other service. It asks the server every 2 s
-  /// and stops once 30 s have passed, when the total resets to 0.
+  /// This runs the same frame-by-frame 2 s poll as the other service. It asks the server every 2 s;
+  /// a reply still pending after 30 s in all closes the purchase (onCompleteOrderCheck).
   /// </summary>
   IEnumerator callEverySecond()
   {
     yield return null;
     m_origin_time += Time.deltaTime;
     m_flow_time += Time.deltaTime;
-
-    if( m_origin_time >= 30f ) // 서버 처리결과(BILLING_XXX_MESSAGE_FROMSERVER)가 오지 않아 비정상 종료될 경우를 대비. (결제를 권장하는 시간)
-    {
-      m_origin_time = 0f;
-    }
 		
     if( m_flow_time >= 2f && m_origin_time > 0f )// 2초
     {

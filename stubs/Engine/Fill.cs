@@ -15,6 +15,8 @@ namespace UnityEngine
 
 		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
+		// The component being made as its owner holds it (owner type, field name), for "Child.Field" registrations.
+		static (Type owner, string name) s_holder;
 
 		// Serialised fields, as Unity picks them: public or [SerializeField], not [NonSerialized], not readonly.
 		internal static FieldInfo[] Fields(Type type)
@@ -58,7 +60,7 @@ namespace UnityEngine
 				Type t = f.FieldType;
 				if (t.IsValueType && EngineHost.FieldValue(c.GetType(), f.Name, out object value)) f.SetValue(c, value);
 				if (t.IsValueType || f.GetValue(c) is not null) continue;
-				Type[] content = EngineHost.FieldContent(c.GetType(), f.Name);
+				Type[] content = EngineHost.FieldContent(s_holder.owner, s_holder.name + "." + f.Name) ?? EngineHost.FieldContent(c.GetType(), f.Name);
 				if (content is not null && content.Length == 0) continue;
 				if (t.IsArray && t.GetArrayRank() == 1 && Fillable(t.GetElementType()))
 				{
@@ -92,7 +94,10 @@ namespace UnityEngine
 				Component near = Nearby(owner, t);
 				if (near is not null) return near;
 				if (!Creatable(t) || depth >= MaxDepth) return null;
-				return Add(new GameObject(name, go.transform, false), t, depth + 1);
+				var holder = s_holder;
+				s_holder = (owner.GetType(), name);
+				try { return Add(new GameObject(name, go.transform, false), t, depth + 1); }
+				finally { s_holder = holder; }
 			}
 			// Art (textures, materials ...): a blank placeholder.
 			if (t.IsAbstract || t.GetConstructor(Declared & ~BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) is null) return null;

@@ -9,7 +9,7 @@ namespace GameServerStandIn
 {
 	public partial class GameServer
 	{
-		const int GACHA_FRIEND_POINT = 100, GACHA_DIAMOND = 5, GACHA_DIAMOND_X5 = 20;
+		const int GACHA_FRIEND_POINT = 100, GACHA_DIAMOND = 5, GACHA_DIAMOND_X5 = 20, VIP_DAYS = 30;
 
 		// What the packages and boxes hold (the tables only price them): item and count each, a negative item being
 		// that many draws of that gacha type. They are opened into the mailbox when mailed.
@@ -27,10 +27,11 @@ namespace GameServerStandIn
 		void AddShopPackets()
 		{
 			// itemid, purchasetype (Diamond: pays the store's cost_dia; Cash: spends one confirmed payment, see
-			// BillingPackets). 20001-20005 gold, 20006-20010 diamonds, 20011-20014 hourglasses (amount each); store
-			// items that are game items (10001-99999) are granted amount times; packages (see s_contents) go to the
-			// mailbox. The payback (payback x value) goes to the mailbox, except hourglasses, added at once after the
-			// reply's balances (the client adds those itself).
+			// BillingPackets, and makes the account VIP for VIP_DAYS more, as the shop's VIP line says). 20001-20005
+			// gold, 20006-20010 diamonds, 20011-20014 hourglasses (amount each); store items that are game items
+			// (10001-99999) are granted amount times; packages (see s_contents) go to the mailbox. The payback (payback
+			// x value) goes to the mailbox, except hourglasses, added at once after the reply's balances (the client
+			// adds those itself).
 			m_packets["tSetBuyStoreItem"] = (q, a) =>
 			{
 				int id = q.Int("itemid");
@@ -42,7 +43,8 @@ namespace GameServerStandIn
 				if (cash && a.PaidOrders <= 0) return Err(MESSAGE, "The payment was not confirmed.");
 				if (!cash && a.Diamond < cost) return Err(MESSAGE, "Not enough diamonds.");
 				if (id >= 20001 && id <= 20005 && (long)a.Gold + amount > Account.MAX_GOLD) return Err(MESSAGE, "You cannot hold more gold.");
-				if (cash) { a.PaidOrders--; a.UsedIAP = true; } else a.Diamond -= cost;
+				if (cash) { a.PaidOrders--; a.UsedIAP = true; a.VipUntil = (a.VipUntil > DateTime.Now ? a.VipUntil : DateTime.Now).AddDays(VIP_DAYS); }
+				else a.Diamond -= cost;
 				if (id >= 20001 && id <= 20005) a.Grant(10001, amount, 1);
 				else if (id >= 20006 && id <= 20010) a.Grant(10002, amount, 1);
 				else if (id >= 20011 && id <= 20014) a.Grant(10003, amount, 1);
