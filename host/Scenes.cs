@@ -83,10 +83,20 @@ public static class Scenes
 		// friend panels find the shared popup and loading panels by name, as the coupon and account tabs do.
 		Field(typeof(CouponPanel), "GUIText_NameList", Many(typeof(GUITextDelegator), 4));
 		Field(typeof(CouponPanel), "GUIText_DescList", Many(typeof(GUITextDelegator), 4));
-		Found(typeof(LetterPanel), "Panel_MessagePopup");
+		Found(typeof(LetterPanel), "Panel_Loading", "Panel_MessagePopup");
 		Found(typeof(FriendPanel), "Panel_DataLoading");
 		// The credits list every list item prefab under Prefabs: the credit item (Prefab_Credit_).
 		EngineHost.RegisterPrefab("Prefabs/Prefab_Credit_0", typeof(UIListItemContainer));
+
+		// Job 17, the goods shop: the gold, diamond and hourglass tabs show five goods entries each, the package tab
+		// five packages (GoodsShopPanel.ITEM_COUNT; it lays out PackageShopItemController entries wider).
+		for (int i = 0; i < 3; i++) Field(typeof(ShopPanel), "TabPanelList[" + i + "].ItemList", Many(typeof(GoodsShopItemController), 5));
+		Field(typeof(ShopPanel), "TabPanelList[3].ItemList", Many(typeof(PackageShopItemController), 5));
+
+		// Job 18, the event shop: its pages turn by a sideways drag ("left" / "right") over the upper half of the screen
+		// (a DragableArea's area rises from its centre).
+		EngineHost.RegisterValue(typeof(EventShopPanel), "Area_Dragable.IsVertical", false);
+		EngineHost.RegisterValue(typeof(EventShopPanel), "Area_Dragable.TouchableArea", new Vector2(960f, 320f));
 	}
 
 	static void Field(Type owner, string field, params Type[] content) { EngineHost.RegisterField(owner, field, content); }
