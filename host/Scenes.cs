@@ -5,8 +5,7 @@ using UnityEngine;
 
 public static class Scenes
 {
-	// LoginScene carries the persistent managers, then its root (LoginGUIManager, last). GameScene is empty until its
-	// roots (GameGUIManager and GameManager) are written.
+	// LoginScene carries the persistent managers, then its root (LoginGUIManager, last).
 	public static readonly Type[] LoginSceneRoots =
 	{
 		typeof(StringManager), typeof(PreferenceManager), typeof(SoundManager), typeof(EffectManager), typeof(SceneLoader),
@@ -15,11 +14,13 @@ public static class Scenes
 
 	public static readonly Type[] WorldMapSceneRoots = { typeof(DBManager), typeof(WorldMapGUIManager) };
 
+	public static readonly Type[] GameSceneRoots = { typeof(TileObjectManager), typeof(CaveManager), typeof(GameGUIManager), typeof(GameManager) };
+
 	public static void Register()
 	{
 		EngineHost.RegisterScene("LoginScene", LoginSceneRoots);
 		EngineHost.RegisterScene("WorldMapScene", WorldMapSceneRoots);
-		EngineHost.RegisterScene("GameScene");
+		EngineHost.RegisterScene("GameScene", GameSceneRoots);
 
 		// The panel managers' panels declared as BasePanel.
 		Field(typeof(LoginPanelManager), "Panel_Blind", typeof(BlindPanel));
@@ -78,7 +79,34 @@ public static class Scenes
 		Found(typeof(InfinityTopRankPanel), "Panel_FriendInfo");
 		Found(typeof(RunePanel), "Panel_DataLoading", "Panel_MessagePopup");
 		Found(typeof(ShopPanel), "Panel_MessagePopup");
+
+		// GameScene (the run): the panels declared as BasePanel, the lanes of a wall, the backgrounds (five per zone of
+		// ZoneDB), the combo count's first text, and the tile objects' prefabs (pooled or made by Tile).
+		Field(typeof(GamePanelManager), "Panel_Blind", typeof(BlindPanel));
+		Field(typeof(GamePanelManager), "Panel_Loading", typeof(LoadingPanel));
+		Field(typeof(GamePanelManager), "Panel_Pause", typeof(PausePanel));
+		Field(typeof(GamePanelManager), "Panel_CountDown", typeof(CountDownPanel));
+		Field(typeof(GamePanelManager), "Panel_Finish", typeof(FinishPanel));
+		Field(typeof(GamePanelManager), "Panel_InfinityFinish", typeof(InfinityFinishPanel));
+		Field(typeof(GamePanelManager), "Panel_Compensation", typeof(CompensationPanel));
+		Field(typeof(GamePanelManager), "Panel_DataLoading", typeof(DataLoadingPanel));
+		Field(typeof(GamePanelManager), "Panel_DiscardNetwork", typeof(DiscardNetworkPanel));
+		Found(typeof(CompensationPanel), "Panel_DataLoading");
+		Field(typeof(Wall), "TileList", Many(typeof(Tile), GameVariables.MAX_TILE_COUNT));
+		Field(typeof(BackgroundController), "BackgroundList", Many(typeof(GameBackground), 10));
+		EngineHost.RegisterValue(typeof(ComboIndicator), "Text_ComboCount.text", "0");
+		foreach (string star in new[] { "GoldStar", "SilverStar", "RainbowStar" }) TilePrefab(star, typeof(ColorTileEffectObject));
+		foreach (string coin in new[] { "GoldCoin", "SilverCoin", "RainbowCoin" }) TilePrefab(coin, typeof(AddGoldTileEffectObject));
+		TilePrefab("RandomBox", typeof(RandomBoxTileEffectObject));
+		TilePrefab("RainbowFlower", typeof(FlowerTileEffectObject));
+		TilePrefab("TrapBomb", typeof(BombTileEffectObject));
+		TilePrefab("TrapCylinder", typeof(CylinderTileEffectObject));
+		TilePrefab("TrapGears", typeof(GearTileEffectObject));
+		TilePrefab("TrapSpears", typeof(SpearTileEffectObject));
+		TilePrefab("TrapStone", typeof(StoneTileEffectObject));
 	}
+
+	static void TilePrefab(string name, Type effect) { EngineHost.RegisterPrefab("Prefabs/Prefab_" + name, effect, typeof(TileEffecter)); }
 
 	static void Field(Type owner, string field, params Type[] content) { EngineHost.RegisterField(owner, field, content); }
 

@@ -308,9 +308,19 @@ public class DBManager : DispatcherObject
 		return waveList;
 	}
 
+	public Dictionary<int, NPCInfo> GetNPCList()
+	{
+		return getTable<Dictionary<int, NPCInfo>>(TABLE_NPC);
+	}
+
 	public NPCInfo GetNPCInfoByID(int _id)
 	{
 		return getInfo(TABLE_NPC, _id, new NPCInfo(0, string.Empty, 0, 0, 0, 0, 0f, string.Empty, string.Empty));
+	}
+
+	public Dictionary<int, TileNoteInfo> GetNoteList()
+	{
+		return getTable<Dictionary<int, TileNoteInfo>>(TABLE_NOTE);
 	}
 
 	public List<MessageInfo> GetMessageInfoListByCharacterIndex(int _characterIndex)

@@ -37,8 +37,13 @@ public class GameDataManager : DispatcherObject
 	// Forms in a wave layout; StageDBParser's form count must equal it.
 	public int FormCount = GameVariables.MAX_FORM_COUNT;
 
+	// The waves' map rows (speed, lanes, rows per form), in StageIDList's order.
+	public List<StageInfo> StageInfoList = new List<StageInfo>();
+
 	// Copies of the DB tables for GameScene.
 	public Dictionary<int, NPCInfo> NpcList = new Dictionary<int, NPCInfo>();
+	public Dictionary<int, CharInfo> CharList = new Dictionary<int, CharInfo>();
+	public Dictionary<int, TileNoteInfo> NoteList = new Dictionary<int, TileNoteInfo>();
 	public Dictionary<int, ItemInfo> ItemList = new Dictionary<int, ItemInfo>();
 	public Dictionary<int, RuneInfo> RuneList = new Dictionary<int, RuneInfo>();
 	public Dictionary<int, ClothInfo> ClothList = new Dictionary<int, ClothInfo>();

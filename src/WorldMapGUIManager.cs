@@ -312,7 +312,9 @@ public class WorldMapGUIManager : DispatcherObject
 		List<StageInfo> waves = (m_selectedMode == GameMode.Stage) ? DBManager.Instance.GetStageInfoList(m_selectedZone, m_selectedStage) : new List<StageInfo>();
 		gameData.StageIDList = new int[waves.Count];
 		gameData.EnemyIDList = new int[waves.Count];
-		gameData.NpcList = new Dictionary<int, NPCInfo>();
+		gameData.StageInfoList = waves;
+		// The endless run meets every enemy in turn.
+		gameData.NpcList = (m_selectedMode == GameMode.Stage) ? new Dictionary<int, NPCInfo>() : new Dictionary<int, NPCInfo>(DBManager.Instance.GetNPCList());
 		for (int i = 0; i < waves.Count; i++)
 		{
 			gameData.StageIDList[i] = waves[i].ID;
@@ -325,6 +327,8 @@ public class WorldMapGUIManager : DispatcherObject
 		gameData.ItemList = new Dictionary<int, ItemInfo>(DBManager.Instance.GetItemList());
 		gameData.RuneList = new Dictionary<int, RuneInfo>(DBManager.Instance.GetRuneList());
 		gameData.ClothList = new Dictionary<int, ClothInfo>(DBManager.Instance.GetClothList());
+		gameData.CharList = new Dictionary<int, CharInfo>(DBManager.Instance.GetCharList());
+		gameData.NoteList = new Dictionary<int, TileNoteInfo>(DBManager.Instance.GetNoteList());
 	}
 
 	/// <summary>

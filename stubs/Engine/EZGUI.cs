@@ -306,6 +306,7 @@ namespace UnityEngine
 					case UIButton b: parts.Add(State("button", b)); break;
 					case UITextField f: parts.Add(State("field \"" + f.Text + "\"", f)); break;
 					case UIProgressBar p: parts.Add(State("progress " + p.Value.ToString("0.###", CultureInfo.InvariantCulture), p)); break;
+					case Renderer m when m.SetMaterial != null && !m.SetMaterial.name.StartsWith("Default-Material"): parts.Add("(" + m.SetMaterial.name + ")"); break;
 				}
 			return parts.Count == 0 ? "" : "  " + string.Join(" ", parts);
 		}

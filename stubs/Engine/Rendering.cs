@@ -47,6 +47,9 @@ namespace UnityEngine
 			set { m_shared = value; m_instance = null; }
 		}
 
+		// The material set on the renderer, or null (for the host's show).
+		internal Material SetMaterial { get { return m_shared; } }
+
 		// As in Unity, the first read replaces the material with this renderer's own copy, "<name> (Instance)".
 		public Material material
 		{
