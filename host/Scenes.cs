@@ -104,6 +104,8 @@ public static class Scenes
 		TilePrefab("TrapGears", typeof(GearTileEffectObject));
 		TilePrefab("TrapSpears", typeof(SpearTileEffectObject));
 		TilePrefab("TrapStone", typeof(StoneTileEffectObject));
+		// The run's effects (combo, star, wave change): particle one-shots that report their end.
+		foreach (string effect in new[] { "25132", "25016", "25135" }) EngineHost.RegisterPrefab("Prefabs/Effects/" + effect, typeof(ShurikenParticleEffect));
 	}
 
 	static void TilePrefab(string name, Type effect) { EngineHost.RegisterPrefab("Prefabs/Prefab_" + name, effect, typeof(TileEffecter)); }

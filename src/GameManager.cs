@@ -141,6 +141,7 @@ public class GameManager : DispatcherObject
 		m_gui.SetRemainTime(m_remainTime);
 		m_gui.PopupPanelManager.AddEventListener("continue", onContinue);
 		m_gui.PopupPanelManager.AddEventListener("quit", onQuit);
+		m_gui.PopupPanelManager.AddEventListener("close", onClosePanel);
 
 		Background.Initialize();
 		if (isStage)
@@ -193,6 +194,7 @@ public class GameManager : DispatcherObject
 		{
 			m_gui.PopupPanelManager.RemoveEventListener("continue", onContinue);
 			m_gui.PopupPanelManager.RemoveEventListener("quit", onQuit);
+			m_gui.PopupPanelManager.RemoveEventListener("close", onClosePanel);
 		}
 
 		base.OnDestroy();
@@ -207,8 +209,6 @@ public class GameManager : DispatcherObject
 	public int GetCurrentWave() { return m_currentWave; }
 	public int GetGettingItemCount() { return m_gettingItemCount; }
 	public int GetSelectedBGForInfinity() { return Background.GetSelectedBGForInfinity(); }
-	public float GetHP() { return m_hp; }
-	public BaseScoreAndGoldInfo GetScoreAndGoldInfo() { return m_scoreInfo; }
 
 	// No option lengthens the combo window.
 	public float GetExtraComboRemainTime() { return 0f; }
@@ -1030,8 +1030,18 @@ public class GameManager : DispatcherObject
 	private void onContinue(BaseEvent _event)
 	{
 		m_gui.PopupPanelManager.ClosePanel();
-		m_isPause = false;
-		DispatchEvent(new GameEvent("game start", gameObject));
+	}
+
+	/// <summary>
+	/// The run goes on once the pause panel has gone, by "continue" or by the back key.
+	/// </summary>
+	private void onClosePanel(BaseEvent _event)
+	{
+		if (m_isPause && m_gameState == GameState.Game)
+		{
+			m_isPause = false;
+			DispatchEvent(new GameEvent("game start", gameObject));
+		}
 	}
 
 	private void onQuit(BaseEvent _event)

@@ -142,6 +142,7 @@ public class GameSceneTests
 			Assert.Equal(distance, gui.Counter_Distance.Text_Distance.Text);
 
 			Engine.Tap(((PausePanel)gui.PopupPanelManager.Panel_Pause).Button_Continue);
+			Engine.RunUntil(() => !game.IsPause(), 60);
 			Assert.False(game.IsPause());
 			Assert.Equal(new[] { "game start", "game pause", "game start" }, events);
 			EngineHost.Run(1f);
