@@ -129,10 +129,11 @@ public class GameSceneTests
 	}
 
 	[Fact]
-	public void TheBackKeyPausesTheRunAndContinueResumesIt()
+	public void TheBackKeyPausesTheRunContinueResumesItAndQuitLeavesIt()
 	{
 		WithRun(GameMode.Stage, ControlType.Button, (game, gui, events) =>
 		{
+			SetLane(game, 1, Many(TileType.Normal, 12));
 			Engine.RunUntil(() => !gui.PopupPanelManager.HasOpenedPanel(), 60);
 			EngineHost.KeyDown(KeyCode.Escape);
 			Engine.RunUntil(() => gui.PopupPanelManager.Panel_Pause.IsOpended(), 60);
@@ -147,6 +148,13 @@ public class GameSceneTests
 			Assert.Equal(new[] { "game start", "game pause", "game start" }, events);
 			EngineHost.Run(1f);
 			Assert.NotEqual(distance, gui.Counter_Distance.Text_Distance.Text);
+
+			// Paused again, "quit" leaves the run for the world map.
+			EngineHost.KeyDown(KeyCode.Escape);
+			Engine.RunUntil(() => gui.PopupPanelManager.Panel_Pause.IsOpended(), 60);
+			Engine.Tap(((PausePanel)gui.PopupPanelManager.Panel_Pause).Button_Quit);
+			Engine.RunUntil(() => Application.loadedLevelName == "WorldMapScene", 120);
+			Assert.Equal("WorldMapScene", Application.loadedLevelName);
 		});
 	}
 }
