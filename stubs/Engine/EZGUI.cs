@@ -308,6 +308,7 @@ namespace UnityEngine
 					case UITextField f: parts.Add(State("field \"" + f.Text + "\"", f)); break;
 					case UIProgressBar p: parts.Add(State("progress " + p.Value.ToString("0.###", CultureInfo.InvariantCulture), p)); break;
 					case AudioSource a when a.clip is not null: parts.Add("[sound " + a.clip.name + (a.mute ? ", muted" : "") + "]"); break;
+					case Renderer m when m.SetMaterial != null && !m.SetMaterial.name.StartsWith("Default-Material"): parts.Add("(" + m.SetMaterial.name + ")"); break;
 				}
 			return parts.Count == 0 ? "" : "  " + string.Join(" ", parts);
 		}
