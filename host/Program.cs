@@ -1,6 +1,7 @@
 // The console player: does Unity's part for the game (scenes, frames) and reads one command per line.
 using System;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 static class Program
@@ -70,6 +71,15 @@ static class Program
 				return true;
 			case "offline/2" when args[1] == "on" || args[1] == "off":
 				EngineHost.Offline = args[1] == "on";
+				return true;
+			case "device/1":
+			case "device/2":
+				// The game starts again as on another phone, whose PlayerPrefs are in PlayerData-NAME (alone: the first one's).
+				EngineHost.Clear();
+				EngineHost.DataPath = Path.Combine(AppContext.BaseDirectory, args.Length == 2 ? "PlayerData-" + args[1] : "PlayerData");
+				Scenes.Register();
+				EngineHost.LoadScene("LoginScene");
+				EngineHost.Step();
 				return true;
 			case "quit/1":
 				return false;

@@ -78,6 +78,16 @@ public static class Scenes
 		Found(typeof(InfinityTopRankPanel), "Panel_FriendInfo");
 		Found(typeof(RunePanel), "Panel_DataLoading", "Panel_MessagePopup");
 		Found(typeof(ShopPanel), "Panel_MessagePopup");
+
+		// Friends, mail, daily quests, achievements and roulette (jobs 19-23): the panels that find the shared friend
+		// warning, profile, loading and message panels by name; the shared friend warning is the scene's
+		// "Panel_FriendWarning"; a friend list page has four rows (FriendListPanel.ITEM_COUNT).
+		Found(typeof(FriendPanel), "Panel_Warning", "Panel_DataLoading");
+		Found(typeof(FriendListPanel), "Panel_FriendInfo", "Panel_Warning");
+		Found(typeof(SearchFriendPanel), "Panel_Warning");
+		Found(typeof(LetterPanel), "Panel_Loading", "Panel_MessagePopup");
+		EngineHost.RegisterName(typeof(WorldMapPanelManager), "Panel_FriendsWarning", "Panel_FriendWarning");
+		Field(typeof(FriendListPanel), "Button_FriendItemList", Many(typeof(FriendListItemButton), 4));
 	}
 
 	static void Field(Type owner, string field, params Type[] content) { EngineHost.RegisterField(owner, field, content); }

@@ -121,6 +121,7 @@ public class AccumulatePanel : BasePanel
 		if(m_isStageInfo == true)
 		{
 			Button_NextPage.SetEnable(true);
+			Button_NextPage.SetVisible(true);
 			GUIText_Label_1.SetText(StringManager.Instance.GetData((int)SelveLin.TermTextType.UI_ACCUM_INFO_1));
 			GUIText_Label_2.SetText(StringManager.Instance.GetData((int)SelveLin.TermTextType.UI_ACCUM_INFO_2));
 			GUIText_Label_3.SetText(StringManager.Instance.GetData((int)SelveLin.TermTextType.UI_ACCUM_INFO_3));
@@ -158,6 +159,7 @@ public class AccumulatePanel : BasePanel
 		else
 		{
 			Button_PrevPage.SetEnable(true);
+			Button_PrevPage.SetVisible(true);
 			type = SelveLin.LabelType.Title_Achievement_Infinity;
 			GUIText_Label_1.SetText(StringManager.Instance.GetData((int)SelveLin.TermTextType.UI_ACCUM_INFO_4));
 			GUIText_Label_2.SetText(StringManager.Instance.GetData((int)SelveLin.TermTextType.UI_ACCUM_INFO_2));

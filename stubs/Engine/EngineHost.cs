@@ -14,6 +14,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type[]> s_scenes = new Dictionary<string, Type[]>();
 		static readonly Dictionary<(Type, string), Type[]> s_fields = new Dictionary<(Type, string), Type[]>();
 		static readonly Dictionary<(Type, string), object> s_values = new Dictionary<(Type, string), object>();
+		static readonly Dictionary<(Type, string), string> s_names = new Dictionary<(Type, string), string>();
 		internal static readonly Dictionary<string, Type[]> s_prefabs = new Dictionary<string, Type[]>();
 		static string s_pendingScene;
 		static AsyncOperation s_pendingOp;
@@ -47,6 +48,17 @@ namespace UnityEngine
 		// A value field's setting in the scene (an enum, a number ...) for `owner` components and subclasses; as
 		// "Child.Field" (or "Array[i].Field") it is the field of the component held in the owner's field Child.
 		public static void RegisterValue(Type owner, string field, object value) { s_values[(owner, field)] = value; }
+
+		// The name of the object the scene holds in an `owner`'s field, where it is not the field's name (scripts find
+		// the object by it).
+		public static void RegisterName(Type owner, string field, string name) { s_names[(owner, field)] = name; }
+
+		internal static string ObjectName(Type owner, string field)
+		{
+			for (Type t = owner; t is not null; t = t.BaseType)
+				if (s_names.TryGetValue((t, field), out string name)) return name;
+			return field;
+		}
 
 		// The settings registered for the component that `owner` holds under `child`: (field name, value).
 		internal static IEnumerable<(string field, object value)> ChildValues(Type owner, string child)
@@ -153,6 +165,7 @@ namespace UnityEngine
 			s_scenes.Clear();
 			s_fields.Clear();
 			s_values.Clear();
+			s_names.Clear();
 			s_prefabs.Clear();
 			s_pendingScene = null;
 			s_pendingOp = null;

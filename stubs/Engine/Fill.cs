@@ -67,7 +67,7 @@ namespace UnityEngine
 					for (int i = 0; i < n; i++) a.SetValue(Settle(c, Make(c, content?[i] ?? t.GetElementType(), f.Name + "[" + i + "]", depth), f.Name + "[" + i + "]"), i);
 					f.SetValue(c, a);
 				}
-				else if (Fillable(t)) f.SetValue(c, Settle(c, Make(c, content?[0] ?? t, f.Name, depth), f.Name));
+				else if (Fillable(t)) f.SetValue(c, Settle(c, Make(c, content?[0] ?? t, EngineHost.ObjectName(c.GetType(), f.Name), depth), f.Name));
 			}
 		}
 
