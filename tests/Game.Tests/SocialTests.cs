@@ -91,6 +91,7 @@ public class SocialTests
 		{
 			send(server, player(), "tSetCoupon", "code", "HOURGLASS");
 			LetterPanel letters = openLetters(panels);
+			int stars = UserDataManager.Instance.GetStarCount();
 
 			Engine.Tap(letters.Panel_LetterItemList[0].Button_Confirm);
 			Engine.RunUntil(() => panels.Panel_MessagePopup.IsOpended());
@@ -98,7 +99,7 @@ public class SocialTests
 			Engine.Tap(panels.Panel_MessagePopup.Button_Confirm);
 			Engine.RunUntil(() => letters.GetRemainLetterCount() == 0);
 
-			Assert.Equal(30, UserDataManager.Instance.GetStarCount());
+			Assert.Equal(stars, UserDataManager.Instance.GetStarCount());
 		});
 	}
 
