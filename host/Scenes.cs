@@ -125,6 +125,15 @@ public static class Scenes
 		TilePrefab("TrapStone", typeof(StoneTileEffectObject));
 		// The run's effects (combo, star, wave change): particle one-shots that report their end.
 		foreach (string effect in new[] { "25132", "25016", "25135" }) EngineHost.RegisterPrefab("Prefabs/Effects/" + effect, typeof(ShurikenParticleEffect));
+
+		// Friends, mail, daily quests, achievements and roulette (jobs 19-23): the panels that find the shared friend
+		// warning, profile, loading and message panels by name; the shared friend warning is the scene's
+		// "Panel_FriendWarning"; a friend list page has four rows (FriendListPanel.ITEM_COUNT).
+		Found(typeof(FriendPanel), "Panel_Warning");
+		Found(typeof(FriendListPanel), "Panel_FriendInfo", "Panel_Warning");
+		Found(typeof(SearchFriendPanel), "Panel_Warning");
+		EngineHost.RegisterName(typeof(WorldMapPanelManager), "Panel_FriendsWarning", "Panel_FriendWarning");
+		Field(typeof(FriendListPanel), "Button_FriendItemList", Many(typeof(FriendListItemButton), 4));
 	}
 
 	static void TilePrefab(string name, Type effect) { EngineHost.RegisterPrefab("Prefabs/Prefab_" + name, effect, typeof(TileEffecter)); }
