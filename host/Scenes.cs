@@ -78,6 +78,20 @@ public static class Scenes
 		Found(typeof(InfinityTopRankPanel), "Panel_FriendInfo");
 		Found(typeof(RunePanel), "Panel_DataLoading", "Panel_MessagePopup");
 		Found(typeof(ShopPanel), "Panel_MessagePopup");
+
+		// Characters, outfits and runes (jobs 13-15): the outfit tab pages its characters four at a time; the rune tab
+		// shows twelve runes a page (ITEM_COUNT_PER_PAGE) under eight type tabs.
+		foreach (var (field, type) in new[] { ("Button_CharacterList", typeof(BaseUIButton)), ("Image_LockerList", typeof(SimpleSprite)),
+			("Icon_CharacterList", typeof(BaseItemImage)), ("GUIText_CharacterLevelList", typeof(GUITextDelegator)) })
+			Field(typeof(ClothPanel), field, Many(type, 4));
+		foreach (var (field, type) in new[] { ("RadioButton_ItemList", typeof(BaseUIButton)), ("Image_RuneIconList", typeof(RuneImage)),
+			("Image_SlotList", typeof(GameObject)), ("Image_HighLightList", typeof(SimpleSprite)), ("GUIText_RuneRefineLevelList", typeof(GUITextDelegator)) })
+			Field(typeof(RunePanel), field, Many(type, 12));
+		Field(typeof(RunePanel), "RadioButton_ArrangeList", Many(typeof(BaseUIButton), 8));
+		Field(typeof(RunePanel), "GUIText_ArrangeLabelList", Many(typeof(GUITextDelegator), 8));
+		// The letter panel finds its loading and message panels by name too; a popup of its own would be the one the
+		// rune tab's extract finds.
+		Found(typeof(LetterPanel), "Panel_Loading", "Panel_MessagePopup");
 	}
 
 	static void Field(Type owner, string field, params Type[] content) { EngineHost.RegisterField(owner, field, content); }

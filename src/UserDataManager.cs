@@ -377,18 +377,11 @@ public class UserDataManager : DispatcherObject
 
 	public CharacterName GetSelectedCharacterName() { return m_selectedCharacter; }
 
-	// Selecting a character the player does not own adds it as a preview (RefineLevel 0), which
-	// CharacterInfoPanel removes again when it closes.
+	// A character the player does not own can be selected without owning it (the outfit tab then
+	// shows its lock); CharacterInfoPanel restores the selection it opened with when it closes.
 	public void SetSelectCharacterByName(CharacterName _name)
 	{
 		if (_name == CharacterName.None) return;
-		if (!m_characterList.ContainsKey(_name))
-		{
-			UserCharInfo info = new UserCharInfo();
-			info.CharName = _name;
-			info.RefineLevel = 0;
-			m_characterList[_name] = info;
-		}
 		m_selectedCharacter = _name;
 	}
 
@@ -451,12 +444,12 @@ public class UserDataManager : DispatcherObject
 		m_runeList[_seq] = info;
 	}
 
+	// A worn rune stays worn: an improve or upgrade replaces it by removing and adding it under the
+	// same seq, and only unworn runes are extracted or used as material.
 	public void RemoveRuneBySeq(long _seq)
 	{
 		m_runeSeqList.Remove(_seq);
 		m_runeList.Remove(_seq);
-		CharacterName wearer = GetWornCharacterByRuneSeq(_seq);
-		if (wearer != CharacterName.None) m_wearingRuneList.Remove(wearer);
 	}
 
 	// ID 0 when there is no such rune.

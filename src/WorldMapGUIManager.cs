@@ -83,6 +83,7 @@ public class WorldMapGUIManager : DispatcherObject
 		PopupPanelManager.AddEventListener(SelectEvent.ANSWER, onAnswerQuit);
 		PopupPanelManager.AddEventListener("change", onFailedGuide);
 		PopupPanelManager.AddEventListener("update", onFailedGuide);
+		PopupPanelManager.Panel_CharacterInfo.AddEventListener("close", onCloseCharacterInfo);
 
 		Selector_Game.AddEventListener(BaseEvent.SELECTED, onSelectedGameMode);
 		Selector_Game.AddEventListener(BaseEvent.START, onSelectedGameMode);
@@ -390,6 +391,16 @@ public class WorldMapGUIManager : DispatcherObject
 		}
 
 		openNext();
+	}
+
+	/// <summary>
+	/// The outfit tab has hidden the hero and the rune tab the user indicator: the home screen shows
+	/// them again with the character, outfit and rune now chosen.
+	/// </summary>
+	private void onCloseCharacterInfo(BaseEvent _event)
+	{
+		setVisibleHome(true);
+		updateCharacter();
 	}
 
 	private void onSelectedMenu(BaseEvent _event)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -51,14 +52,17 @@ static class Engine
 
 	// An account the server made for this device, logged in from LoginScene as the console player does it and
 	// taken to the world map's home screen. The day's roulette reward is drawn beforehand unless it is to show.
-	public static void WithWorldMap(bool _withDailyReward, Action<GameServer, WorldMapPanelManager> _body)
+	// _prepare gives the account what a test needs through the server's packets before the login.
+	public static void WithWorldMap(bool _withDailyReward, Action<GameServer, WorldMapPanelManager> _body, Action<Func<string[], JsonElement>> _prepare = null)
 	{
 		WithServer(server =>
 		{
 			string account = server.Handle(new Dictionary<string, string> { { "header", "tSetNewAccount" }, { "deviceid", "device1" }, { "nickname", "Runner01" } });
 			string seq = between(account, "\"accseq\":\"", "\"");
+			string certKey = between(account, "\"certkey\":\"", "\"");
 			if (!_withDailyReward)
-				server.Handle(new Dictionary<string, string> { { "header", "tGetAccountInfo" }, { "accseq", seq }, { "certkey", between(account, "\"certkey\":\"", "\"") } });
+				send(server, seq, certKey, "tGetAccountInfo");
+			_prepare?.Invoke(packet => send(server, seq, certKey, packet));
 			PlayerPrefs.SetString("DeviceID", "device1");
 			PlayerPrefs.SetString("AccountSeq", seq);
 
@@ -67,6 +71,20 @@ static class Engine
 			RunUntil(() => WorldMapGUIManager.Instance.PopupPanelManager.HasOpenedPanel() == _withDailyReward, 60);
 			_body(server, WorldMapGUIManager.Instance.PopupPanelManager);
 		});
+	}
+
+	// A packet of the account logged in on the world map (header, then names and values): its reply's first entry.
+	public static JsonElement Send(GameServer _server, params string[] _packet)
+	{
+		return send(_server, UserDataManager.Instance.GetAccountSeq(), UserDataManager.Instance.GetCertificationKey(), _packet);
+	}
+
+	static JsonElement send(GameServer _server, string _seq, string _certKey, params string[] _packet)
+	{
+		Dictionary<string, string> fields = new Dictionary<string, string> { { "header", _packet[0] }, { "accseq", _seq }, { "certkey", _certKey } };
+		for (int i = 1; i + 1 < _packet.Length; i += 2)
+			fields[_packet[i]] = _packet[i + 1];
+		return JsonDocument.Parse(_server.Handle(fields)).RootElement.GetProperty(_packet[0])[0];
 	}
 
 	static string between(string _text, string _before, string _after)

@@ -64,14 +64,13 @@ public class UserDataManagerTests
 		Assert.Equal(4, user.GetInfinityRecordByHighScore().Ranking);
 		Assert.Equal(60000, user.GetAccumulateScoreByInfinity());
 
-		// Selecting a character the player does not own leaves a preview with RefineLevel 0 that
-		// wears the character's first cloth.
+		// A character the player does not own is selected without being owned; it wears its first cloth.
 		user.SetSelectCharacterByName(CharacterName.Orcu);
-		Assert.True(user.HasCharacterByName(CharacterName.Orcu));
+		Assert.False(user.HasCharacterByName(CharacterName.Orcu));
 		Assert.Equal(0, user.GetUserCharacterInfoByName(CharacterName.Orcu).RefineLevel);
 		Assert.Equal(1301, user.GetWearingClothIDByCharacter(CharacterName.Orcu));
 
-		// Crafting a first cloth makes the previewed character owned.
+		// Crafting a first cloth makes the character owned.
 		user.SetSelectCharacterByName(CharacterName.Ggoul);
 		user.AddClothByID(1402, 1);
 		Assert.Equal(1, user.GetUserCharacterInfoByName(CharacterName.Ggoul).RefineLevel);

@@ -1,0 +1,191 @@
+using System.Linq;
+using System.Text.Json;
+using SelveLin;
+using UnityEngine;
+using Xunit;
+
+// Characters, outfits and runes from the hero viewer's cloth and rune buttons (jobs 13-15).
+public class CollectionTests
+{
+	[Fact]
+	public void ClosingTheCharacterPanelSavesEachChangedOutfitOneAfterAnother()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			ClothPanel cloth = openClothTab(panels);
+			Engine.Tap(cloth.Button_ClothList[0]);
+			Engine.Tap(cloth.Button_CharacterList[1]);
+			Engine.Tap(cloth.Button_ClothList[0]);
+			Engine.Tap(panels.Panel_CharacterInfo.Button_Close);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 300);
+
+			JsonElement characters = Engine.Send(server, "tGetAccountInfo").GetProperty("characters");
+			Assert.Equal(new[] { "1:1101:False", "2:1201:True" }, characters.EnumerateArray()
+				.Select(c => c.GetProperty("char").GetInt32() + ":" + c.GetProperty("clothid").GetInt32() + ":" + c.GetProperty("used").GetBoolean()).OrderBy(c => c));
+			Assert.Equal(1101, UserDataManager.Instance.GetWearingClothIDByCharacter(CharacterName.Goblie));
+			Assert.Equal(1201, UserDataManager.Instance.GetWearingClothIDByCharacter(CharacterName.Slime));
+			// The home screen shows the selected hero again.
+			Assert.NotNull(GameObject.Find("Slime(Clone)"));
+		}, packet =>
+		{
+			// Slime opens with zone 1 cleared; both characters then own their second outfit and wear it.
+			string playSeq = packet(new[] { "tSetGameStart", "mode", "Stage", "zone", "1", "stage", "3", "charindex", "1" }).GetProperty("playseq").GetString();
+			packet(new[] { "tSetStageResult", "playseq", playSeq, "zone", "1", "stage", "3", "starcount", "9", "gold", "10000", "exp", "1000" });
+			packet(new[] { "tSetCharacter", "charindex", "2", "goodstype", "Gold" });
+			foreach (string fabric in new[] { "10101", "10101", "10101", "10102", "10102", "10102", "10102" })
+				packet(new[] { "tSetBuyClothMat", "goodstype", "Diamond", "itemid", fabric });
+			packet(new[] { "tSetCloth", "charindex", "1", "clothid", "1102" });
+			packet(new[] { "tSetCloth", "charindex", "2", "clothid", "1202" });
+		});
+	}
+
+	[Fact]
+	public void AnOutfitIsCraftedWithBoughtFabricAndWorn()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			ClothPanel cloth = openClothTab(panels);
+			Engine.Tap(cloth.Button_ClothList[1]);
+			int fabric = UserDataManager.Instance.GetClothMaterialCount(ClothMaterialType.RedFebric);
+			for (int i = 1; i <= 3; i++)
+			{
+				Engine.Tap(cloth.Button_PurchaseMaterial);
+				Engine.RunUntil(() => cloth.GUIText_MaterialCount.GetText() == (fabric + i).ToString(), 120);
+			}
+			int gold = UserDataManager.Instance.GetGoldCount();
+			Engine.Tap(cloth.Button_Craft);
+			Engine.RunUntil(() => WorldMapGUIManager.Instance.Counter_Gold.Text_Goods.GetText() == (gold - 1000).ToString(), 120);
+
+			// Gold, diamonds and fabric (3 bought, 3 used) as the server counted them, on screen too; the outfit is worn.
+			JsonElement account = Engine.Send(server, "tGetCurrency");
+			Assert.Equal(gold - 1000, account.GetProperty("gold").GetInt32());
+			Assert.Equal(account.GetProperty("gold").GetInt32(), UserDataManager.Instance.GetGoldCount());
+			Assert.Equal(UserDataManager.Instance.GetGoldCount().ToString(), WorldMapGUIManager.Instance.Counter_Gold.Text_Goods.GetText());
+			Assert.Equal(account.GetProperty("diamond").GetInt32(), UserDataManager.Instance.GetDiamondCount());
+			Assert.Equal(UserDataManager.Instance.GetDiamondCount().ToString(), WorldMapGUIManager.Instance.Counter_Diamond.Text_Goods.GetText());
+			Assert.Equal(fabric, account.GetProperty("clothmaterial").GetProperty("10101").GetInt32());
+			Assert.Equal(fabric.ToString(), cloth.GUIText_MaterialCount.GetText());
+			Assert.Equal(1102, UserDataManager.Instance.GetWearingClothIDByCharacter(CharacterName.Goblie));
+
+			// A character not owned shows its lock (Orcu: level 5) instead of a craft.
+			Engine.Tap(cloth.Button_CharacterList[2]);
+			Assert.Equal("Reach level \n5", WorldMapGUIManager.Instance.Selector_Character.GUIText_LockDesc1.GetText());
+			Assert.False(cloth.Button_Craft.gameObject.activeSelf);
+		});
+	}
+
+	[Fact]
+	public void ACraftWithTooLittleGoldOpensTheShop()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			ClothPanel cloth = openClothTab(panels);
+			Engine.Tap(cloth.Button_ClothList[1]);
+			UserDataManager.Instance.SetGoldCount(999);
+			Engine.Tap(cloth.Button_Craft);
+			Engine.RunUntil(() => panels.Panel_Shop.IsOpended(), 300);
+
+			Assert.True(panels.Panel_Shop.IsOpended());
+			Assert.False(UserDataManager.Instance.HasClothByID(1102));
+			// No craft reached the server: the fabric is still there.
+			Assert.Equal(UserDataManager.Instance.GetClothMaterialCount(ClothMaterialType.RedFebric), Engine.Send(server, "tGetCurrency").GetProperty("clothmaterial").GetProperty("10101").GetInt32());
+		}, packet =>
+		{
+			for (int i = 0; i < 3; i++)
+				packet(new[] { "tSetBuyClothMat", "goodstype", "Diamond", "itemid", "10101" });
+		});
+	}
+
+	[Fact]
+	public void ARuneIsEquippedImprovedWithAnotherAndExtractedForFriendPoints()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			// The starter runes are red ones: the orange tab lists none of them.
+			RunePanel rune = openRuneTab(panels);
+			Engine.Tap(rune.RadioButton_ArrangeList[2]);
+			Assert.Equal("Runes (00 / 02)", rune.GUIText_RetentionCount.GetText());
+			Engine.Tap(rune.RadioButton_ArrangeList[0]);
+			Assert.Equal("Runes (02 / 99)", rune.GUIText_RetentionCount.GetText());
+			Engine.Tap(rune.RadioButton_ItemList[0]);
+			Engine.Tap(rune.Panel_RuneDetailsInfo.Button_Equipped);
+			Engine.RunUntil(() => UserDataManager.Instance.GetUserRuneSeqByCharacter(CharacterName.Goblie) > 0 && !rune.Panel_RuneDetailsInfo.IsOpended(), 120);
+			long worn = UserDataManager.Instance.GetUserRuneSeqByCharacter(CharacterName.Goblie);
+
+			// The worn rune is improved with the other one: same grade, so the table's rate, for its price.
+			Engine.Tap(rune.Button_Improve);
+			Engine.Tap(rune.RadioButton_ItemList[1 - UserDataManager.Instance.GetUserRuneIndexBySeq(worn, RuneType.None)]);
+			Assert.Equal("Success rate : 100 %", rune.Panel_RuneImprove.GUIText_RuneImprovePercent.GetText());
+			Assert.Equal("300", rune.Panel_RuneImprove.Text_Price.Text);
+			int gold = UserDataManager.Instance.GetGoldCount();
+			Engine.Tap(rune.Panel_RuneImprove.Button_Improve);
+			Engine.RunUntil(() => rune.Panel_Result.IsOpended(), 120);
+			Assert.Equal("C. Fang Rune Lv.2", rune.Panel_Result.GUIText_RuneName.GetText());
+			JsonElement account = Engine.Send(server, "tGetAccountInfo");
+			Assert.Equal(new[] { worn + ":2:1" }, account.GetProperty("runes").EnumerateArray()
+				.Select(r => r.GetProperty("seq").GetInt64() + ":" + r.GetProperty("level").GetInt32() + ":" + r.GetProperty("char").GetInt32()));
+			Assert.Equal(gold - 300, account.GetProperty("gold").GetInt32());
+			Assert.Equal(gold - 300, UserDataManager.Instance.GetGoldCount());
+			Assert.Equal(1, UserDataManager.Instance.GetUserRuneCount(RuneType.None));
+			Assert.Equal(worn, UserDataManager.Instance.GetUserRuneSeqByCharacter(CharacterName.Goblie));
+
+			// Taken off, it is extracted for the friend points of a grade C rune at level 2.
+			Engine.Tap(rune.Panel_Result.Button_Confirm);
+			Engine.Tap(rune.Button_Release);
+			Engine.RunUntil(() => UserDataManager.Instance.GetUserRuneSeqByCharacter(CharacterName.Goblie) <= 0, 120);
+			int points = UserDataManager.Instance.GetFriendPoint();
+			Engine.Tap(rune.RadioButton_ItemList[0]);
+			Engine.Tap(rune.Panel_RuneDetailsInfo.Button_Extract);
+			Engine.Tap(panels.Panel_MessagePopup.Button_Confirm);
+			Engine.RunUntil(() => UserDataManager.Instance.GetUserRuneCount(RuneType.None) == 0, 120);
+			Assert.Equal(points + 20, Engine.Send(server, "tGetCurrency").GetProperty("friendpoint").GetInt32());
+			Assert.Equal(points + 20, UserDataManager.Instance.GetFriendPoint());
+
+			// The encyclopedia lists the seven runes in grades C, B and A, twelve a page.
+			Engine.Tap(panels.Panel_MessagePopup.Button_Confirm);
+			Engine.Tap(rune.Button_RuneEncyclopedia);
+			Engine.Tap(rune.RadioButton_ItemList[1]);
+			Assert.Equal("1 / 2", rune.GUIText_Page.GetText());
+			Assert.Equal("B. Fang Rune", rune.Panel_RuneEncyclopedia.GUIText_RuneName.GetText());
+		});
+	}
+
+	[Fact]
+	public void ExtractingIsRefusedWhenTheFriendPointsWouldReachTheCap()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			// 29,990 friend points and 10 more from the rune would reach the cap: only a notice shows, no packet goes.
+			RunePanel rune = openRuneTab(panels);
+			UserDataManager.Instance.AddFriendPoint(29990 - UserDataManager.Instance.GetFriendPoint());
+			Engine.Tap(rune.RadioButton_ItemList[0]);
+			Engine.Tap(rune.Panel_RuneDetailsInfo.Button_Extract);
+			Engine.RunUntil(() => panels.Panel_MessagePopup.IsOpended(), 120);
+
+			Assert.Equal(StringManager.Instance.GetData(209), panels.Panel_MessagePopup.GetMessage());
+			Engine.Tap(panels.Panel_MessagePopup.Button_Confirm);
+			Engine.RunUntil(() => rune.Panel_RuneDetailsInfo.IsOpended(), 120);
+			Assert.Equal(2, Engine.Send(server, "tGetAccountInfo").GetProperty("runes").GetArrayLength());
+			Assert.Equal(2, UserDataManager.Instance.GetUserRuneCount(RuneType.None));
+		});
+	}
+
+	static RunePanel openRuneTab(WorldMapPanelManager _panels)
+	{
+		Engine.Tap(WorldMapGUIManager.Instance.Selector_Character.Button_Rune);
+		RunePanel rune = (RunePanel)_panels.Panel_CharacterInfo.TabPanelList[2];
+		Engine.RunUntil(() => rune.IsOpended(), 120);
+		return rune;
+	}
+
+	// The hero viewer's cloth button opens the character tab; its cloth button leads to the outfits.
+	static ClothPanel openClothTab(WorldMapPanelManager _panels)
+	{
+		Engine.Tap(WorldMapGUIManager.Instance.Selector_Character.Button_Cloth);
+		CharacterPanel character = (CharacterPanel)_panels.Panel_CharacterInfo.TabPanelList[0];
+		Engine.Tap(character.Button_Cloth);
+		ClothPanel cloth = (ClothPanel)_panels.Panel_CharacterInfo.TabPanelList[1];
+		Engine.RunUntil(() => cloth.IsOpended(), 120);
+		return cloth;
+	}
+}
