@@ -134,6 +134,17 @@ public static class Scenes
 		Found(typeof(SearchFriendPanel), "Panel_Warning");
 		EngineHost.RegisterName(typeof(WorldMapPanelManager), "Panel_FriendsWarning", "Panel_FriendWarning");
 		Field(typeof(FriendListPanel), "Button_FriendItemList", Many(typeof(FriendListItemButton), 4));
+
+		// Characters, outfits and runes (jobs 13-15): the outfit tab pages its characters four at a time; the rune tab
+		// shows twelve runes a page (ITEM_COUNT_PER_PAGE) under eight type tabs.
+		foreach (var (field, type) in new[] { ("Button_CharacterList", typeof(BaseUIButton)), ("Image_LockerList", typeof(SimpleSprite)),
+			("Icon_CharacterList", typeof(BaseItemImage)), ("GUIText_CharacterLevelList", typeof(GUITextDelegator)) })
+			Field(typeof(ClothPanel), field, Many(type, 4));
+		foreach (var (field, type) in new[] { ("RadioButton_ItemList", typeof(BaseUIButton)), ("Image_RuneIconList", typeof(RuneImage)),
+			("Image_SlotList", typeof(GameObject)), ("Image_HighLightList", typeof(SimpleSprite)), ("GUIText_RuneRefineLevelList", typeof(GUITextDelegator)) })
+			Field(typeof(RunePanel), field, Many(type, 12));
+		Field(typeof(RunePanel), "RadioButton_ArrangeList", Many(typeof(BaseUIButton), 8));
+		Field(typeof(RunePanel), "GUIText_ArrangeLabelList", Many(typeof(GUITextDelegator), 8));
 	}
 
 	static void TilePrefab(string name, Type effect) { EngineHost.RegisterPrefab("Prefabs/Prefab_" + name, effect, typeof(TileEffecter)); }
