@@ -123,8 +123,9 @@ namespace GameServerStandIn
 				}
 				catch (Exception e)
 				{
+					// The client may have gone (the connection closed): then there is no one to answer.
 					Console.Error.WriteLine("GameServer: " + e);
-					context.Response.StatusCode = 500;
+					try { context.Response.StatusCode = 500; } catch (Exception) { }
 				}
 				try { context.Response.Close(); } catch (Exception) { }
 			}
