@@ -234,6 +234,8 @@ public class AchievementPanel : BasePanel
         Button_Close.SetEnable(true);
         Button_Accumulate.SetEnable(true);
         Button_ClothCollection.SetEnable(true);
+        Button_Accumulate.SetVisible(true);
+        Button_ClothCollection.SetVisible(true);
 
         updatePanels();
     }

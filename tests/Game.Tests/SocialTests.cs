@@ -152,6 +152,13 @@ public class SocialTests
 			Engine.Tap(records.Button_GooglePlayAchievements);
 			Engine.RunUntil(() => panels.Panel_MessagePopup.IsOpended());
 			Assert.Equal(StringManager.Instance.GetData((int)SelveLin.TermTextType.POPUP_GOOGLEPLUS_SIGN_IN), panels.Panel_MessagePopup.GUIText_Message2.GetText());
+
+			// The second tab: the outfit collection.
+			Engine.Tap(panels.Panel_MessagePopup.Button_Confirm);
+			AchievementPanel achievement = (AchievementPanel)panels.Panel_Achievement;
+			Engine.Tap(achievement.Button_ClothCollection);
+			Engine.RunUntil(() => achievement.Panel_ClothCollection.IsOpended(), 120);
+			Assert.True(achievement.Panel_ClothCollection.IsOpended());
 		});
 	}
 
