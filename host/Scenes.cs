@@ -125,6 +125,10 @@ public static class Scenes
 		TilePrefab("TrapStone", typeof(StoneTileEffectObject));
 		// The run's effects (combo, star, wave change): particle one-shots that report their end.
 		foreach (string effect in new[] { "25132", "25016", "25135" }) EngineHost.RegisterPrefab("Prefabs/Effects/" + effect, typeof(ShurikenParticleEffect));
+
+		// The end of a run (jobs 9-12, 25): back on the world map, the hero's level-up effect is a one-shot that reports its
+		// end (CharacterSelector destroys it then).
+		EngineHost.RegisterPrefab("Prefabs/Effects/25020", typeof(ShurikenParticleEffect));
 	}
 
 	static void TilePrefab(string name, Type effect) { EngineHost.RegisterPrefab("Prefabs/Prefab_" + name, effect, typeof(TileEffecter)); }

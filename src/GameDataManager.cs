@@ -51,6 +51,9 @@ public class GameDataManager : DispatcherObject
 	// The items chosen before the run.
 	public List<int> UsingItemList = new List<int>();
 
+	// The characters still locked when the run began; the world map tells those it unlocked.
+	public List<int> LockedCharIDList = new List<int>();
+
 	//=========================================================
 	// the friend taken along
 	//---------------------------------------------------------

@@ -11,8 +11,10 @@ using UnityEngine;
 /// under it scores, heals, hurts or drops it. Combo, fever ("fever start"/"fever finish"), notes,
 /// waves with their enemy and its skill, the options of the items, rune and friend, HP and the
 /// time limit follow GameVariables. The back key pauses ("game pause"; "game start" resumes).
-/// The run stops on Success (past the last wave), TimeUp, Fall or Die, keeping the end type for
-/// the finish.
+/// With no HP left the continue panel offers the run again (for diamonds, or free with a friend
+/// taken along). The run stops on Success (past the last wave), TimeUp, Fall or Die: the finish
+/// panel shows it, its close sends the result, then a cleared stage's random boxes open as chests
+/// and the world map comes back.
 /// </summary>
 public class GameManager : DispatcherObject
 {
@@ -32,6 +34,9 @@ public class GameManager : DispatcherObject
 	private static GameManager m_instance;
 
 	private const string PREV_SCENE = "WorldMapScene";
+	private const string PACKET_STAGE_RESULT = "tSetStageResult";
+	private const string PACKET_INFINITY_RESULT = "tSetInfinityResult";
+	private const string PACKET_CONTINUE = "tSetContinue";
 
 	// The tables give no points: score and gold per source.
 	private const int SCORE_SILVER_STAR = 10;
@@ -72,6 +77,10 @@ public class GameManager : DispatcherObject
 	private GameState m_gameState;
 	private bool m_isPause;
 	private EndType m_endType;
+	// While the continue panel is open: the continue chosen on it (empty when none); null otherwise.
+	private string m_continueType;
+	// At the finish: the result is sent (or the run quit), so the next close leads to the world map.
+	private bool m_isBackToWorldMap;
 
 	// The track: every row of the run (the start row first; in stage mode the finish row last).
 	private List<TileType[]> m_rowList = new List<TileType[]>();
@@ -109,6 +118,9 @@ public class GameManager : DispatcherObject
 	private int m_gettingItemCount;
 
 	private List<ActivatedOptionInfo> m_optionList = new List<ActivatedOptionInfo>();
+	// The items and runes whose options raise the gold (Greed) and the exp (Wisdom), for the finish.
+	private Dictionary<int, RuneGrade> m_itemIDListForGold = new Dictionary<int, RuneGrade>();
+	private Dictionary<int, RuneGrade> m_itemIDListForExp = new Dictionary<int, RuneGrade>();
 
 	// The wave's notes, the one to meet next and the time left for them.
 	private List<NoteType> m_noteList = new List<NoteType>();
@@ -142,6 +154,10 @@ public class GameManager : DispatcherObject
 		m_gui.PopupPanelManager.AddEventListener("continue", onContinue);
 		m_gui.PopupPanelManager.AddEventListener("quit", onQuit);
 		m_gui.PopupPanelManager.AddEventListener("close", onClosePanel);
+		m_gui.PopupPanelManager.AddEventListener("continue diamond", onSelectContinue);
+		m_gui.PopupPanelManager.AddEventListener("continue free", onSelectContinue);
+		m_gui.PopupPanelManager.Panel_Finish.AddEventListener("finish scene", onFinishScene);
+		m_gui.PopupPanelManager.Panel_Compensation.AddEventListener("finish scene", onFinishScene);
 
 		Background.Initialize();
 		if (isStage)
@@ -182,7 +198,7 @@ public class GameManager : DispatcherObject
 			if (m_character.transform.localPosition.y < GameVariables.FALL_DOWN_HEIGHT)
 				endRun(EndType.Fall);
 			else if (m_hp <= 0f)
-				endRun(EndType.Die);
+				openContinue();
 			else if (m_remainTime <= 0f)
 				endRun(EndType.TimeUp);
 		}
@@ -195,7 +211,10 @@ public class GameManager : DispatcherObject
 			m_gui.PopupPanelManager.RemoveEventListener("continue", onContinue);
 			m_gui.PopupPanelManager.RemoveEventListener("quit", onQuit);
 			m_gui.PopupPanelManager.RemoveEventListener("close", onClosePanel);
+			m_gui.PopupPanelManager.RemoveEventListener("continue diamond", onSelectContinue);
+			m_gui.PopupPanelManager.RemoveEventListener("continue free", onSelectContinue);
 		}
+		endRequest();
 
 		base.OnDestroy();
 	}
@@ -282,7 +301,16 @@ public class GameManager : DispatcherObject
 		initializeTrack();
 		panels.SetLoadingPercent(100f);
 
-		// The loading panel fades out, then the count-down.
+		StartCoroutine(countDown());
+	}
+
+	/// <summary>
+	/// Once the open panel (loading or continue) has gone: 3, 2, 1, START; the first one starts
+	/// the run.
+	/// </summary>
+	private IEnumerator countDown()
+	{
+		GamePanelManager panels = m_gui.PopupPanelManager;
 		while (panels.HasOpenedPanel())
 			yield return null;
 
@@ -294,7 +322,8 @@ public class GameManager : DispatcherObject
 		}
 		panels.ClosePanel();
 
-		startGame();
+		if (m_gameState == GameState.Ready)
+			startGame();
 	}
 
 	/// <summary>
@@ -424,6 +453,108 @@ public class GameManager : DispatcherObject
 
 		if (_endType == EndType.Success)
 			m_gui.Time_Counter.SetStar(GameDataManager.Instance.StageIDList.Length);
+
+		bool isRight = m_character.transform.localPosition.x > 0f;
+		if (GameDataManager.Instance.Mode == GameMode.Stage)
+		{
+			m_gui.PopupPanelManager.OpenFinishPanel(_endType, isRight, false, m_itemIDListForGold, m_itemIDListForExp);
+		}
+		else
+		{
+			bool isHighScore = GetBaseScore() + GetBonusScore() > UserDataManager.Instance.GetInfinityRecordByHighScore().Score;
+			m_gui.PopupPanelManager.OpenInfinityFinishPanel(_endType, isRight, isHighScore, m_itemIDListForGold, m_itemIDListForExp);
+		}
+	}
+
+	/// <summary>
+	/// No HP left: the run waits on the continue panel, free while a friend taken along has not
+	/// taken over yet.
+	/// </summary>
+	private void openContinue()
+	{
+		GameDataManager gameData = GameDataManager.Instance;
+		m_isPause = true;
+		m_continueType = string.Empty;
+		m_gui.PopupPanelManager.OpenContinuePanel(gameData.FriendAccountSeq != string.Empty && !gameData.IsUseFriend);
+		DispatchEvent(new GameEvent("game pause", gameObject));
+	}
+
+	/// <summary>
+	/// The continue panel has gone: without a continue the hero dies; the friend takes over for
+	/// free; diamonds are paid through the server first.
+	/// </summary>
+	private void closeContinue(string _continueType)
+	{
+		if (_continueType == "continue free")
+		{
+			GameDataManager.Instance.IsUseFriend = true;
+			revive();
+		}
+		else if (_continueType == string.Empty)
+		{
+			endRun(EndType.Die);
+		}
+		else if (Application.internetReachability == NetworkReachability.NotReachable)
+		{
+			m_gui.PopupPanelManager.OpenDiscardNetwork();
+		}
+		else
+		{
+			WebManager.Instance.AddEventListener(WebManager.NETWORK_ERROR, onErrorNetwork);
+			WebManager.Instance.AddEventListener(WebManager.COMPLETE, onCompleteContinue);
+			WebManager.Instance.SendToWeb(WebPacketFactory.CreateSetContinue(UserDataManager.Instance.GetAccountSeq(), UserDataManager.Instance.GetCertificationKey(),
+				UserDataManager.Instance.GetPlaySeq()), false, false);
+		}
+	}
+
+	/// <summary>
+	/// The hero gets CONTINUE_HP_SCALE_BY_FRIEND_OR_ITEM of its HP back where it stands, and the
+	/// run goes on after a count-down (its panel's close resumes it).
+	/// </summary>
+	private void revive()
+	{
+		m_hp = m_maxHP * GameVariables.CONTINUE_HP_SCALE_BY_FRIEND_OR_ITEM;
+		m_gui.SetHP(m_hp, m_maxHP);
+		StartCoroutine(countDown());
+	}
+
+	/// <summary>
+	/// The finish panel's close sends the run's result: a stage's stars (all on a clear, else the
+	/// waves passed), gold and exp, or the endless score, gold, wave and exp.
+	/// </summary>
+	private void sendResult()
+	{
+		m_isBackToWorldMap = true;
+		if (Application.internetReachability == NetworkReachability.NotReachable)
+		{
+			m_gui.PopupPanelManager.OpenDiscardNetwork();
+			return;
+		}
+
+		UserDataManager user = UserDataManager.Instance;
+		GameDataManager gameData = GameDataManager.Instance;
+		WebManager.Instance.AddEventListener(WebManager.NETWORK_ERROR, onErrorNetwork);
+		WebManager.Instance.AddEventListener(WebManager.COMPLETE, onCompleteResult);
+		if (gameData.Mode == GameMode.Stage)
+		{
+			int starCount = (m_endType == EndType.Success) ? gameData.StageIDList.Length : m_currentWave;
+			WebManager.Instance.SendToWeb(WebPacketFactory.CreateSetStageResult(user.GetAccountSeq(), user.GetCertificationKey(), user.GetPlaySeq(),
+				gameData.ZoneNumber, gameData.StageNumber, starCount, GetTotalCoinCount(), GetExperience()), false, false);
+		}
+		else
+		{
+			WebManager.Instance.SendToWeb(WebPacketFactory.CreateSetInfinityResult(user.GetAccountSeq(), user.GetCertificationKey(), user.GetPlaySeq(),
+				GetBaseScore() + GetBonusScore(), GetTotalCoinCount(), m_currentWave + 1, GetExperience()), false, false);
+		}
+	}
+
+	private void endRequest()
+	{
+		if (WebManager.Instance == null)
+			return;
+		WebManager.Instance.RemoveEventListener(WebManager.NETWORK_ERROR, onErrorNetwork);
+		WebManager.Instance.RemoveEventListener(WebManager.COMPLETE, onCompleteContinue);
+		WebManager.Instance.RemoveEventListener(WebManager.COMPLETE, onCompleteResult);
 	}
 
 	/// <summary>
@@ -920,14 +1051,14 @@ public class GameManager : DispatcherObject
 			ItemInfo item;
 			if (gameData.ItemList.TryGetValue(itemID, out item))
 				foreach (OptionValueInfo option in item.OptionList.Values)
-					addOption(option.ID, option.Value, option.DurationTime, option.CoolTime);
+					addOption(option.ID, option.Value, option.DurationTime, option.CoolTime, itemID, RuneGrade.C);
 		}
 
 		UserRuneInfo rune = UserDataManager.Instance.GetWearingRuneInfoByCharacter(UserDataManager.Instance.GetSelectedCharacterName());
 		addRuneOptions(rune.ID, rune.Grade, rune.RefineLevel);
 		if (rune.SubOptionInfoList != null)
 			foreach (OptionValueInfo option in rune.SubOptionInfoList)
-				addOption(option.ID, option.Value, option.DurationTime, option.CoolTime);
+				addOption(option.ID, option.Value, option.DurationTime, option.CoolTime, rune.ID, rune.Grade);
 
 		if (gameData.FriendAccountSeq != string.Empty)
 			addRuneOptions(gameData.FriendRuneID, gameData.FriendRuneGrade, gameData.FriendRuneRefineLevel);
@@ -942,13 +1073,21 @@ public class GameManager : DispatcherObject
 		float increaseValue = 0f;
 		runeInfo.OptionIncreaseValueList.TryGetValue(_grade, out increaseValue);
 		foreach (OptionValueInfo option in runeInfo.OptionList.Values)
-			addOption(option.ID, OptionUtility.GetOptionValueForRune(option.Value, _refineLevel, increaseValue), option.DurationTime, option.CoolTime);
+			addOption(option.ID, OptionUtility.GetOptionValueForRune(option.Value, _refineLevel, increaseValue), option.DurationTime, option.CoolTime, _runeID, _grade);
 	}
 
-	private void addOption(int _id, float _value, float _durationTime, float _coolTime)
+	/// <summary>
+	/// An option of the item or rune _sourceID; the finish shows the sources of Greed and Wisdom.
+	/// </summary>
+	private void addOption(int _id, float _value, float _durationTime, float _coolTime, int _sourceID, RuneGrade _grade)
 	{
-		if (_id > 0)
-			m_optionList.Add(new ActivatedOptionInfo(_id, _value, _durationTime, _coolTime));
+		if (_id <= 0)
+			return;
+		m_optionList.Add(new ActivatedOptionInfo(_id, _value, _durationTime, _coolTime));
+		if (_id == OPTION_GREED)
+			m_itemIDListForGold[_sourceID] = _grade;
+		else if (_id == OPTION_WISDOM)
+			m_itemIDListForExp[_sourceID] = _grade;
 	}
 
 	/// <summary>
@@ -1032,22 +1171,105 @@ public class GameManager : DispatcherObject
 		m_gui.PopupPanelManager.ClosePanel();
 	}
 
+	private void onSelectContinue(BaseEvent _event)
+	{
+		m_continueType = _event.GetEventType();
+		m_gui.PopupPanelManager.ClosePanel();
+	}
+
 	/// <summary>
-	/// The run goes on once the pause panel has gone, by "continue" or by the back key.
+	/// The run goes on once the pause panel (or the count-down after a continue) has gone, by
+	/// "continue" or by the back key. At the finish, the finish panel's close sends the result and
+	/// the next close (of the chests) leads back to the world map.
 	/// </summary>
 	private void onClosePanel(BaseEvent _event)
 	{
-		if (m_isPause && m_gameState == GameState.Game)
+		if (m_continueType != null)
+		{
+			string continueType = m_continueType;
+			m_continueType = null;
+			closeContinue(continueType);
+		}
+		else if (m_isPause && m_gameState == GameState.Game)
 		{
 			m_isPause = false;
 			DispatchEvent(new GameEvent("game start", gameObject));
 		}
+		else if (m_gameState == GameState.Finish && !m_isBackToWorldMap)
+		{
+			sendResult();
+		}
+		else if (m_gameState == GameState.Finish)
+		{
+			SceneLoader.Instance.LoadLevelAsync(PREV_SCENE);
+		}
 	}
 
+	private void onCompleteContinue(BaseEvent _event)
+	{
+		endRequest();
+
+		Hashtable data = WebManager.Instance.GetHashtableResultData();
+		AccountGoodsInfo goods = WebResultFactory.CreateAccountInfoList(data, PACKET_CONTINUE);
+		if (data != null && WebResultFactory.GetErrorCode(data, PACKET_CONTINUE) == 0 && goods.Diamond >= 0)
+		{
+			UserDataManager.Instance.SetDiamondCount(goods.Diamond);
+			revive();
+		}
+		else
+		{
+			endRun(EndType.Die);
+		}
+	}
+
+	/// <summary>
+	/// The result into UserDataManager; then a cleared stage's random boxes open as chests, and
+	/// otherwise (or after the chests) the world map comes back. A refused result shows the
+	/// server's message first.
+	/// </summary>
+	private void onCompleteResult(BaseEvent _event)
+	{
+		endRequest();
+
+		bool isStage = (GameDataManager.Instance.Mode == GameMode.Stage);
+		string packet = isStage ? PACKET_STAGE_RESULT : PACKET_INFINITY_RESULT;
+		Hashtable data = WebManager.Instance.GetHashtableResultData();
+		if (data == null || WebResultFactory.GetErrorCode(data, packet) != 0)
+		{
+			m_gui.PopupPanelManager.OpenWarningPanel(WebResultFactory.GetErrorMessage(data, packet));
+			return;
+		}
+
+		UserDataManager.Instance.SetGameResultData(data, packet, isStage && m_endType != EndType.Success);
+		if (isStage && m_endType == EndType.Success && m_gettingItemCount > 0)
+			m_gui.PopupPanelManager.OpenCompensationPanel();
+		else
+			SceneLoader.Instance.LoadLevelAsync(PREV_SCENE);
+	}
+
+	private void onErrorNetwork(BaseEvent _event)
+	{
+		WebManager.Instance.RemoveAllEventListener();
+		m_gui.PopupPanelManager.OpenDiscardNetwork();
+	}
+
+	/// <summary>
+	/// The finish and chest screens tell the tutorial they are ready: until the tutorial is
+	/// complete, its message comes over them.
+	/// </summary>
+	private void onFinishScene(BaseEvent _event)
+	{
+		if (!UserDataManager.Instance.IsCompleteTutorial())
+			m_gui.PopupPanelManager.Panel_TutorialMessage.BringIn();
+	}
+
+	/// <summary>
+	/// A run quit sends no result: the pause panel's close leads back to the world map.
+	/// </summary>
 	private void onQuit(BaseEvent _event)
 	{
 		m_gui.PopupPanelManager.ClosePanel();
 		m_gameState = GameState.Finish;
-		SceneLoader.Instance.LoadLevelAsync(PREV_SCENE);
+		m_isBackToWorldMap = true;
 	}
 }

@@ -1170,6 +1170,7 @@ public class InfinityGameStartPanel : BasePanel
 			}
 			
 			GameDataManager.Instance.FriendUpperScore = _upperScore;
+			GameDataManager.Instance.FriendRankScoreList = _listFriendRankInfo.ConvertAll(_rankInfo => _rankInfo.Score);
 
 			List<InfinityRankInfo> _listRankInfo 			= new List<InfinityRankInfo>();
 			

@@ -51,6 +51,10 @@ public class UserDataManager : DispatcherObject
 	private List<string[]> m_noticeList = new List<string[]>();
 	private int m_mailCount;
 	private int m_friendRequestCount;
+	// and after a run: the exp it gained, the rewards of its level-ups, a stage not cleared
+	private int m_gainedExp;
+	private List<RewardInfo> m_levelUpRewardList = new List<RewardInfo>();
+	private bool m_isFailedStage;
 
 	// balances
 	private int m_gold;
@@ -222,6 +226,33 @@ public class UserDataManager : DispatcherObject
 		return true;
 	}
 
+	// A run's result reply (tSetStageResult or tSetInfinityResult; the run is GameDataManager's):
+	// the balances, level and exp, the stage's best stars or the endless record, and what the
+	// world map shows of the run.
+	public void SetGameResultData(Hashtable _data, string _packet, bool _isFailedStage)
+	{
+		AccountGoodsInfo goods = WebResultFactory.CreateAccountInfoList(_data, _packet);
+		m_gainedExp = Math.Max(0, goods.Exp - m_exp);
+		if (goods.Level >= 0) m_level = goods.Level;
+		if (goods.Exp >= 0) m_exp = goods.Exp;
+		if (goods.Gold >= 0) m_gold = goods.Gold;
+		m_levelUpRewardList = WebResultFactory.CreateLevelUpRewardList(_data, _packet);
+		m_isFailedStage = _isFailedStage;
+
+		GameDataManager gameData = GameDataManager.Instance;
+		if (gameData.Mode == GameMode.Stage)
+		{
+			SetClearStageInfo(gameData.ZoneNumber, gameData.StageNumber, WebResultFactory.ReadInt(WebResultFactory.GetEntry(_data, _packet, 0), "starcount", 0));
+			m_lastPlayZone = gameData.ZoneNumber;
+			m_lastPlayStage = gameData.StageNumber;
+			return;
+		}
+		AccountInfinityRankInfo infinity = WebResultFactory.CreateUserInfinityRankInfo(_data, _packet);
+		RecordingInfinityInfo(GameDifficulty.Diamond, infinity.HighScore, infinity.Rank, infinity.RankPerPercent);
+		m_accumulateScoreByInfinity = infinity.AccumulateScore;
+		m_infinityMaxGold = infinity.MaxGold;
+	}
+
 //=========================================================
 // session
 //---------------------------------------------------------
@@ -284,6 +315,18 @@ public class UserDataManager : DispatcherObject
 
 	public int GetMailCount() { return m_mailCount; }
 	public int GetFriendRequestCount() { return m_friendRequestCount; }
+
+	public int GetGainedExp() { return m_gainedExp; }
+	public List<RewardInfo> GetLevelUpRewardList() { return m_levelUpRewardList; }
+	public bool IsFailedStage() { return m_isFailedStage; }
+
+	// The world map has shown the run.
+	public void ClearGameResult()
+	{
+		m_gainedExp = 0;
+		m_levelUpRewardList.Clear();
+		m_isFailedStage = false;
+	}
 
 //=========================================================
 // balances

@@ -204,10 +204,11 @@ public static class WebResultFactory
 		return result;
 	}
 
-	// tGetInfinityRank entry 0: highscore, accumscore, rank, maxgold, rankpercent.
-	public static AccountInfinityRankInfo CreateUserInfinityRankInfo(Hashtable _data)
+	// Entry 0 of _packet (tGetInfinityRank, tSetInfinityResult): highscore, accumscore, rank,
+	// maxgold, rankpercent.
+	public static AccountInfinityRankInfo CreateUserInfinityRankInfo(Hashtable _data, string _packet = "tGetInfinityRank")
 	{
-		Hashtable entry = GetEntry(_data, "tGetInfinityRank", 0);
+		Hashtable entry = GetEntry(_data, _packet, 0);
 		return new AccountInfinityRankInfo(ReadInt(entry, "highscore", 0), ReadInt(entry, "accumscore", 0),
 			ReadInt(entry, "rank", 0), ReadInt(entry, "maxgold", 0), ReadFloat(entry, "rankpercent", 0f));
 	}
@@ -340,6 +341,16 @@ public static class WebResultFactory
 		List<string[]> result = new List<string[]>();
 		foreach (Hashtable notice in ReadList(GetEntry(_data, "tGetAccountInfo", 0), "notices"))
 			result.Add(new string[] { ReadString(notice, "message", string.Empty), ReadString(notice, "url", string.Empty) });
+		return result;
+	}
+
+	// Entry 0 of _packet (tSetStageResult, tSetInfinityResult): levelup [ { level, rewardid,
+	// count } ] (each level the run gained, in order, with its reward).
+	public static List<RewardInfo> CreateLevelUpRewardList(Hashtable _data, string _packet)
+	{
+		List<RewardInfo> result = new List<RewardInfo>();
+		foreach (Hashtable levelUp in ReadList(GetEntry(_data, _packet, 0), "levelup"))
+			result.Add(new RewardInfo(0f, ReadInt(levelUp, "rewardid", 0), ReadInt(levelUp, "count", 0), -1, RuneGrade.C));
 		return result;
 	}
 

@@ -201,10 +201,17 @@ public class WorldMapGUIManager : DispatcherObject
 	{
 		UserDataManager user = UserDataManager.Instance;
 		LevelInfo levelInfo = DBManager.Instance.GetLevelInfoByLevel(user.GetLevel());
+		List<RewardInfo> levelUpList = user.GetLevelUpRewardList();
 
+		// After a run the bar fills by the exp gained, from empty on a level-up.
+		int exp = user.GetExp() - levelInfo.AccumulationExp;
+		int maxExp = Math.Max(1, levelInfo.Exp);
+		int shownExp = (levelUpList.Count > 0) ? 0 : Math.Max(0, exp - user.GetGainedExp());
 		Indicator_User.SetLevel(user.GetLevel());
 		Indicator_User.SetNickname(user.GetNickName());
-		Indicator_User.SetExp(user.GetExp() - levelInfo.AccumulationExp, Math.Max(1, levelInfo.Exp));
+		Indicator_User.SetExp(shownExp, maxExp);
+		if (exp > shownExp)
+			Indicator_User.ChangeExp(exp - shownExp, maxExp);
 
 		Counter_Gold.SetGoods(user.GetGoldCount());
 		Counter_Diamond.SetGoods(user.GetDiamondCount());
@@ -241,7 +248,63 @@ public class WorldMapGUIManager : DispatcherObject
 		}
 		user.GetNoticeList().Clear();
 
+		showGameResult();
 		openNext();
+	}
+
+	/// <summary>
+	/// Back from a run: the level-up effect and rewards, the characters the run unlocked, and
+	/// after a stage not cleared the failed guide.
+	/// </summary>
+	private void showGameResult()
+	{
+		UserDataManager user = UserDataManager.Instance;
+		if (user.GetLevelUpRewardList().Count > 0)
+		{
+			// The server mails the level-ups' rewards.
+			Selector_Character.ShowLevelUpEffect();
+			SetLetterButtonAlarm(true);
+		}
+		foreach (RewardInfo reward in user.GetLevelUpRewardList())
+		{
+			RewardInfo shown = reward;
+			m_nextOpenList.Enqueue(delegate { PopupPanelManager.OpenLevelUpPanel(shown.RewardID, shown.Count); });
+		}
+		foreach (int charID in GameDataManager.Instance.LockedCharIDList)
+		{
+			CharInfo charInfo = DBManager.Instance.GetCharInfoByID(charID);
+			if (isUnlocked(charInfo))
+				m_nextOpenList.Enqueue(delegate { PopupPanelManager.OpenUnlockPopupPanel(charInfo.Name); });
+		}
+		GameDataManager.Instance.LockedCharIDList.Clear();
+		if (user.IsFailedStage())
+		{
+			Selector_Character.ShowFailedEffect();
+			m_nextOpenList.Enqueue(PopupPanelManager.OpenFailedGuidePanel);
+		}
+		user.ClearGameResult();
+	}
+
+	/// <summary>
+	/// A character's unlock condition (CharDB lock type and value), as the cloth panel reads it.
+	/// </summary>
+	private bool isUnlocked(CharInfo _charInfo)
+	{
+		UserDataManager user = UserDataManager.Instance;
+		switch (_charInfo.UnlockType)
+		{
+			case CharacterUnlockType.ZoneClear:
+				return user.GetClearStageInfo(_charInfo.UnlockValue, 3).StarCount >= DBManager.Instance.GetStageInfoList(_charInfo.UnlockValue, 3).Count;
+			case CharacterUnlockType.MinimunLevel:
+				return user.GetLevel() >= _charInfo.UnlockValue;
+			case CharacterUnlockType.CharacterCount:
+				return user.GetCharacterNameList().Count >= _charInfo.UnlockValue;
+			case CharacterUnlockType.RuneCount:
+				return user.GetUserRuneCount(RuneType.None) >= _charInfo.UnlockValue;
+			case CharacterUnlockType.RuneRefineCount:
+				return user.GetRuneRefineCount() >= _charInfo.UnlockValue;
+		}
+		return true;
 	}
 
 	private void setVisibleHome(bool _value)
@@ -332,6 +395,11 @@ public class WorldMapGUIManager : DispatcherObject
 		gameData.ClothList = new Dictionary<int, ClothInfo>(DBManager.Instance.GetClothList());
 		gameData.CharList = new Dictionary<int, CharInfo>(DBManager.Instance.GetCharList());
 		gameData.NoteList = new Dictionary<int, TileNoteInfo>(DBManager.Instance.GetNoteList());
+
+		gameData.LockedCharIDList.Clear();
+		foreach (CharInfo charInfo in gameData.CharList.Values)
+			if (!isUnlocked(charInfo))
+				gameData.LockedCharIDList.Add(charInfo.ID);
 	}
 
 	/// <summary>

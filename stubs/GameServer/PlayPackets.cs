@@ -84,12 +84,13 @@ namespace GameServerStandIn
 				return Goods(a);
 			};
 			// playseq, zone, stage, starcount (waves cleared, at most the stage's map rows), gold, exp -> the best star
-			// count kept, gold and exp added (see AddExp), records and quests counted; once per run.
+			// count kept, gold and exp added (exp as ReplayExp leaves it, see AddExp), records and quests counted; once per
+			// run.
 			m_packets["tSetStageResult"] = (q, a) =>
 			{
 				if (!Playing(a, q, "Stage") || q.Int("zone") != a.PlayZone || q.Int("stage") != a.PlayStage) return Err(MESSAGE, "This run is unknown or over.");
 				int stars = Math.Max(0, Math.Min(m_db.Waves(a.PlayZone, a.PlayStage).Count, q.Int("starcount")));
-				int gold = Math.Max(0, Math.Min(MAX_RUN_GOLD, q.Int("gold")));
+				int gold = Math.Max(0, Math.Min(MAX_RUN_GOLD, q.Int("gold"))), exp = ReplayExp(a, a.PlayZone, q.Int("exp"));
 				string key = a.PlayZone + "-" + a.PlayStage;
 				int best;
 				a.Stars.TryGetValue(key, out best);
@@ -100,7 +101,7 @@ namespace GameServerStandIn
 				a.StageAccumGold += gold;
 				a.StagePlayCount++;
 				CountQuests(a, true, stars > 0, gold);
-				List<object> levelUps = AddExp(a, q.Int("exp"));
+				List<object> levelUps = AddExp(a, exp);
 				return Goods(a, "starcount", a.Stars[key], "levelup", levelUps);
 			};
 			// stage, zone, count (random boxes picked up), playseq -> that many chests (at most 5 and the stage's
@@ -171,6 +172,18 @@ namespace GameServerStandIn
 				ups.Add(new Dictionary<string, object> { { "level", a.Level }, { "rewardid", r.I("lv_rewardid") }, { "count", r.I("lv_rewardvalue") } });
 			}
 			return ups;
+		}
+
+		/// <summary>
+		/// A stage run's exp as the client's finish panel shows it: none in a zone two or more below the player's
+		/// progress, half in the zone just below. The progress is the highest zone with stars, one more once its stage 3
+		/// has them all (2 in zone 1, 5 elsewhere).
+		/// </summary>
+		static int ReplayExp(Account a, int zone, int exp)
+		{
+			int last = a.Stars.Where(p => p.Value > 0).Select(p => int.Parse(p.Key.Split('-')[0])).DefaultIfEmpty(1).Max(), stars;
+			if (a.Stars.TryGetValue(last + "-3", out stars) && stars == (last == 1 ? 2 : 5)) last++;
+			return last - 1 > zone ? 0 : last > zone ? exp / 2 : exp;
 		}
 
 		IEnumerable<Account> Ranking() { return m_accounts.Values.Where(o => o.InfHighScore > 0).OrderByDescending(o => o.InfHighScore); }

@@ -22,6 +22,9 @@ static class Engine
 			EngineHost.Step();
 	}
 
+	// The server of the running WithServer.
+	public static GameServer Server { get; private set; }
+
 	// The server stand-in on a free port for the game (GAME_SERVER_URL), a fresh player data folder and the
 	// scenes registered as the console player does it; the settings are restored afterwards.
 	public static void WithServer(Action<GameServer> _body)
@@ -30,7 +33,7 @@ static class Engine
 		string savedURL = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 		string savedDataPath = EngineHost.DataPath;
 		string dataPath = Path.Combine(Path.GetTempPath(), "GameTests." + Guid.NewGuid().ToString("N"));
-		GameServer server = new GameServer();
+		GameServer server = Server = new GameServer();
 		server.Start();
 		try
 		{

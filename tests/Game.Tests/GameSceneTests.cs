@@ -8,7 +8,7 @@ public class GameSceneTests
 {
 	// Stage 1-1 (or an endless run) started from the world map with the given control, up to the end of the
 	// count-down; the run's events are recorded.
-	static void WithRun(GameMode _mode, ControlType _control, Action<GameManager, GameGUIManager, List<string>> _body)
+	internal static void WithRun(GameMode _mode, ControlType _control, Action<GameManager, GameGUIManager, List<string>> _body)
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
@@ -40,13 +40,13 @@ public class GameSceneTests
 
 	// The tiles of the middle lane from the given row on, as the wall holding each row shows them (the rows
 	// shown at the start).
-	static void SetLane(GameManager _game, int _firstRow, params TileType[] _types)
+	internal static void SetLane(GameManager _game, int _firstRow, params TileType[] _types)
 	{
 		for (int i = 0; i < _types.Length; i++)
 			_game.WallList[(_firstRow + i) % _game.WallList.Length].TileList[1].SetTileType(_types[i]);
 	}
 
-	static TileType[] Many(TileType _type, int _count)
+	internal static TileType[] Many(TileType _type, int _count)
 	{
 		TileType[] types = new TileType[_count];
 		Array.Fill(types, _type);
