@@ -145,6 +145,9 @@ public static class Scenes
 			Field(typeof(RunePanel), field, Many(type, 12));
 		Field(typeof(RunePanel), "RadioButton_ArrangeList", Many(typeof(BaseUIButton), 8));
 		Field(typeof(RunePanel), "GUIText_ArrangeLabelList", Many(typeof(GUITextDelegator), 8));
+		// The end of a run (jobs 9-12, 25): back on the world map, the hero's level-up effect is a one-shot that reports its
+		// end (CharacterSelector destroys it then).
+		EngineHost.RegisterPrefab("Prefabs/Effects/25020", typeof(ShurikenParticleEffect));
 	}
 
 	static void TilePrefab(string name, Type effect) { EngineHost.RegisterPrefab("Prefabs/Prefab_" + name, effect, typeof(TileEffecter)); }
