@@ -80,6 +80,12 @@ namespace GameServerStandIn
 			m_thread.Join(2000);
 		}
 
+		/// <summary>The state of the account of this seq (null when none), for a test to give it what no packet gives.</summary>
+		internal Account FindAccount(string seq)
+		{
+			lock (m_lock) { Account a; return m_accounts.TryGetValue(seq, out a) ? a : null; }
+		}
+
 		/// <summary>Answers one packet (the request's form fields) with the reply's JSON text, as over HTTP.</summary>
 		public string Handle(IDictionary<string, string> fields)
 		{

@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using System.Text.Json;
+using GameServerStandIn;
 using SelveLin;
 using UnityEngine;
 using Xunit;
@@ -168,6 +170,101 @@ public class CollectionTests
 			Assert.Equal(2, Engine.Send(server, "tGetAccountInfo").GetProperty("runes").GetArrayLength());
 			Assert.Equal(2, UserDataManager.Instance.GetUserRuneCount(RuneType.None));
 		});
+	}
+
+	[Fact]
+	public void AFailedImproveEatsTheMaterialAndTheGoldAndTheImprovePanelReopensWithTheFailureCounted()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			// The worn grade A rune fed a grade C one: 8 % (0.8 x 0.1), which the seeded draw misses.
+			RunePanel rune = openRuneTab(panels);
+			Engine.Tap(rune.Button_Improve);
+			Engine.Tap(rune.RadioButton_ItemList[UserDataManager.Instance.GetUserRuneIndexBySeq(2, RuneType.None)]);
+			Assert.Equal("Success rate : 8 %", rune.Panel_RuneImprove.GUIText_RuneImprovePercent.GetText());
+			JsonElement account = tapForResult(server, rune, rune.Panel_RuneImprove.Button_Improve, false, "A. Fang Rune Lv.1", 900);
+
+			// The material is gone all the same, on the server and here.
+			Assert.Equal(new[] { "1:3:1", "3:1:1" }, runes(account));
+			Assert.Equal(2, UserDataManager.Instance.GetUserRuneCount(RuneType.None));
+
+			// The improve panel comes back, and the next material adds the failure's 5 %.
+			Engine.Tap(rune.Panel_Result.Button_Confirm);
+			Engine.RunUntil(() => rune.Panel_RuneImprove.IsOpended(), 120);
+			Engine.Tap(rune.RadioButton_ItemList[UserDataManager.Instance.GetUserRuneIndexBySeq(3, RuneType.None)]);
+			Assert.Equal(" + 5 %", rune.Panel_RuneImprove.GUIText_RuneFailedPercent.GetText());
+		}, packet =>
+		{
+			// No packet finishes the tutorial (whose improves always succeed) or raises a rune's grade.
+			Account a = serverAccount(packet);
+			a.Tutorial = Account.TUTORIAL_FINAL;
+			a.Runes[1].Grade = 3;
+			a.Runes[1].Char = 1;
+			a.Grant(a.Runes[1].ID, 1, 1);
+		}, 1);
+	}
+
+	[Fact]
+	public void ARuneAtItsHighestLevelIsUpgradedAGradeForGoldAndMaterial()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			RunePanel rune = openRuneTab(panels);
+			Engine.Tap(rune.Button_Upgrade);
+			RuneUpgradePanel upgrade = rune.Panel_RuneUpgrade;
+			Engine.RunUntil(() => upgrade.IsOpended(), 120);
+			Assert.Equal("Material : 50 / 50", upgrade.GUIText_Material.GetText());
+			Assert.Equal("Success rate : 28 %", upgrade.GUIText_SuccessRate.GetText());
+			Assert.Equal("3,000", upgrade.Text_Price.Text);
+			JsonElement account = tapForResult(server, rune, upgrade.Button_Upgrade, true, "B. Fang Rune Lv.1", 3000);
+
+			// The seeded draw hits: grade B from level 1, for the table's material too.
+			Assert.Equal(new[] { "1:2:1", "2:1:1" }, runes(account));
+			Assert.Equal(0, account.GetProperty("runematerial").GetInt32());
+			Assert.Equal(0, UserDataManager.Instance.GetRuneUpgradeMaterialCount());
+			Assert.Equal(RuneGrade.B, UserDataManager.Instance.GetUserRuneInfoBySeq(1).Grade);
+
+			// Back on the rune tab, the rune at level 1 is to be improved again, no longer upgraded.
+			Engine.Tap(rune.Panel_Result.Button_Confirm);
+			Engine.RunUntil(() => !rune.Panel_Result.IsOpended() && rune.Button_Improve.IsEnable(), 120);
+			Assert.True(rune.Button_Improve.IsEnable());
+			Assert.False(rune.Button_Upgrade.IsEnable());
+		}, packet =>
+		{
+			// No packet gives a level 10 rune or 50 material at once.
+			Account a = serverAccount(packet);
+			a.Runes[1].Level = 10;
+			a.Runes[1].Char = 1;
+			a.RuneMaterial = 50;
+		}, 5);
+	}
+
+	// The button's improve or upgrade: the result panel shows the rune and whether it worked, and the price went on
+	// the server and here either way. Returns the server's account.
+	static JsonElement tapForResult(GameServer _server, RunePanel _rune, BaseUIButton _button, bool _success, string _name, int _price)
+	{
+		int gold = UserDataManager.Instance.GetGoldCount();
+		Engine.Tap(_button);
+		Engine.RunUntil(() => _rune.Panel_Result.IsOpended(), 120);
+		Assert.Equal(_success, _rune.Panel_Result.Image_Success.gameObject.activeSelf);
+		Assert.Equal(!_success, _rune.Panel_Result.Image_Failed.gameObject.activeSelf);
+		Assert.Equal(_name, _rune.Panel_Result.GUIText_RuneName.GetText());
+		JsonElement account = Engine.Send(_server, "tGetAccountInfo");
+		Assert.Equal(gold - _price, account.GetProperty("gold").GetInt32());
+		Assert.Equal(gold - _price, UserDataManager.Instance.GetGoldCount());
+		return account;
+	}
+
+	// The server's own state of the account being prepared.
+	static Account serverAccount(Func<string[], JsonElement> _packet)
+	{
+		return Engine.Server.FindAccount(_packet(new[] { "tGetAccountInfo" }).GetProperty("accseq").GetString());
+	}
+
+	// The server's runes as seq:grade:level.
+	static string[] runes(JsonElement _account)
+	{
+		return _account.GetProperty("runes").EnumerateArray().Select(r => r.GetProperty("seq").GetInt64() + ":" + r.GetProperty("grade").GetInt32() + ":" + r.GetProperty("level").GetInt32()).OrderBy(r => r).ToArray();
 	}
 
 	static RunePanel openRuneTab(WorldMapPanelManager _panels)

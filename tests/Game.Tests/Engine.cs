@@ -27,14 +27,15 @@ static class Engine
 	public static GameServer Server { get; private set; }
 
 	// The server stand-in on a free port for the game (GAME_SERVER_URL), a fresh player data folder and the
-	// scenes registered as the console player does it; the settings are restored afterwards.
-	public static void WithServer(Action<GameServer> _body)
+	// scenes registered as the console player does it; the settings are restored afterwards. A seed fixes the
+	// server's draws.
+	public static void WithServer(Action<GameServer> _body, int? _seed = null)
 	{
 		Clear();
 		string savedURL = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 		string savedDataPath = EngineHost.DataPath;
 		string dataPath = Path.Combine(Path.GetTempPath(), "GameTests." + Guid.NewGuid().ToString("N"));
-		GameServer server = Server = new GameServer();
+		GameServer server = Server = new GameServer(null, _seed);
 		server.Start();
 		try
 		{
@@ -56,7 +57,7 @@ static class Engine
 	// An account the server made for this device, logged in from LoginScene as the console player does it and
 	// taken to the world map's home screen. The day's roulette reward is drawn beforehand unless it is to show.
 	// _prepare gives the account what a test needs through the server's packets before the login.
-	public static void WithWorldMap(bool _withDailyReward, Action<GameServer, WorldMapPanelManager> _body, Action<Func<string[], JsonElement>> _prepare = null)
+	public static void WithWorldMap(bool _withDailyReward, Action<GameServer, WorldMapPanelManager> _body, Action<Func<string[], JsonElement>> _prepare = null, int? _seed = null)
 	{
 		WithServer(server =>
 		{
@@ -73,7 +74,7 @@ static class Engine
 			RunUntil(() => WorldMapGUIManager.Instance != null && WorldMapGUIManager.Instance.Indicator_User.GUIText_Nickname.GetText() == "Runner01", 900);
 			RunUntil(() => WorldMapGUIManager.Instance.PopupPanelManager.HasOpenedPanel() == _withDailyReward, 60);
 			_body(server, WorldMapGUIManager.Instance.PopupPanelManager);
-		});
+		}, _seed);
 	}
 
 	// A packet of the account logged in on the world map (header, then names and values): its reply's first entry.

@@ -30,6 +30,21 @@ public class FinishTests
 		Engine.Tap(_finish.Button_Close);
 	}
 
+	// The finish screen tells the tutorial, whose message comes over it; then the finish panel's close, a chest opened,
+	// and the world map's level-up panel.
+	static void ToLevelUpAfterChests(GamePanelManager _panels)
+	{
+		Engine.RunUntil(() => _panels.Panel_TutorialMessage.IsOpended(), 120);
+		Assert.True(_panels.Panel_TutorialMessage.IsOpended());
+		Engine.Tap(((TutorialMessagePanel)_panels.Panel_TutorialMessage).Button_Confirm);
+		CloseFinish(_panels.Panel_Finish);
+
+		CompensationPanel chests = (CompensationPanel)_panels.Panel_Compensation;
+		Engine.Tap(chests.Button_TreasureList[0]);
+		Engine.Tap(chests.Button_Close);
+		Engine.RunUntil(() => WorldMapGUIManager.Instance != null && WorldMapGUIManager.Instance.PopupPanelManager.Panel_LevelUp.IsOpended(), 600);
+	}
+
 	[Fact]
 	public void AClearedStageSendsItsResultOpensItsChestsAndTheWorldMapShowsTheLevelGained()
 	{
@@ -41,16 +56,7 @@ public class FinishTests
 			Assert.Equal(EndType.Success, game.GetEndType());
 			Assert.Equal(1, game.GetGettingItemCount());
 
-			// The finish screen tells the tutorial, whose message comes over it.
-			Engine.RunUntil(() => panels.Panel_TutorialMessage.IsOpended(), 120);
-			Assert.True(panels.Panel_TutorialMessage.IsOpended());
-			Engine.Tap(((TutorialMessagePanel)panels.Panel_TutorialMessage).Button_Confirm);
-			CloseFinish(panels.Panel_Finish);
-
-			CompensationPanel chests = (CompensationPanel)panels.Panel_Compensation;
-			Engine.Tap(chests.Button_TreasureList[0]);
-			Engine.Tap(chests.Button_Close);
-			Engine.RunUntil(() => WorldMapGUIManager.Instance != null && WorldMapGUIManager.Instance.PopupPanelManager.Panel_LevelUp.IsOpended(), 600);
+			ToLevelUpAfterChests(panels);
 
 			// The account as the server computed it: stage 1-1's two stars, the run's gold, the exp past level 2 (the
 			// first level-up's reward shows first).
@@ -63,6 +69,29 @@ public class FinishTests
 			Assert.Equal(user.GetLevel().ToString(), worldMap.Indicator_User.Text_Level.Text);
 			Assert.Equal(user.GetGoldCount().ToString(), worldMap.Counter_Gold.Text_Goods.GetText());
 			Assert.Equal("X 5", worldMap.PopupPanelManager.Panel_LevelUp.GUIText_RewardCount.GetText());
+		});
+	}
+
+	[Fact]
+	public void ARunThatLevelsTheAccountToACharactersUnlockLevelTellsItOnTheWorldMap()
+	{
+		GameSceneTests.WithRun(GameMode.Stage, ControlType.Button, (game, gui, events) =>
+		{
+			GameSceneTests.SetLane(game, 1, GameSceneTests.Many(TileType.GoldStar, 12));
+			RunToEnd(game);
+			ToLevelUpAfterChests(gui.PopupPanelManager);
+
+			// Level 5's reward first, then Orcu (locked until level 5) is told.
+			WorldMapPanelManager panels = WorldMapGUIManager.Instance.PopupPanelManager;
+			Assert.Equal(5, UserDataManager.Instance.GetLevel());
+			Engine.Tap(panels.Panel_LevelUp.Button_Confirm);
+			Engine.RunUntil(() => panels.Panel_UnlockPanel.IsOpended(), 300);
+			Assert.Equal("Orcu", panels.Panel_UnlockPanel.GUIText_UnlockItemName.GetText());
+		}, packet =>
+		{
+			// An earlier run of stage 1-1 left the account one exp short of level 5.
+			string playSeq = packet(new[] { "tSetGameStart", "mode", "Stage", "zone", "1", "stage", "1", "charindex", "1" }).GetProperty("playseq").GetString();
+			packet(new[] { "tSetStageResult", "playseq", playSeq, "zone", "1", "stage", "1", "starcount", "0", "gold", "0", "exp", "999" });
 		});
 	}
 

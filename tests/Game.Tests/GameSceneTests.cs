@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json;
 using SelveLin;
 using UnityEngine;
 using Xunit;
@@ -7,8 +8,8 @@ using Xunit;
 public class GameSceneTests
 {
 	// Stage 1-1 (or an endless run) started from the world map with the given control, up to the end of the
-	// count-down; the run's events are recorded.
-	internal static void WithRun(GameMode _mode, ControlType _control, Action<GameManager, GameGUIManager, List<string>> _body)
+	// count-down; the run's events are recorded. _prepare readies the account as Engine.WithWorldMap's does.
+	internal static void WithRun(GameMode _mode, ControlType _control, Action<GameManager, GameGUIManager, List<string>> _body, Action<Func<string[], JsonElement>> _prepare = null)
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
@@ -35,7 +36,7 @@ public class GameSceneTests
 				game.AddEventListener(type, e => events.Add(e.GetEventType()));
 			Engine.RunUntil(() => game.GetGameState() == GameState.Game, 900);
 			_body(game, GameGUIManager.Instance, events);
-		});
+		}, _prepare);
 	}
 
 	// The tiles of the middle lane from the given row on, as the wall holding each row shows them (the rows
