@@ -61,14 +61,6 @@ namespace UnityEngine
 			return field;
 		}
 
-		// The settings registered for the component that `owner` holds under `child`: (field name, value).
-		internal static IEnumerable<(string field, object value)> ChildValues(Type owner, string child)
-		{
-			foreach (var pair in s_values)
-				if (pair.Key.Item1.IsAssignableFrom(owner) && pair.Key.Item2.StartsWith(child + "."))
-					yield return (pair.Key.Item2.Substring(child.Length + 1), pair.Value);
-		}
-
 		internal static bool FieldValue(Type owner, string field, out object value)
 		{
 			for (Type t = owner; t is not null; t = t.BaseType)

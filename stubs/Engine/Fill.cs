@@ -16,7 +16,7 @@ namespace UnityEngine
 		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
 		// The component being made as its owner holds it (owner type, field name), for "Child.Field" registrations.
-		static (Type owner, string name) s_holder;
+		static (Type owner, string path) s_holder;
 
 		// Serialised fields, as Unity picks them: public or [SerializeField], not [NonSerialized], not readonly.
 		internal static FieldInfo[] Fields(Type type)
@@ -58,33 +58,30 @@ namespace UnityEngine
 			foreach (FieldInfo f in Fields(c.GetType()))
 			{
 				Type t = f.FieldType;
-				if (t.IsValueType && EngineHost.FieldValue(c.GetType(), f.Name, out object value)) f.SetValue(c, value);
+				// A setting for this object (the holder's "Child.Field") comes before one for its class.
+				if (EngineHost.FieldValue(s_holder.owner, s_holder.path + "." + f.Name, out object value) || EngineHost.FieldValue(c.GetType(), f.Name, out value))
+				{
+					f.SetValue(c, value);
+					continue;
+				}
 				if (t.IsValueType || f.GetValue(c) is not null) continue;
-				Type[] content = EngineHost.FieldContent(s_holder.owner, s_holder.name + "." + f.Name) ?? EngineHost.FieldContent(c.GetType(), f.Name);
+				Type[] content = EngineHost.FieldContent(s_holder.owner, s_holder.path + "." + f.Name) ?? EngineHost.FieldContent(c.GetType(), f.Name);
 				if (content is not null && content.Length == 0) continue;
 				if (t.IsArray && t.GetArrayRank() == 1 && Fillable(t.GetElementType()))
 				{
 					int n = content?.Length ?? ArrayLength;
 					Array a = Array.CreateInstance(t.GetElementType(), n);
-					for (int i = 0; i < n; i++) a.SetValue(Settle(c, Make(c, content?[i] ?? t.GetElementType(), f.Name + "[" + i + "]", depth), f.Name + "[" + i + "]"), i);
+					for (int i = 0; i < n; i++) a.SetValue(Make(c, content?[i] ?? t.GetElementType(), f.Name + "[" + i + "]", f.Name + "[" + i + "]", depth), i);
 					f.SetValue(c, a);
 				}
-				else if (Fillable(t)) f.SetValue(c, Settle(c, Make(c, content?[0] ?? t, EngineHost.ObjectName(c.GetType(), f.Name), depth), f.Name));
+				else if (Fillable(t)) f.SetValue(c, Make(c, content?[0] ?? t, EngineHost.ObjectName(c.GetType(), f.Name), f.Name, depth));
 			}
-		}
-
-		// The owner's registered settings for the component it holds under `name`.
-		static object Settle(Component owner, object made, string name)
-		{
-			if (made is Component child && !ReferenceEquals(child.gameObject, owner.gameObject))
-				foreach (var (field, value) in EngineHost.ChildValues(owner.GetType(), name))
-					Array.Find(Fields(child.GetType()), x => x.Name == field)?.SetValue(child, value);
-			return made;
 		}
 
 		static bool Fillable(Type t) { return typeof(Object).IsAssignableFrom(t) && t != typeof(Object) && t != typeof(TextAsset); }
 
-		static object Make(Component owner, Type t, string name, int depth)
+		// `path` is the owner's field (with its index) that will hold the object, `name` the object's name.
+		static object Make(Component owner, Type t, string name, string path, int depth)
 		{
 			GameObject go = owner.gameObject;
 			if (t == typeof(GameObject)) return new GameObject(name, go.transform, false);
@@ -95,7 +92,7 @@ namespace UnityEngine
 				if (near is not null) return near;
 				if (!Creatable(t) || depth >= MaxDepth) return null;
 				var holder = s_holder;
-				s_holder = (owner.GetType(), name);
+				s_holder = (owner.GetType(), path);
 				try { return Add(new GameObject(name, go.transform, false), t, depth + 1); }
 				finally { s_holder = holder; }
 			}
