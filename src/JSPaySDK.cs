@@ -1,104 +1,23 @@
 using UnityEngine;
-using System.Text;
-using System.Collections;
 
 /// <summary>
-/// Drives the JSPay service's purchase flow (Java class com.tom.dizzyrun.JSPaySDKUnity) and reports
-/// results through events. Start-up goes InitApp, then OnInitAppResult: COMPLETE when the service is
-/// ready, CLOSE when not. A purchase goes Pay, then OnPayResult: COMPLETE means the service reported
-/// the order paid, CANCEL that the player cancelled it, CLOSE that it ended unpaid.
+/// The JSPay service's wrapper (Java class com.tom.dizzyrun.JSPaySDKUnity; see JavaPaySDK).
 /// </summary>
-public class JSPaySDK : DispatcherObject
+public class JSPaySDK : JavaPaySDK
 {
 	public static JSPaySDK Instance = null;
-
-	private const string RESULT_CODE_SUCCESS = "1";
-	private const string RESULT_CODE_CANCEL = "3";
-
-	private AndroidJavaClass unityPlayer;
-	private AndroidJavaObject curActivity;
-	private AndroidJavaClass JSClass;
-
-	private string m_orderReqTime = string.Empty;
 
 	void Start ()
 	{
 		Instance = this;
-		DontDestroyOnLoad(gameObject);
-
-		unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		JSClass = new AndroidJavaClass("com.tom.dizzyrun.JSPaySDKUnity");
-		curActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-
-		InitApp();
-	}
-
-	public void InitApp()
-	{
-		// Each native call is posted to the Android UI thread; its result comes back later through
-		// OnInitAppResult.
-		curActivity.Call("runOnUiThread", (AndroidJavaRunnable)delegate
-		{
-			Debug.Log("xxx JS InitApp");
-			JSClass.CallStatic("InitApp", curActivity);
-		});
+		startSDK("JSPay");
 	}
 
 	/// <summary>
-	/// The server data string is "J" + account seq + "D" + request time (HHmmss), the same shape as
-	/// the MM service's, so the operator's notice can be matched to the account.
+	/// The service takes the item ID and its cash price; the server data starts with "J".
 	/// </summary>
 	public void Pay(int _itemID, int _costCash)
 	{
-		m_orderReqTime = System.DateTime.Now.ToString("HHmmss");
-
-		StringBuilder sb = new StringBuilder();
-		sb.Append("J");
-		sb.Append(UserDataManager.Instance.GetAccountSeq());
-		sb.Append("D");
-		sb.Append(m_orderReqTime);
-		string serverData = sb.ToString();
-
-		curActivity.Call("runOnUiThread", (AndroidJavaRunnable)delegate
-		{
-			Debug.Log("xxx JS Pay " + _itemID + " " + _costCash + " " + serverData);
-			JSClass.CallStatic("Pay", curActivity, _itemID.ToString(), _costCash, serverData);
-		});
-	}
-
-	/// <summary>
-	/// The result is the code alone: "1" is ready; anything else closes.
-	/// </summary>
-	private void OnInitAppResult(string result)
-	{
-		Debug.Log("xxx JS OnInitAppResult = " + result);
-		if (result.Trim() == RESULT_CODE_SUCCESS)
-			DispatchEvent(new BaseEvent(BaseEvent.COMPLETE, gameObject));
-		else
-			DispatchEvent(new BaseEvent(BaseEvent.CLOSE, gameObject));
-	}
-
-	/// <summary>
-	/// The result has the form resultCode|payCode|orderID|msg; missing trailing fields stay empty.
-	/// Code "1" is paid, "3" cancelled by the player, anything else unpaid.
-	/// </summary>
-	private void OnPayResult(string result)
-	{
-		Debug.Log("xxx JS OnPayResult = " + result);
-		string[] strSplit = result.Split('|');
-		string resultCode = strSplit.Length >= 1 ? strSplit[0].Trim() : string.Empty;
-
-		switch (resultCode)
-		{
-		case RESULT_CODE_SUCCESS:
-			DispatchEvent(new BaseEvent(BaseEvent.COMPLETE, gameObject));
-			break;
-		case RESULT_CODE_CANCEL:
-			DispatchEvent(new BaseEvent(BaseEvent.CANCEL, gameObject));
-			break;
-		default:
-			DispatchEvent(new BaseEvent(BaseEvent.CLOSE, gameObject));
-			break;
-		}
+		pay("J", _itemID.ToString(), _costCash);
 	}
 }
