@@ -85,10 +85,23 @@ static class Engine
 
 	static JsonElement send(GameServer _server, string _seq, string _certKey, params string[] _packet)
 	{
-		Dictionary<string, string> fields = new Dictionary<string, string> { { "header", _packet[0] }, { "accseq", _seq }, { "certkey", _certKey } };
-		for (int i = 1; i + 1 < _packet.Length; i += 2)
-			fields[_packet[i]] = _packet[i + 1];
-		return JsonDocument.Parse(_server.Handle(fields)).RootElement.GetProperty(_packet[0])[0];
+		string reply = AskAs(_server, new[] { _seq, _certKey }, _packet[0], _packet[1..]);
+		return JsonDocument.Parse(reply).RootElement.GetProperty(_packet[0])[0];
+	}
+
+	// The server's reply to a packet of the account logged in (names and values after the header).
+	public static string Ask(GameServer _server, string _header, params string[] _pairs)
+	{
+		return AskAs(_server, new[] { UserDataManager.Instance.GetAccountSeq(), UserDataManager.Instance.GetCertificationKey() }, _header, _pairs);
+	}
+
+	// The same for another account (seq, cert key).
+	public static string AskAs(GameServer _server, string[] _account, string _header, params string[] _pairs)
+	{
+		Dictionary<string, string> fields = new Dictionary<string, string> { { "header", _header }, { "accseq", _account[0] }, { "certkey", _account[1] } };
+		for (int i = 0; i + 1 < _pairs.Length; i += 2)
+			fields[_pairs[i]] = _pairs[i + 1];
+		return _server.Handle(fields);
 	}
 
 	static string between(string _text, string _before, string _after)

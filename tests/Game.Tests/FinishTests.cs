@@ -19,8 +19,7 @@ public class FinishTests
 	// The server's own view of the account (its tGetAccountInfo reply).
 	static string ServerAccount()
 	{
-		return Engine.Server.Handle(new Dictionary<string, string> { { "header", "tGetAccountInfo" },
-			{ "accseq", UserDataManager.Instance.GetAccountSeq() }, { "certkey", UserDataManager.Instance.GetCertificationKey() } });
+		return Engine.Ask(Engine.Server, "tGetAccountInfo");
 	}
 
 	// The finish panel's close, once its count-up is done, sends the result.

@@ -6,13 +6,6 @@ using Xunit;
 // The world map's options, account, coupon, help and notice panels, opened from their buttons, against the server stand-in.
 public class OptionTests
 {
-	// The reply to one of this account's packets, straight from the server.
-	private static string ask(GameServer _server, string _header)
-	{
-		return _server.Handle(new Dictionary<string, string> { { "header", _header }, { "accseq", UserDataManager.Instance.GetAccountSeq() },
-			{ "certkey", UserDataManager.Instance.GetCertificationKey() } });
-	}
-
 	private static void open(BaseUIButton _button, BasePanel _panel)
 	{
 		Engine.Tap(_button);
@@ -61,7 +54,7 @@ public class OptionTests
 			Engine.Tap(coupon.Button_Coupon_Regist);
 			Assert.Equal(StringManager.Instance.GetData(132), popupAnswer(panels));
 			Assert.True(WorldMapGUIManager.Instance.Button_Letter.Image_Alarm.gameObject.activeSelf);
-			Assert.Contains("\"title\":\"Welcome gift\"", ask(server, "tGetMailBoxList"));
+			Assert.Contains("\"title\":\"Welcome gift\"", Engine.Ask(server, "tGetMailBoxList"));
 
 			EZHost.Type(coupon.Textfield_Coupon.gameObject, "NOSUCHCODE");
 			Engine.Tap(coupon.Button_Coupon_Regist);
@@ -79,7 +72,7 @@ public class OptionTests
 			Assert.Equal(StringManager.Instance.GetData(104), popupAnswer(panels));
 			Engine.RunUntil(() => coupon.Button_Coupon_Regist.IsEnable(), 120);
 			Assert.True(coupon.Button_Coupon_Regist.IsEnable());
-			Assert.DoesNotContain("Coupon", ask(server, "tGetMailBoxList"));
+			Assert.DoesNotContain("Coupon", Engine.Ask(server, "tGetMailBoxList"));
 		});
 	}
 
@@ -150,7 +143,7 @@ public class OptionTests
 			changeNickname(account, panels, "Runner03");
 			popupAnswer(panels);
 			Assert.Equal(diamonds - 10, UserDataManager.Instance.GetDiamondCount());
-			string info = ask(server, "tGetAccountInfo");
+			string info = Engine.Ask(server, "tGetAccountInfo");
 			Assert.Contains("\"nickname\":\"Runner03\"", info);
 			Assert.Contains("\"diamond\":" + (diamonds - 10) + ",", info);
 		});
@@ -165,7 +158,7 @@ public class OptionTests
 			changeNickname(account, panels, "bad name!");
 			Assert.Equal(NicknameUtility.CreateWarningText(NicknameUtility.CheckValidNickname("bad name!"), true), popupAnswer(panels));
 			Assert.Equal("Runner01", UserDataManager.Instance.GetNickName());
-			Assert.Contains("\"nickname\":\"Runner01\"", ask(server, "tGetAccountInfo"));
+			Assert.Contains("\"nickname\":\"Runner01\"", Engine.Ask(server, "tGetAccountInfo"));
 		});
 	}
 

@@ -12,8 +12,7 @@ public class ShopTests
 	// The account as the server keeps it (tGetAccountInfo; the day's reward is drawn already).
 	static Hashtable account(GameServer _server)
 	{
-		string reply = _server.Handle(new Dictionary<string, string> { { "header", "tGetAccountInfo" },
-			{ "accseq", UserDataManager.Instance.GetAccountSeq() }, { "certkey", UserDataManager.Instance.GetCertificationKey() } });
+		string reply = Engine.Ask(_server, "tGetAccountInfo");
 		return (Hashtable)((ArrayList)((Hashtable)MinJSON.jsonDecode(reply))["tGetAccountInfo"])[0];
 	}
 

@@ -15,7 +15,7 @@ public class SocialTests
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
 			string[] other = newPlayer(server, "Runner02");
-			send(server, other, "tSetRequestFriend", "friendaccseq", UserDataManager.Instance.GetAccountSeq(), "request", "1");
+			Engine.AskAs(server, other, "tSetRequestFriend", "friendaccseq", UserDataManager.Instance.GetAccountSeq(), "request", "1");
 			FriendPanel friend = panels.Panel_Friend;
 			FriendListPanel friends = (FriendListPanel)friend.TabPanelList[0], pending = (FriendListPanel)friend.TabPanelList[1];
 
@@ -42,7 +42,7 @@ public class SocialTests
 			Engine.RunUntil(() => friends.IsOpended() && !friends.Button_FriendItemList[0].IsEnable());
 
 			Assert.False(friends.Button_FriendItemList[0].IsEnable());
-			Assert.DoesNotContain("Runner01", send(server, other, "tGetFriendList"));
+			Assert.DoesNotContain("Runner01", Engine.AskAs(server, other, "tGetFriendList"));
 		});
 	}
 
@@ -62,7 +62,7 @@ public class SocialTests
 			confirm(search.Panel_Warning, "Friend request sent.");
 
 			// The other player now has this one's request waiting.
-			Assert.Contains("Runner01", send(server, other, "tGetFriendList"));
+			Assert.Contains("Runner01", Engine.AskAs(server, other, "tGetFriendList"));
 		});
 	}
 
@@ -71,7 +71,7 @@ public class SocialTests
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
-			send(server, player(), "tSetCoupon", "code", "WELCOME");
+			Engine.Ask(server, "tSetCoupon", "code", "WELCOME");
 			LetterPanel letters = openLetters(panels);
 			Assert.Equal("Diamond 10 ea", letters.Panel_LetterItemList[0].GUIText_Message.GetText());
 			int diamonds = UserDataManager.Instance.GetDiamondCount();
@@ -89,7 +89,7 @@ public class SocialTests
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
-			send(server, player(), "tSetCoupon", "code", "HOURGLASS");
+			Engine.Ask(server, "tSetCoupon", "code", "HOURGLASS");
 			LetterPanel letters = openLetters(panels);
 			int stars = UserDataManager.Instance.GetStarCount();
 
@@ -110,7 +110,7 @@ public class SocialTests
 		{
 			// Two endless runs, as the game scene reports them, finish "Play endless mode 2 times".
 			for (int i = 0; i < 2; i++)
-				send(server, player(), "tSetInfinityResult", "playseq", start(server, "Infinite"), "score", "100");
+				Engine.Ask(server, "tSetInfinityResult", "playseq", start(server, "Infinite"), "score", "100");
 			DailyQuestPanel quests = panels.Panel_DailyQuest;
 
 			Engine.Tap(WorldMapGUIManager.Instance.Button_DailyQuest);
@@ -128,7 +128,7 @@ public class SocialTests
 			Engine.RunUntil(() => quests.Label_CompleteCompensateList[1].gameObject.activeSelf);
 
 			Assert.False(quests.Button_RequestRewardList[1].gameObject.activeSelf);
-			Assert.Contains("\"itemid\":10004,\"count\":50", send(server, player(), "tGetMailBoxList"));
+			Assert.Contains("\"itemid\":10004,\"count\":50", Engine.Ask(server, "tGetMailBoxList"));
 		});
 	}
 
@@ -137,8 +137,8 @@ public class SocialTests
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
-			send(server, player(), "tSetStageResult", "playseq", start(server, "Stage"), "zone", "1", "stage", "1", "starcount", "1", "gold", "1234");
-			send(server, player(), "tSetInfinityResult", "playseq", start(server, "Infinite"), "score", "5000", "gold", "300", "wave", "4");
+			Engine.Ask(server, "tSetStageResult", "playseq", start(server, "Stage"), "zone", "1", "stage", "1", "starcount", "1", "gold", "1234");
+			Engine.Ask(server, "tSetInfinityResult", "playseq", start(server, "Infinite"), "score", "5000", "gold", "300", "wave", "4");
 			AccumulatePanel records = ((AchievementPanel)panels.Panel_Achievement).Panel_Accumulate;
 
 			Engine.Tap(WorldMapGUIManager.Instance.Button_Achievement);
@@ -176,7 +176,7 @@ public class SocialTests
 			int slot = Mathf.RoundToInt(roulette.Image_RouletteBoard.transform.eulerAngles.z / 45f) % 8;
 			Assert.Equal(icon(roulette.Panel_Compensation.Image_Slot.gameObject), icon(roulette.Obj_SlotList[slot]));
 			// The server drew and booked the reward with the account load; ItemUtility gave the same on the client.
-			string account = send(server, player(), "tGetAccountInfo");
+			string account = Engine.Ask(server, "tGetAccountInfo");
 			Assert.Equal(new[] { number(account, "gold"), number(account, "diamond"), number(account, "star"), number(account, "friendpoint"),
 				number(account, "runematerial"), number(account, "10011"), number(account, "10013"), number(account, "10101") },
 				new[] { UserDataManager.Instance.GetGoldCount(), UserDataManager.Instance.GetDiamondCount(), UserDataManager.Instance.GetStarCount(),
@@ -215,19 +215,10 @@ public class SocialTests
 		return new[] { Regex.Match(reply, "\"accseq\":\"(\\w+)\"").Groups[1].Value, Regex.Match(reply, "\"certkey\":\"(\\w+)\"").Groups[1].Value };
 	}
 
-	static string[] player() { return new[] { UserDataManager.Instance.GetAccountSeq(), UserDataManager.Instance.GetCertificationKey() }; }
-
 	// A run started for this player in the mode (stage 1-1 for Stage), as the world map starts one: its play seq.
 	static string start(GameServer _server, string _mode)
 	{
-		return Regex.Match(send(_server, player(), "tSetGameStart", "mode", _mode, "zone", "1", "stage", "1", "charindex", "1"), "\"playseq\":\"(\\w+)\"").Groups[1].Value;
-	}
-
-	static string send(GameServer _server, string[] _account, string _header, params string[] _pairs)
-	{
-		Dictionary<string, string> fields = new Dictionary<string, string> { { "header", _header }, { "accseq", _account[0] }, { "certkey", _account[1] } };
-		for (int i = 0; i + 1 < _pairs.Length; i += 2) fields[_pairs[i]] = _pairs[i + 1];
-		return _server.Handle(fields);
+		return Regex.Match(Engine.Ask(_server, "tSetGameStart", "mode", _mode, "zone", "1", "stage", "1", "charindex", "1"), "\"playseq\":\"(\\w+)\"").Groups[1].Value;
 	}
 
 	static int number(string _json, string _key) { return int.Parse(Regex.Match(_json, "\"" + _key + "\":(\\d+)").Groups[1].Value); }
