@@ -26,7 +26,7 @@ namespace GameServerStandIn
 
 		public string Seq, CertKey = "", DeviceID = "", Nickname = "", SocialID = "";
 		public int Level = 1, Exp, Gold = 3000, Diamond = 30, Star = MAX_STAR, FriendPoint = 200, RuneMaterial, RuneRefineCount,
-			RuneFailCount, AccumPlayCount, Tutorial;
+			RuneFailCount, AccumPlayCount, Tutorial = TUTORIAL_FINAL;   // no packet reports a tutorial step: past it
 		public bool FreeNickname = true, UsedIAP, TenPack;
 		public DateTime HourglassTime = DateTime.Now, VipUntil = DateTime.MinValue, LastActivity = DateTime.Now, DailyRewardDay;
 		public Dictionary<int, int> Items = new Dictionary<int, int>();          // potions 10011.., fabrics 10101..10104

@@ -195,9 +195,8 @@ public class CollectionTests
 			Assert.Equal(" + 5 %", rune.Panel_RuneImprove.GUIText_RuneFailedPercent.GetText());
 		}, packet =>
 		{
-			// No packet finishes the tutorial (whose improves always succeed) or raises a rune's grade.
-			Account a = serverAccount(packet);
-			a.Tutorial = Account.TUTORIAL_FINAL;
+			// No packet raises a rune's grade.
+			Account a = Engine.PreparedAccount(packet);
 			a.Runes[1].Grade = 3;
 			a.Runes[1].Char = 1;
 			a.Grant(a.Runes[1].ID, 1, 1);
@@ -232,7 +231,7 @@ public class CollectionTests
 		}, packet =>
 		{
 			// No packet gives a level 10 rune or 50 material at once.
-			Account a = serverAccount(packet);
+			Account a = Engine.PreparedAccount(packet);
 			a.Runes[1].Level = 10;
 			a.Runes[1].Char = 1;
 			a.RuneMaterial = 50;
@@ -253,12 +252,6 @@ public class CollectionTests
 		Assert.Equal(gold - _price, account.GetProperty("gold").GetInt32());
 		Assert.Equal(gold - _price, UserDataManager.Instance.GetGoldCount());
 		return account;
-	}
-
-	// The server's own state of the account being prepared.
-	static Account serverAccount(Func<string[], JsonElement> _packet)
-	{
-		return Engine.Server.FindAccount(_packet(new[] { "tGetAccountInfo" }).GetProperty("accseq").GetString());
 	}
 
 	// The server's runes as seq:grade:level.

@@ -77,6 +77,12 @@ static class Engine
 		}, _seed);
 	}
 
+	// The server's own state of the account being prepared (for what no packet sets).
+	public static Account PreparedAccount(Func<string[], JsonElement> _packet)
+	{
+		return Server.FindAccount(_packet(new[] { "tGetAccountInfo" }).GetProperty("accseq").GetString());
+	}
+
 	// A packet of the account logged in on the world map (header, then names and values): its reply's first entry.
 	public static JsonElement Send(GameServer _server, params string[] _packet)
 	{

@@ -29,13 +29,14 @@ public class FinishTests
 		Engine.Tap(_finish.Button_Close);
 	}
 
-	// The finish screen tells the tutorial, whose message comes over it; then the finish panel's close, a chest opened,
-	// and the world map's level-up panel.
-	static void ToLevelUpAfterChests(GamePanelManager _panels)
+	// The finish screen tells the tutorial only to an account still in it, whose message comes over it; then the finish
+	// panel's close, a chest opened, and the world map's level-up panel.
+	static void ToLevelUpAfterChests(GamePanelManager _panels, bool _inTutorial = false)
 	{
-		Engine.RunUntil(() => _panels.Panel_TutorialMessage.IsOpended(), 120);
-		Assert.True(_panels.Panel_TutorialMessage.IsOpended());
-		Engine.Tap(((TutorialMessagePanel)_panels.Panel_TutorialMessage).Button_Confirm);
+		Engine.RunUntil(() => _panels.Panel_TutorialMessage.IsOpended() || _panels.Panel_Finish.IsOpended(), 120);
+		Engine.RunUntil(() => _panels.Panel_TutorialMessage.IsOpended(), 30);
+		Assert.Equal(_inTutorial, _panels.Panel_TutorialMessage.IsOpended());
+		if (_inTutorial) Engine.Tap(((TutorialMessagePanel)_panels.Panel_TutorialMessage).Button_Confirm);
 		CloseFinish(_panels.Panel_Finish);
 
 		CompensationPanel chests = (CompensationPanel)_panels.Panel_Compensation;
@@ -78,7 +79,7 @@ public class FinishTests
 		{
 			GameSceneTests.SetLane(game, 1, GameSceneTests.Many(TileType.GoldStar, 12));
 			RunToEnd(game);
-			ToLevelUpAfterChests(gui.PopupPanelManager);
+			ToLevelUpAfterChests(gui.PopupPanelManager, true);
 
 			// Level 5's reward first, then Orcu (locked until level 5) is told.
 			WorldMapPanelManager panels = WorldMapGUIManager.Instance.PopupPanelManager;
@@ -88,7 +89,8 @@ public class FinishTests
 			Assert.Equal("Orcu", panels.Panel_UnlockPanel.GUIText_UnlockItemName.GetText());
 		}, packet =>
 		{
-			// An earlier run of stage 1-1 left the account one exp short of level 5.
+			// An earlier run of stage 1-1 left the account, still in the tutorial, one exp short of level 5.
+			Engine.PreparedAccount(packet).Tutorial = 0;
 			string playSeq = packet(new[] { "tSetGameStart", "mode", "Stage", "zone", "1", "stage", "1", "charindex", "1" }).GetProperty("playseq").GetString();
 			packet(new[] { "tSetStageResult", "playseq", playSeq, "zone", "1", "stage", "1", "starcount", "0", "gold", "0", "exp", "999" });
 		});

@@ -73,6 +73,32 @@ public class WorldMapTests
 	}
 
 	[Fact]
+	public void PastTheTutorialTheStageStartPanelAndTheMailboxWithMailLeftCloseToAWorkingHomeScreen()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_StageStart);
+			Engine.RunUntil(() => panels.Panel_StageSelect.IsOpended(), 120);
+			Engine.Tap(panels.Panel_StageSelect.Page_Current.Button_PosterList[0]);
+			Engine.RunUntil(() => panels.Panel_GameStart.IsOpended(), 120);
+			Engine.Tap(panels.Panel_GameStart.Button_Close);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
+			Engine.Tap(WorldMapGUIManager.Instance.Button_Shop);
+			Engine.RunUntil(() => panels.Panel_Shop.IsOpended(), 120);
+			Assert.True(panels.Panel_Shop.IsOpended());
+			EngineHost.KeyDown(KeyCode.Escape);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
+
+			Engine.Ask(server, "tSetCoupon", "code", "WELCOME");
+			Engine.Tap(WorldMapGUIManager.Instance.Button_Letter);
+			Engine.RunUntil(() => panels.Panel_Letter.GetRemainLetterCount() > 0 && panels.Panel_Letter.Panel_LetterItemList[0].IsOpended());
+			EngineHost.KeyDown(KeyCode.Escape);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
+			Assert.False(panels.Panel_Letter.IsOpended());
+		});
+	}
+
+	[Fact]
 	public void TheEndlessStartIsRefusedWithoutFiveHourglassesAndOpensTheShop()
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
