@@ -124,12 +124,13 @@ public class FinishTests
 			GameSceneTests.SetLane(game, 1, GameSceneTests.Many(TileType.Trap, 14));
 			Engine.RunUntil(() => panel.IsOpended(), 600);
 			Assert.Equal(LabelType.Button_Cancel, panel.Button_FreeOrCancel.Type_Label);
+			int diamonds = UserDataManager.Instance.GetDiamondCount();   // the day's reward may have added some
 			Engine.Tap(panel.Button_Diamond);
 			Engine.RunUntil(() => !game.IsPause(), 600);
 
 			// The server took the 5 diamonds; half the HP is back and the run goes on after a count-down.
 			Assert.Contains("\"diamond\":" + UserDataManager.Instance.GetDiamondCount() + ",", ServerAccount());
-			Assert.Equal(25, UserDataManager.Instance.GetDiamondCount());
+			Assert.Equal(diamonds - 5, UserDataManager.Instance.GetDiamondCount());
 			Assert.Equal(GameVariables.CONTINUE_HP_SCALE_BY_FRIEND_OR_ITEM, gui.ProgressBar_HP.GetValue(), 3);
 			Assert.Equal(GameState.Game, game.GetGameState());
 			Assert.Equal(new[] { "game start", "game pause", "game start" }, events);
