@@ -1,11 +1,15 @@
 // The console player: does Unity's part for the game (scenes, frames) and reads one command per line.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
 
 static class Program
 {
+	// Where each finger put down with `down` is held.
+	static readonly Dictionary<int, Vector2> s_fingers = new Dictionary<int, Vector2>();
+
 	static int Main()
 	{
 		Scenes.Register();
@@ -64,6 +68,15 @@ static class Program
 				return true;
 			case "swipe/5":
 				Touch(F(args[1]), F(args[2]), F(args[3]), F(args[4]), 3);
+				return true;
+			case "down/4":
+				// Finger F goes down at X Y in the next frame run and stays down until `up F`.
+				s_fingers[int.Parse(args[1])] = new Vector2(F(args[2]), F(args[3]));
+				EngineHost.TouchBegin(F(args[2]), F(args[3]), int.Parse(args[1]));
+				return true;
+			case "up/2":
+				if (!s_fingers.Remove(int.Parse(args[1]), out Vector2 at)) throw new InvalidOperationException("finger " + args[1] + " is not down");
+				EngineHost.TouchEnd(at.x, at.y, int.Parse(args[1]));
 				return true;
 			case "key/2" when args[1] == "escape":
 				EngineHost.KeyDown(KeyCode.Escape);

@@ -30,6 +30,13 @@ public class EffectManager : DispatcherObject
 	{
 		base.Awake();
 
+		// A second manager (LoginScene loaded again) leaves the first one in charge.
+		if (Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
 		DontDestroyOnLoad(gameObject);
 	}
 

@@ -84,6 +84,13 @@ public class GameDataManager : DispatcherObject
 	{
 		base.Awake();
 
+		// A second manager (LoginScene loaded again) leaves the first one in charge.
+		if (Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
 		DontDestroyOnLoad(gameObject);
 	}
 

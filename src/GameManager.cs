@@ -895,8 +895,8 @@ public class GameManager : DispatcherObject
 	}
 
 	/// <summary>
-	/// A damage is lowered by Guard and stopped by Shield; the Heal option heals once when HP falls
-	/// to HP_WARNING_PERCENT.
+	/// A damage is lowered by Guard and stopped by Shield, and vibrates the phone when the option is on;
+	/// the Heal option heals once when HP falls to HP_WARNING_PERCENT.
 	/// </summary>
 	private void changeHP(int _value)
 	{
@@ -904,6 +904,8 @@ public class GameManager : DispatcherObject
 		{
 			if (getOptionValue(OPTION_SHIELD) > 0f)
 				return;
+			if (PreferenceManager.Instance.EnableVibrate)
+				Handheld.Vibrate();
 			_value = Mathf.RoundToInt(_value * (1f - getOptionValue(OPTION_GUARD) * 0.01f));
 			m_combo = 0;
 			m_comboRemainTime = 0f;

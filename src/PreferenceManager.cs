@@ -45,6 +45,13 @@ public class PreferenceManager : DispatcherObject
 	{
 		base.Awake();
 
+		// A second manager (LoginScene loaded again) leaves the first one in charge.
+		if (Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
 		initialize();
 
 		DontDestroyOnLoad(gameObject);

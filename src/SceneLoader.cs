@@ -31,6 +31,13 @@ public class SceneLoader : DispatcherObject
 	{
 		base.Awake();
 
+		// A second manager (LoginScene loaded again) leaves the first one in charge.
+		if (Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
 		m_isLoading = false;
 
 		DontDestroyOnLoad(gameObject);

@@ -39,6 +39,13 @@ public class SoundManager : DispatcherObject
 	{
 		base.Awake();
 
+		// A second manager (LoginScene loaded again) leaves the first one in charge.
+		if (Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
 		initialize();
 
 		DontDestroyOnLoad(gameObject);

@@ -31,6 +31,13 @@ public class StringManager : DispatcherObject
     {
         base.Awake();
 
+        // A second manager (LoginScene loaded again) leaves the first one in charge.
+        if (Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+
         // The table is created in Awake, so calls that arrive before Awake find it null.
         initialize();
 

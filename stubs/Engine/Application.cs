@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Application (reachability, scene loading, Quit, OpenURL, dataPath),
-// NetworkReachability and AsyncOperation.
+// NetworkReachability, AsyncOperation and Handheld (vibration).
 using System;
 using System.IO;
 
@@ -33,6 +33,12 @@ namespace UnityEngine
 
 		// The folder of the program, which holds the Resources folder.
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, '/'); } }
+	}
+
+	public static class Handheld
+	{
+		// The phone vibrates: printed.
+		public static void Vibrate() { Console.WriteLine("Handheld.Vibrate"); }
 	}
 
 	public sealed class AsyncOperation : IYieldInstruction

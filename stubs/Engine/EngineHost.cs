@@ -109,6 +109,8 @@ namespace UnityEngine
 				foreach (Type t in s_scenes[name]) new GameObject(t.Name).AddComponent(t);
 			}
 			finally { Engine.EndCreate(); }
+			// The load ends its frame: what the scene's Awakes destroyed is gone before the next frame's Start.
+			Engine.FlushDestroys();
 		}
 
 		// One frame: time and input advance; messages from the Android side (pay SDK answers) arrive; Start for
@@ -138,10 +140,11 @@ namespace UnityEngine
 			for (int i = 0; i < frames && !QuitRequested; i++) Step();
 		}
 
-		// Touch 0 at a screen point (pixels, origin bottom-left); each fed event takes one frame.
-		public static void TouchBegin(float x, float y) { Input.Feed(TouchPhase.Began, new Vector2(x, y)); }
-		public static void TouchMove(float x, float y) { Input.Feed(TouchPhase.Moved, new Vector2(x, y)); }
-		public static void TouchEnd(float x, float y) { Input.Feed(TouchPhase.Ended, new Vector2(x, y)); }
+		// A finger's touch (finger 0 unless given) at a screen point (pixels, origin bottom-left); each fed event of a
+		// finger takes one frame, the fingers' events apply side by side. A touch between Began and Ended is held.
+		public static void TouchBegin(float x, float y, int finger = 0) { Input.Feed(finger, TouchPhase.Began, new Vector2(x, y)); }
+		public static void TouchMove(float x, float y, int finger = 0) { Input.Feed(finger, TouchPhase.Moved, new Vector2(x, y)); }
+		public static void TouchEnd(float x, float y, int finger = 0) { Input.Feed(finger, TouchPhase.Ended, new Vector2(x, y)); }
 
 		// The key reads as down (Input.GetKeyDown) during the next frame.
 		public static void KeyDown(KeyCode key) { Input.FeedKey(key); }

@@ -102,7 +102,8 @@ namespace UnityEngine
 				Collect(child, includeInactive, found);
 		}
 
-		// An active object by name, or by path from a root ("Root/Child/Leaf"; "/Root" is a root only).
+		// An active object by name, or by path from a root ("Root/Child/Leaf"; "/Root" is a root only), the path
+		// going through the active objects of each name.
 		public static GameObject Find(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return null;
@@ -113,8 +114,19 @@ namespace UnityEngine
 				if (!go.activeInHierarchy || go.name != parts[0]) continue;
 				if (!path) return go;
 				if (go.m_transform.m_parent is not null) continue;
-				Transform t = parts.Length == 1 ? go.m_transform : go.m_transform.Find(string.Join("/", parts, 1, parts.Length - 1));
-				if (t is not null && t.gameObject.activeInHierarchy) return t.gameObject;
+				GameObject found = FindActive(go.m_transform, parts, 1);
+				if (found is not null) return found;
+			}
+			return null;
+		}
+
+		static GameObject FindActive(Transform t, string[] parts, int next)
+		{
+			if (next == parts.Length) return t.gameObject;
+			foreach (Transform child in t.m_children)
+			{
+				GameObject found = child.gameObject.activeInHierarchy && child.gameObject.name == parts[next] ? FindActive(child, parts, next + 1) : null;
+				if (found is not null) return found;
 			}
 			return null;
 		}

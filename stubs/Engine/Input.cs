@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input (one touch and the back key, fed by EngineHost), Touch, TouchPhase, KeyCode.
+// Stand-in for UnityEngine's Input (touches by finger id and the back key, fed by EngineHost), Touch, TouchPhase, KeyCode.
 using System;
 using System.Collections.Generic;
 
@@ -18,37 +18,44 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static Touch? s_touch;
-		static readonly Queue<(TouchPhase phase, Vector2 at)> s_events = new Queue<(TouchPhase, Vector2)>();
+		static readonly List<Touch> s_touches = new List<Touch>();
+		static readonly List<(int finger, TouchPhase phase, Vector2 at)> s_events = new List<(int, TouchPhase, Vector2)>();
 		static HashSet<KeyCode> s_down = new HashSet<KeyCode>(), s_pending = new HashSet<KeyCode>();
 
-		public static int touchCount { get { return s_touch.HasValue ? 1 : 0; } }
+		public static int touchCount { get { return s_touches.Count; } }
 
 		public static Touch GetTouch(int index)
 		{
-			if (index != 0 || !s_touch.HasValue) throw new ArgumentException("Index out of bounds.");
-			return s_touch.Value;
+			if (index < 0 || index >= s_touches.Count) throw new ArgumentException("Index out of bounds.");
+			return s_touches[index];
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
 
-		internal static void Feed(TouchPhase phase, Vector2 at) { s_events.Enqueue((phase, at)); }
+		internal static void Feed(int finger, TouchPhase phase, Vector2 at) { s_events.Add((finger, phase, at)); }
 		internal static void FeedKey(KeyCode key) { s_pending.Add(key); }
 
-		// At the start of a frame: an ended touch goes away, a held one turns stationary, then one fed event applies.
+		// At the start of a frame: ended touches go away (the later ones move down an index), held ones turn
+		// stationary, then the first fed event of each finger applies.
 		internal static void NextFrame()
 		{
-			if (s_touch.HasValue)
+			s_touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
+			for (int i = 0; i < s_touches.Count; i++)
+				s_touches[i] = new Touch { fingerId = s_touches[i].fingerId, position = s_touches[i].position, phase = TouchPhase.Stationary };
+			var fed = new HashSet<int>();
+			for (int e = 0; e < s_events.Count; e++)
 			{
-				Touch t = s_touch.Value;
-				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) s_touch = null;
-				else s_touch = new Touch { position = t.position, phase = TouchPhase.Stationary };
-			}
-			if (s_events.Count > 0)
-			{
-				var (phase, at) = s_events.Dequeue();
-				if (phase == TouchPhase.Began) s_touch = new Touch { position = at, phase = TouchPhase.Began };
-				else if (s_touch.HasValue) s_touch = new Touch { position = at, deltaPosition = at - s_touch.Value.position, phase = phase };
+				var (finger, phase, at) = s_events[e];
+				if (!fed.Add(finger)) continue;
+				s_events.RemoveAt(e--);
+				int i = s_touches.FindIndex(t => t.fingerId == finger);
+				if (phase == TouchPhase.Began)
+				{
+					Touch began = new Touch { fingerId = finger, position = at, phase = TouchPhase.Began };
+					if (i >= 0) s_touches[i] = began;
+					else s_touches.Add(began);
+				}
+				else if (i >= 0) s_touches[i] = new Touch { fingerId = finger, position = at, deltaPosition = at - s_touches[i].position, phase = phase };
 			}
 			s_down = s_pending;
 			s_pending = new HashSet<KeyCode>();
@@ -56,7 +63,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_touch = null;
+			s_touches.Clear();
 			s_events.Clear();
 			s_down.Clear();
 			s_pending.Clear();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 using SelveLin;
 using UnityEngine;
@@ -73,7 +74,7 @@ public class GameSceneTests
 	}
 
 	[Fact]
-	public void ASwipeChangesLaneAndJumpsAndAHeldButtonPadMovesLeft()
+	public void ASwipeChangesLaneAndJumpsAndAHeldButtonPadMovesLeftAndASecondFingerJumps()
 	{
 		WithRun(GameMode.Stage, ControlType.Slide, (game, gui, events) =>
 		{
@@ -97,6 +98,36 @@ public class GameSceneTests
 			EngineHost.TouchBegin(10, 100);
 			Engine.RunUntil(() => hero.localPosition.x == -1f, 30);
 			Assert.Equal(-1f, hero.localPosition.x);
+
+			// A second finger, while the first is held, jumps.
+			EngineHost.TouchBegin(900, 100, 1);
+			Engine.RunUntil(() => hero.localPosition.y > 0.5f, 10);
+			Assert.True(hero.localPosition.y > 0.5f);
+		});
+	}
+
+	[Fact]
+	public void AHitVibratesThePhoneOnlyWithTheVibrationOptionOn()
+	{
+		WithRun(GameMode.Stage, ControlType.Button, (game, gui, events) =>
+		{
+			StringWriter output = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				SetLane(game, 1, TileType.Trap, TileType.Normal, TileType.Normal, TileType.Trap);
+				Engine.RunUntil(() => gui.ProgressBar_HP.GetValue() < 1f, 60);
+				Assert.Contains("Handheld.Vibrate", output.ToString());
+
+				PreferenceManager.Instance.EnableVibrate = false;
+				output.GetStringBuilder().Clear();
+				float hp = gui.ProgressBar_HP.GetValue();
+				Engine.RunUntil(() => gui.ProgressBar_HP.GetValue() < hp, 60);
+				Assert.True(gui.ProgressBar_HP.GetValue() < hp);
+				Assert.DoesNotContain("Handheld.Vibrate", output.ToString());
+			}
+			finally { Console.SetOut(console); }
 		});
 	}
 

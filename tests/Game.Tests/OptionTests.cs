@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using GameServerStandIn;
 using UnityEngine;
@@ -89,6 +90,7 @@ public class OptionTests
 			Engine.Tap(config.RadioGroup_BGM.RadioButtonList[1]);
 			EngineHost.Step();
 
+			Assert.NotEqual(string.Empty, option.GUIText_Version.GetText());
 			Assert.Equal(ControlType.Slide, PreferenceManager.Instance.UserControl);
 			Assert.False(PreferenceManager.Instance.EnableVibrate);
 			Assert.Equal(0, PlayerPrefs.GetInt("EnableBGM", 1));
@@ -261,9 +263,11 @@ public class OptionTests
 			Engine.RunUntil(() => Application.loadedLevelName == "LoginScene", 120);
 			Assert.Equal("LoginScene", Application.loadedLevelName);
 
-			// The login runs again, with the pay SDK that started the first time.
+			// The login runs again, with the pay SDK that started the first time, and one set of the persistent managers.
 			Engine.RunUntil(() => Application.loadedLevelName == "WorldMapScene", 900);
 			Assert.Equal("WorldMapScene", Application.loadedLevelName);
+			foreach (Type manager in Scenes.LoginSceneRoots[..^1])
+				Assert.Single(EngineHost.Roots(), root => root.name == manager.Name);
 		});
 	}
 }

@@ -248,11 +248,12 @@ public class ShopTests
 			Engine.RunUntil(() => shop.Button_Close.IsEnable(), 120);
 			Assert.True(shownItem().IsEnable());
 
-			// Paid (MMPaySDK by default): tSetBuyStoreItem, and its handler drops the one-time ten-pack page.
+			// Paid (MMPaySDK by default): tSetBuyStoreItem, and its handler drops the one-time ten-pack page. The item is
+			// found by the path through the shown one of the two pages, as the console player finds it.
 			swipe(700f, 260f);
 			int mails = count(server, "mailcount");
 			Billing.AnswerPaidForTests = true;
-			popup = tapForMessage(panels, shownItem());
+			popup = tapForMessage(panels, GameObject.Find("WorldMapGUIManager/PopupPanelManager/Panel_EventShop/Prefab_EventShopPage(Clone)/Prefab_EventShopItem(Clone)").GetComponent<EventShopItem>());
 			Assert.Equal(text(172), popup.GetMessage());
 			Assert.True(count(server, "mailcount") > mails);
 			Assert.True((bool)account(server)["tenpack"]);
