@@ -67,6 +67,7 @@ public static class Scenes
 		Found(typeof(AccumulatePanel), "Panel_MessagePopup");
 		Found(typeof(AchievementPanel), "Panel_DataLoading");
 		Found(typeof(CharacterInfoPanel), "Panel_DataLoading");
+		Found(typeof(CharacterPanel), "Panel_DataLoading");
 		Found(typeof(ClothPanel), "Panel_DataLoading", "Panel_MessagePopup");
 		Found(typeof(CouponPanel), "Panel_DataLoading", "Panel_MessagePopup");
 		Found(typeof(DailyQuestPanel), "Panel_DataLoading", "Panel_MessagePopup");
@@ -145,6 +146,9 @@ public static class Scenes
 			Field(typeof(RunePanel), field, Many(type, 12));
 		Field(typeof(RunePanel), "RadioButton_ArrangeList", Many(typeof(BaseUIButton), 8));
 		Field(typeof(RunePanel), "GUIText_ArrangeLabelList", Many(typeof(GUITextDelegator), 8));
+		// The character tab has no close button of its own (the character info panel's closes it): the back key over its
+		// reward panel closes only that.
+		Found(typeof(CharacterPanel), "Button_Close");
 		// The end of a run (jobs 9-12, 25): back on the world map, the hero's level-up effect is a one-shot that reports its
 		// end (CharacterSelector destroys it then).
 		EngineHost.RegisterPrefab("Prefabs/Effects/25020", typeof(ShurikenParticleEffect));

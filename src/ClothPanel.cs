@@ -463,10 +463,10 @@ public class ClothPanel : BasePanel
                     locker = ActivedString.ToString().Insert(12, "\n");
                 }
 
-                // If the condition is already met, or the unlock type is not one listed above, no
-                // lock panel is shown. Only the not-owned description below is set.
                 WorldMapGUIManager.Instance.Selector_Character.ShowLockPanel(locker, string.Empty);
             }
+            else
+                WorldMapGUIManager.Instance.Selector_Character.HideLockPanel();
 
             GUIText_ClothDesc.SetText(StringManager.Instance.GetData(170));
             GUIText_ClothDesc.SetVisible(true);

@@ -407,6 +407,14 @@ public class UserDataManager : DispatcherObject
 		return info;
 	}
 
+	// A character refined (bought at level 1) through the character tab.
+	public void SetCharacterRefineLevel(CharacterName _name, int _refineLevel)
+	{
+		UserCharInfo info = GetUserCharacterInfoByName(_name);
+		info.RefineLevel = _refineLevel;
+		m_characterList[_name] = info;
+	}
+
 	public void RemoveCharacter(CharacterName _name)
 	{
 		m_characterList.Remove(_name);

@@ -87,7 +87,7 @@ namespace GameServerStandIn
 			};
 			// charindex, clothid -> crafted for the cloth table's gold and fabric (m_value of item m_type), from level
 			// open_lv: -1 owned already, -2 level too low or (a first cloth) the character's CharDB lock not met,
-			// -4 not enough fabric. The cloth is worn at once; a first cloth makes its character owned.
+			// -4 not enough fabric. The cloth is only added (tSetCharacter wears it); a first cloth makes its character owned.
 			m_packets["tSetCloth"] = (q, a) =>
 			{
 				int id = q.Int("clothid");
@@ -102,12 +102,12 @@ namespace GameServerStandIn
 				if (need > 0) a.Items[fabric] -= need;
 				a.Clothes[id] = 1;
 				if (!a.Chars.ContainsKey(ch)) a.Chars[ch] = 1;
-				a.Wearing[ch] = id;
 				return Goods(a);
 			};
 			// charindex, selected, clothid, goodstype. ETC: wear an owned cloth (or the first, x01) and, when
 			// selected, play this (owned) character. Gold/Diamond: refine the character one level (buying it at
-			// level 1 if not owned and its lock is met) for CharDB's price gold or diamond, up to max_refine.
+			// level 1 if not owned and its lock is met, with its first cloth and CharDB's reward rune, whose seq the
+			// reply carries) for CharDB's price gold or diamond, up to max_refine; when selected, it is played.
 			m_packets["tSetCharacter"] = (q, a) =>
 			{
 				int ch = q.Int("charindex"), cloth = q.Int("clothid");
@@ -124,7 +124,9 @@ namespace GameServerStandIn
 					if (gold) a.Gold -= price; else a.Diamond -= price;
 					a.Chars[ch] = level + 1;
 					a.Clothes[1000 + ch * 100 + 1] = 1;
-					return Goods(a, "char", ch, "refine", a.Chars[ch]);
+					long seq = level == 0 ? a.Grant(info.I("reward_id"), info.I("reward_grade"), info.I("reward_class")) : -1;
+					if (q.Flag("selected")) a.SelectedChar = ch;
+					return Goods(a, "char", ch, "refine", a.Chars[ch], "seq", seq);
 				}
 				if (!a.Chars.ContainsKey(ch)) return Err(MESSAGE, "You do not have this character.");
 				if (cloth > 0)

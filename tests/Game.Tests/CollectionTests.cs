@@ -38,11 +38,13 @@ public class CollectionTests
 				packet(new[] { "tSetBuyClothMat", "goodstype", "Diamond", "itemid", fabric });
 			packet(new[] { "tSetCloth", "charindex", "1", "clothid", "1102" });
 			packet(new[] { "tSetCloth", "charindex", "2", "clothid", "1202" });
+			packet(new[] { "tSetCharacter", "charindex", "1", "clothid", "1102", "goodstype", "ETC" });
+			packet(new[] { "tSetCharacter", "charindex", "2", "clothid", "1202", "goodstype", "ETC" });
 		});
 	}
 
 	[Fact]
-	public void AnOutfitIsCraftedWithBoughtFabricAndWorn()
+	public void AnOutfitIsCraftedWithBoughtFabricAndWornUntilAnotherIsPicked()
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
@@ -69,10 +71,15 @@ public class CollectionTests
 			Assert.Equal(fabric.ToString(), cloth.GUIText_MaterialCount.GetText());
 			Assert.Equal(1102, UserDataManager.Instance.GetWearingClothIDByCharacter(CharacterName.Goblie));
 
+			// Basic worn again: the server, which only added the crafted outfit, keeps Basic on after the close.
+			Engine.Tap(cloth.Button_ClothList[0]);
 			// A character not owned shows its lock (Orcu: level 5) instead of a craft.
 			Engine.Tap(cloth.Button_CharacterList[2]);
 			Assert.Equal("Reach level \n5", WorldMapGUIManager.Instance.Selector_Character.GUIText_LockDesc1.GetText());
 			Assert.False(cloth.Button_Craft.gameObject.activeSelf);
+			Engine.Tap(panels.Panel_CharacterInfo.Button_Close);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 300);
+			Assert.Equal(1101, Engine.Send(server, "tGetAccountInfo").GetProperty("characters")[0].GetProperty("clothid").GetInt32());
 		});
 	}
 
@@ -96,6 +103,75 @@ public class CollectionTests
 			for (int i = 0; i < 3; i++)
 				packet(new[] { "tSetBuyClothMat", "goodstype", "Diamond", "itemid", "10101" });
 		});
+	}
+
+	[Fact]
+	public void ACharacterWhoseLockIsMetIsBoughtWithGoldGivesItsRewardRuneAndStaysSelectedAfterARestart()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			// The lock panel follows the roster: Ggoul's (2 runes of 3) goes when Orcu, whose level is reached, is picked.
+			ClothPanel cloth = openClothTab(panels);
+			GameObject lockPanel = WorldMapGUIManager.Instance.Selector_Character.Panel_Lock;
+			Engine.Tap(cloth.Button_CharacterList[3]);
+			Assert.True(lockPanel.activeSelf);
+			Engine.Tap(cloth.Button_CharacterList[2]);
+			Assert.False(lockPanel.activeSelf);
+
+			// The character tab buys Orcu for CharDB's 2,000 gold and brings its reward rune (B. Fang Rune) in.
+			Engine.Tap(panels.Panel_CharacterInfo.RadioButtonList[0]);
+			CharacterPanel character = (CharacterPanel)panels.Panel_CharacterInfo.TabPanelList[0];
+			int gold = UserDataManager.Instance.GetGoldCount();
+			Engine.Tap(character.Button_RefineByGold);
+			Engine.RunUntil(() => character.Panel_CharacterCompensation.IsOpended(), 120);
+			Assert.Equal("B. Fang Rune", character.Panel_CharacterCompensation.GUIText_RuneName.GetText());
+			JsonElement account = Engine.Send(server, "tGetAccountInfo");
+			Assert.Equal(gold - 2000, account.GetProperty("gold").GetInt32());
+			Assert.Equal(gold - 2000, UserDataManager.Instance.GetGoldCount());
+			Engine.RunUntil(() => WorldMapGUIManager.Instance.Counter_Gold.Text_Goods.GetText() == (gold - 2000).ToString(), 120);
+			Assert.Equal((gold - 2000).ToString(), WorldMapGUIManager.Instance.Counter_Gold.Text_Goods.GetText());
+			Assert.Equal(new[] { "1:1", "1:1", "2:1" }, account.GetProperty("runes").EnumerateArray()
+				.Select(r => r.GetProperty("grade").GetInt32() + ":" + r.GetProperty("level").GetInt32()).OrderBy(r => r));
+
+			// The rune tab lists it; Orcu is the hero on the home screen, also after a restart.
+			Engine.Tap(character.Panel_CharacterCompensation.Button_Close);
+			Engine.Tap(panels.Panel_CharacterInfo.RadioButtonList[2]);
+			RunePanel rune = (RunePanel)panels.Panel_CharacterInfo.TabPanelList[2];
+			Engine.RunUntil(() => rune.IsOpended(), 120);
+			Assert.Equal("Runes (03 / 99)", rune.GUIText_RetentionCount.GetText());
+			Engine.Tap(panels.Panel_CharacterInfo.Button_Close);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 300);
+			Engine.Clear();
+			Scenes.Register();
+			EngineHost.LoadScene("LoginScene");
+			Engine.RunUntil(() => WorldMapGUIManager.Instance != null && WorldMapGUIManager.Instance.Indicator_User.GUIText_Nickname.GetText() == "Runner01", 900);
+			Assert.Equal(CharacterName.Orcu, UserDataManager.Instance.GetSelectedCharacterName());
+			Assert.NotNull(GameObject.Find("Orcu(Clone)"));
+		}, packet => Engine.PreparedAccount(packet).Level = 5);
+	}
+
+	[Fact]
+	public void ARefineShortOfDiamondsOpensTheShopAndTheHighestRefineLevelTurnsTheRefineOff()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			CharacterPanel character = openCharacterTab(panels);
+			UserDataManager.Instance.SetDiamondCount(4);
+			Engine.Tap(character.Button_RefineByDiamond);
+			Engine.RunUntil(() => panels.Panel_Shop.TabPanelList[1].IsOpended(), 300);
+			Assert.True(panels.Panel_Shop.TabPanelList[1].IsOpended());
+
+			// With gold Goblie reaches its highest level, 25: the master grade, and neither refine is on.
+			Engine.Tap(panels.Panel_Shop.Button_Close);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 300);
+			character = openCharacterTab(panels);
+			Assert.Equal("24", character.GUIText_CharGrade.GetText());
+			Engine.Tap(character.Button_RefineByGold);
+			Engine.RunUntil(() => character.GUIText_CharGrade.GetText() == "M", 120);
+			Assert.False(character.Button_RefineByGold.IsEnable());
+			Assert.False(character.Button_RefineByDiamond.IsEnable());
+			Assert.Equal(25, Engine.Send(server, "tGetAccountInfo").GetProperty("characters")[0].GetProperty("refine").GetInt32());
+		}, packet => Engine.PreparedAccount(packet).Chars[1] = 24);
 	}
 
 	[Fact]
@@ -268,12 +344,19 @@ public class CollectionTests
 		return rune;
 	}
 
-	// The hero viewer's cloth button opens the character tab; its cloth button leads to the outfits.
-	static ClothPanel openClothTab(WorldMapPanelManager _panels)
+	// The hero viewer's cloth button opens the character tab.
+	static CharacterPanel openCharacterTab(WorldMapPanelManager _panels)
 	{
 		Engine.Tap(WorldMapGUIManager.Instance.Selector_Character.Button_Cloth);
 		CharacterPanel character = (CharacterPanel)_panels.Panel_CharacterInfo.TabPanelList[0];
-		Engine.Tap(character.Button_Cloth);
+		Engine.RunUntil(() => character.IsOpended(), 120);
+		return character;
+	}
+
+	// The character tab's cloth button leads to the outfits.
+	static ClothPanel openClothTab(WorldMapPanelManager _panels)
+	{
+		Engine.Tap(openCharacterTab(_panels).Button_Cloth);
 		ClothPanel cloth = (ClothPanel)_panels.Panel_CharacterInfo.TabPanelList[1];
 		Engine.RunUntil(() => cloth.IsOpended(), 120);
 		return cloth;
