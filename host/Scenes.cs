@@ -99,6 +99,48 @@ public static class Scenes
 		EngineHost.RegisterValue(typeof(EventShopPanel), "Area_Dragable.IsVertical", false);
 		EngineHost.RegisterValue(typeof(EventShopPanel), "Area_Dragable.TouchableArea", new Vector2(960f, 320f));
 
+		// Drag areas (jobs 5, 6, 12): the endless start panel's rank lists have their own (their code pages by "up" and
+		// "down"); the hero turns and the stage select pages its zones by a sideways drag over the same area as the event shop.
+		Field(typeof(InfinityFriendRankPanel), "DragableArea", typeof(DragableArea));
+		Field(typeof(InfinityTopRankPanel), "DragableArea", typeof(DragableArea));
+		Field(typeof(CharacterSelector), "DragableArea", typeof(DragableArea));
+		foreach (var (owner, field) in new[] { (typeof(CharacterSelector), "DragableArea"), (typeof(StageSelectPanel), "Area_Dragable") })
+		{
+			EngineHost.RegisterValue(owner, field + ".IsVertical", false);
+			EngineHost.RegisterValue(owner, field + ".TouchableArea", new Vector2(960f, 320f));
+		}
+		// No close button (nor the back key, BasePanel.Update) on the rows and parts of a panel (mail rows, tabs, the rank
+		// lists, the records' inner panels), on the daily roulette (its spin closes it) and on GameScene's count-down,
+		// loading and continue panels.
+		foreach (Type part in new[] { typeof(LetterItemPanel), typeof(ConfigTabPanel), typeof(AccountTabPanel), typeof(CreditPanel),
+			typeof(CharacterPanel), typeof(ClothPanel), typeof(RunePanel), typeof(GoodsShopPanel), typeof(FriendListPanel), typeof(SearchFriendPanel),
+			typeof(InfinityFriendRankPanel), typeof(InfinityTopRankPanel), typeof(AccumulatePanel), typeof(ClothCollectionPanel),
+			typeof(RoulettePanel), typeof(CountDownPanel), typeof(LoadingPanel), typeof(ContinuePanel) })
+			Found(part, "Button_Close");
+		Found(typeof(AccountPanel), "TabPanelList[0].Button_Close", "TabPanelList[1].Button_Close");
+		// Array lengths: a zone's three stages (ZoneDB s_stage to e_stage); three controls and on/off options; the cut
+		// scene's eleven cuts (its last subtitle is on cut 11); two outfits a character (ClothDB) on the outfit tab, its
+		// character group as its four character buttons; the collection's page of six (ITEM_COUNT); one slot a daily quest
+		// (DailyQuestDB); the records' two tabs; a friend page's four rows. No entries of their own: a tab panel's group
+		// gets its tab buttons (TabPanel.Awake); the mailbox's confirm list, which no script reads (each row has its own);
+		// the event shop's notice label groups, as the string table has no event shop notice.
+		Length(typeof(StagePage), 3, "Button_PosterList");
+		Length(typeof(ConfigTabPanel), 3, "RadioGroup_Control.RadioButtonList");
+		Length(typeof(ConfigTabPanel), 2, "RadioGroup_Effect.RadioButtonList", "RadioGroup_BGM.RadioButtonList", "RadioGroup_Vibrate.RadioButtonList");
+		Length(typeof(CutScenePanel), 11, "Image_CutList");
+		Length(typeof(ClothPanel), 2, "Button_ClothList", "Icon_ClothList", "Image_ClothLockerList", "ButtonGroup_Cloth.RadioButtonList");
+		Length(typeof(ClothPanel), 4, "ButtonGroup_Character.RadioButtonList");
+		Length(typeof(ClothCollectionPanel), 6, "Image_ClothIconList", "Image_LockerList", "RadioButton_ItemList", "GUIText_ClothGradeList",
+			"TabGroup_Items.RadioButtonList");
+		Length(typeof(DailyQuestPanel), 4, "Progress_QuestValueList", "Button_RequestRewardList", "Label_CompleteCompensateList",
+			"Image_CompleteCompensateList", "Image_GoldCompensationList", "Image_DiamondCompensationList", "Image_SandglassCompensationList",
+			"Image_FriendPointCompensationList", "Text_RewardValueList", "GUIText_QuestDescList", "GUIText_QuestValueList");
+		Length(typeof(AchievementPanel), 2, "TabGroup.RadioButtonList");
+		Length(typeof(FriendListPanel), 4, "RadioButtonGroup.RadioButtonList");
+		Found(typeof(TabPanel), "RadioButtonGroup.RadioButtonList");
+		Found(typeof(LetterPanel), "Button_ConfirmList");
+		Found(typeof(EventShopPanel), "MentsLabelsList");
+
 		// GameScene (the run): the panels declared as BasePanel, the lanes of a wall, the backgrounds (five per zone of
 		// ZoneDB), the combo count's first text, and the tile objects' prefabs (pooled or made by Tile).
 		Field(typeof(GamePanelManager), "Panel_Blind", typeof(BlindPanel));
@@ -155,6 +197,17 @@ public static class Scenes
 	static void Field(Type owner, string field, params Type[] content) { EngineHost.RegisterField(owner, field, content); }
 
 	static Type[] Many(Type type, int count) { Type[] types = new Type[count]; Array.Fill(types, type); return types; }
+
+	// Array fields (or "Child.Field" paths) of an owner with the given number of entries of their element type.
+	static void Length(Type owner, int count, params string[] fields)
+	{
+		foreach (string field in fields)
+		{
+			Type type = owner;
+			foreach (string name in field.Split('.')) type = type.GetField(name).FieldType;
+			Field(owner, field, Many(type.GetElementType(), count));
+		}
+	}
 
 	static void Tabs(Type owner, params Type[] panels)
 	{

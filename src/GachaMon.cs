@@ -29,6 +29,20 @@ public class GachaMon : BaseUIObject
 
 
 //=========================================================
+// unity event methods
+//---------------------------------------------------------
+	/// <summary>
+	/// Neither the monster nor a reward shows before the first draw.
+	/// </summary>
+	public override void Awake()
+	{
+		base.Awake();
+
+		hideRewards();
+		Image_Mon.gameObject.SetActive(false);
+	}
+
+//=========================================================
 // public functions
 //---------------------------------------------------------
 	public void SetRewardInfo(List<SelveLin.RewardInfo> _rewardInfoList)

@@ -39,8 +39,8 @@ namespace UnityEngine
 
 		// Scene content (what Unity's scene and prefab files say): the field `field` of an `owner` component (or of a
 		// subclass) holds a component of the given concrete class; an array field holds one entry per class given, in
-		// order; with none the field is left empty (the script finds its object itself). As "Child.Field" (or
-		// "Array[i].Field") it is the field of the component the owner holds in its field Child.
+		// order; with none the field is left empty (the script finds its object itself; an array has no entries). As
+		// "Child.Field" (or "Array[i].Field") it is the field of the component the owner holds in its field Child.
 		public static void RegisterField(Type owner, string field, params Type[] content) { s_fields[(owner, field)] = content; }
 
 		// The components a Resources prefab carries (path as given to Resources.Load).

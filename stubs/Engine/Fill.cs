@@ -66,7 +66,8 @@ namespace UnityEngine
 				}
 				if (t.IsValueType || f.GetValue(c) is not null) continue;
 				Type[] content = EngineHost.FieldContent(s_holder.owner, s_holder.path + "." + f.Name) ?? EngineHost.FieldContent(c.GetType(), f.Name);
-				if (content is not null && content.Length == 0) continue;
+				// Registered empty: a field stays null, an array has no entries (Unity never leaves a serialised array null).
+				if (content is not null && content.Length == 0 && !t.IsArray) continue;
 				if (t.IsArray && t.GetArrayRank() == 1 && Fillable(t.GetElementType()))
 				{
 					int n = content?.Length ?? ArrayLength;

@@ -85,6 +85,21 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void InTheTutorialTheBackKeyLeavesTheMailboxAndItsRowsUp()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			Engine.Ask(server, "tSetCoupon", "code", "WELCOME");
+			LetterPanel letters = panels.Panel_Letter;
+			panels.OpenLetterPanel(true);
+			Engine.RunUntil(() => letters.IsOpended() && letters.Panel_LetterItemList[0].IsOpended());
+			EngineHost.KeyDown(KeyCode.Escape);
+			EngineHost.Run(1f);
+			Assert.True(letters.IsOpended() && letters.Panel_LetterItemList[0].IsOpended());
+		});
+	}
+
+	[Fact]
 	public void AnHourglassMailPastTheCapShowsTheCapMessageAndIsTaken()
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
@@ -169,6 +184,10 @@ public class SocialTests
 		{
 			RoulettePanel roulette = panels.Panel_Roulette;
 			Engine.RunUntil(() => roulette.IsOpended(), 120);
+			// The wheel has no close button: the back key leaves it up, only its spin closes it.
+			EngineHost.KeyDown(KeyCode.Escape);
+			EngineHost.Run(1f);
+			Assert.True(roulette.IsOpended());
 			Engine.Tap(roulette.Button_Start);
 			Engine.RunUntil(() => roulette.Panel_Compensation.IsOpended(), 600);
 

@@ -99,6 +99,65 @@ public class WorldMapTests
 	}
 
 	[Fact]
+	public void TheEndlessStartPanelClosesByCloseAndTheBackKeyAndTooLittleGoldForAnItemOpensTheDiamondShop()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			InfinityGameStartPanel start = panels.Panel_InfinityStart;
+			// Opened, then a second for its friend ranks to come in.
+			Action open = () =>
+			{
+				Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_InfinityStart);
+				Engine.RunUntil(() => start.IsOpended(), 120);
+				EngineHost.Run(1f);
+			};
+			foreach (Action close in new Action[] { () => Engine.Tap(start.Button_Close), () => EngineHost.KeyDown(KeyCode.Escape) })
+			{
+				open();
+				close();
+				Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
+				Assert.False(start.IsOpended());
+			}
+
+			UserDataManager.Instance.SetGoldCount(0);
+			open();
+			Engine.Tap(start.Button_ItemList[0]);
+			Engine.Tap(start.Button_GameStart);
+			Engine.RunUntil(() => panels.Panel_Shop.TabPanelList[1].IsOpended(), 300);
+			Assert.True(panels.Panel_Shop.TabPanelList[1].IsOpended());
+		});
+	}
+
+	[Fact]
+	public void ASwipeTurnsTheHeroWhichSpringsBackAndPagesTheStageSelectToTheNextZone()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			Transform hero = UnityEngine.Object.FindObjectOfType<UICharacter>().transform;
+			swipe(600f, 300f);
+			Assert.Equal(210f, hero.eulerAngles.y, 1);
+			Engine.RunUntil(() => Mathf.Abs(hero.eulerAngles.y - 180f) < 0.01f, 90);
+			Assert.Equal(180f, hero.eulerAngles.y, 1);
+
+			Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_StageStart);
+			Engine.RunUntil(() => panels.Panel_StageSelect.IsOpended(), 120);
+			swipe(700f, 260f);
+			Engine.RunUntil(() => panels.Panel_StageSelect.GUIText_Paging.GetText() == "2 / 2", 60);
+			Assert.Equal("2 / 2", panels.Panel_StageSelect.GUIText_Paging.GetText());
+		});
+	}
+
+	// A sideways drag over the upper half of the screen, as the console player's swipe.
+	static void swipe(float _fromX, float _toX)
+	{
+		EngineHost.TouchBegin(_fromX, 480f);
+		for (int i = 1; i <= 3; i++)
+			EngineHost.TouchMove(_fromX + (_toX - _fromX) * i / 4, 480f);
+		EngineHost.TouchEnd(_toX, 480f);
+		EngineHost.Run(5 * EngineHost.FrameTime);
+	}
+
+	[Fact]
 	public void TheEndlessStartIsRefusedWithoutFiveHourglassesAndOpensTheShop()
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
