@@ -1,12 +1,15 @@
 using UnityEngine;
 using System.Text;
+using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// What the JSPay and Idongjugerji wrappers share. Each drives its service's Java class
 /// (com.tom.dizzyrun.&lt;name&gt;Unity) and reports results through events. Start-up goes InitApp,
 /// then OnInitAppResult: COMPLETE when the service is ready, CLOSE when not. A purchase goes Pay,
-/// then OnPayResult: COMPLETE means the service reported the order paid, CANCEL that the player
-/// cancelled it, CLOSE that it ended unpaid.
+/// then OnPayResult: CANCEL means the player cancelled it, CLOSE that it ended unpaid. A paid
+/// result goes to the server, as MMPaySDK's does (tSetSDKCallBack_&lt;name&gt;), then the order is
+/// checked (tGetCheckOrder_&lt;name&gt;): COMPLETE once the server confirms it paid, else CLOSE.
 /// </summary>
 public class JavaPaySDK : DispatcherObject
 {
@@ -17,8 +20,10 @@ public class JavaPaySDK : DispatcherObject
 	private AndroidJavaObject curActivity;
 	private AndroidJavaClass sdkClass;
 
-	// The service's name, in the log.
+	// The service's name, in the log and the server packets' names.
 	private string m_name;
+	// The order ID of the paid result, checked with the server.
+	private string m_orderID;
 
 	protected void startSDK(string _name)
 	{
@@ -94,7 +99,8 @@ public class JavaPaySDK : DispatcherObject
 		switch (resultCode)
 		{
 		case RESULT_CODE_SUCCESS:
-			DispatchEvent(new BaseEvent(BaseEvent.COMPLETE, gameObject));
+			m_orderID = strSplit.Length >= 3 ? strSplit[2].Trim() : string.Empty;
+			sendToServer("tSetSDKCallBack_", MMWebVariables.KEY_RESULT, result, onCompleteTransferSDKCallBack);
 			break;
 		case RESULT_CODE_CANCEL:
 			DispatchEvent(new BaseEvent(BaseEvent.CANCEL, gameObject));
@@ -103,5 +109,48 @@ public class JavaPaySDK : DispatcherObject
 			DispatchEvent(new BaseEvent(BaseEvent.CLOSE, gameObject));
 			break;
 		}
+	}
+
+	private void sendToServer(string _header, string _key, string _value, EventListener _onComplete)
+	{
+		if (Application.internetReachability == NetworkReachability.NotReachable)
+		{
+			WorldMapGUIManager.Instance.PopupPanelManager.OpenDiscardNetwork();
+			return;
+		}
+
+		Dictionary<string, string> packet = new Dictionary<string, string>();
+		packet.Add(MMWebVariables.KEY_HEADER, _header + m_name);
+		packet.Add(MMWebVariables.KEY_CERTKEY, UserDataManager.Instance.GetCertificationKey());
+		packet.Add(MMWebVariables.KEY_ACCSEQ, UserDataManager.Instance.GetAccountSeq());
+		packet.Add(_key, _value);
+		WebManager.Instance.AddEventListener(WebManager.NETWORK_ERROR, onErrorNetwork);
+		WebManager.Instance.AddEventListener(WebManager.COMPLETE, _onComplete);
+		WebManager.Instance.SendToWeb(packet);
+	}
+
+	private void onCompleteTransferSDKCallBack(BaseEvent _event)
+	{
+		WebManager.Instance.RemoveEventListener(WebManager.NETWORK_ERROR, onErrorNetwork);
+		WebManager.Instance.RemoveEventListener(WebManager.COMPLETE, onCompleteTransferSDKCallBack);
+		sendToServer("tGetCheckOrder_", MMWebVariables.KEY_ORDERID, m_orderID, onCompleteCheckOrder);
+	}
+
+	/// <summary>
+	/// The server's error 0 confirms the order paid; anything else closes the purchase.
+	/// </summary>
+	private void onCompleteCheckOrder(BaseEvent _event)
+	{
+		WebManager.Instance.RemoveEventListener(WebManager.NETWORK_ERROR, onErrorNetwork);
+		WebManager.Instance.RemoveEventListener(WebManager.COMPLETE, onCompleteCheckOrder);
+		Hashtable data = WebManager.Instance.GetHashtableResultData();
+		bool paid = data != null && WebResultFactory.GetErrorCode(data, "tGetCheckOrder_" + m_name) == 0;
+		DispatchEvent(new BaseEvent(paid ? BaseEvent.COMPLETE : BaseEvent.CLOSE, gameObject));
+	}
+
+	private void onErrorNetwork(BaseEvent _event)
+	{
+		WebManager.Instance.RemoveAllEventListener();
+		WorldMapGUIManager.Instance.PopupPanelManager.OpenDiscardNetwork();
 	}
 }

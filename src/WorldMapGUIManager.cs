@@ -551,6 +551,11 @@ public class WorldMapGUIManager : DispatcherObject
 			if (goods.Gold >= 0) UserDataManager.Instance.SetGoldCount(goods.Gold);
 			if (goods.Diamond >= 0) UserDataManager.Instance.SetDiamondCount(goods.Diamond);
 			if (goods.Star >= 0) UserDataManager.Instance.SetStarCount(goods.Star);
+			// The reply has no item counts: as the server, one of each item used is taken when one is held
+			// (else the item's gold was charged).
+			foreach (int itemID in GameDataManager.Instance.UsingItemList)
+				if (UserDataManager.Instance.GetItemCountByID(itemID) > 0)
+					UserDataManager.Instance.AddItem(itemID, -1);
 
 			SceneLoader.Instance.LoadLevelAsync(NEXT_SCENE);
 		}

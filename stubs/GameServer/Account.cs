@@ -52,6 +52,7 @@ namespace GameServerStandIn
 		public int PaidOrders;   // confirmed cash payments not yet spent on a store item
 
 		public bool TutorialDone { get { return Tutorial >= TUTORIAL_FINAL; } }
+		public bool Vip { get { return VipUntil > DateTime.Now; } }   // a VIP's friend calls are free
 		public int Count(int itemID) { int n; return Items.TryGetValue(itemID, out n) ? n : 0; }
 
 		/// <summary>Hourglasses come back one per 481 s up to 30 (more only through purchases and rewards).</summary>

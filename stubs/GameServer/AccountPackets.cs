@@ -154,7 +154,10 @@ namespace GameServerStandIn
 				{ "suboptid", 0 }, { "suboptvalue", 0 }, { "char", r.Char } };
 		}
 
-		/// <summary>Another account as a friend, a pending request or a random friend (WebResultFactory.ReadFriend / ReadRank).</summary>
+		/// <summary>
+		/// Another account as a friend, a pending request or a random friend (WebResultFactory.ReadFriend / ReadRank); to a
+		/// VIP viewer a friend is never waiting.
+		/// </summary>
 		Dictionary<string, object> PlayerView(Account a, Account viewer, int type)
 		{
 			Rune rune = a.WornRune(a.SelectedChar) ?? new Rune { ID = 0 };
@@ -163,7 +166,7 @@ namespace GameServerStandIn
 				{ "level", a.Level }, { "charrefine", a.Chars[a.SelectedChar] }, { "clothid", WornCloth(a, a.SelectedChar) }, { "clothgrade", 1 },
 				{ "runeid", rune.ID }, { "runegrade", rune.Grade }, { "runelevel", rune.ID > 0 ? rune.Level : 0 }, { "type", type },
 				{ "lastactivity", Time(a.LastActivity) }, { "score", a.InfHighScore },
-				{ "useabletime", Time(viewer.FriendUsable.TryGetValue(a.Seq, out usable) ? usable : DateTime.Now.AddDays(-1)) } };
+				{ "useabletime", Time(!viewer.Vip && viewer.FriendUsable.TryGetValue(a.Seq, out usable) ? usable : DateTime.Now.AddDays(-1)) } };
 		}
 	}
 }

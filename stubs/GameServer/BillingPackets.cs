@@ -1,7 +1,7 @@
-// Stands in for the game's server (not rebuilt): the billing packets of the operator pay SDKs (MMPaySDK,
-// YTPaySDK). The server believes the SDK result the client relays (the billing stand-in answers unpaid unless a test
-// made it paid); an order confirmed paid becomes one credit that one tSetBuyStoreItem(Cash) spends. JSPay and
-// Idongjugerji report nothing to the server, so cash purchases through them are refused.
+// Stands in for the game's server (not rebuilt): the billing packets of the pay SDKs (MMPaySDK, YTPaySDK, and
+// JSPaySDK and IdongjugerjiSDK through JavaPaySDK). The server believes the SDK result the client relays (the billing
+// stand-in answers unpaid unless a test made it paid); an order confirmed paid becomes one credit that one
+// tSetBuyStoreItem(Cash) spends.
 using System.Collections.Generic;
 
 namespace GameServerStandIn
@@ -14,7 +14,7 @@ namespace GameServerStandIn
 			public bool Paid, Reported, Confirmed;   // the first SDK result reported stands
 		}
 
-		// By MM trade id or YT order number.
+		// By MM trade id, YT order number or JSPay / Idongjugerji order id.
 		readonly Dictionary<string, Order> m_orders = new Dictionary<string, Order>();
 
 		void AddBillingPackets()
@@ -42,15 +42,25 @@ namespace GameServerStandIn
 			// seq, ordernum -> error 0 paid (the first time: a credit), -1 not paid (yet), -2 no such order.
 			m_packets["tGetCheckCurrentOrder_Uni"] = (q, a) => Check(a, FindOrder(a, q.Str("ordernum")));
 			// orderreqtime, result "code|tradeID|orderID|payCode|leftDay": code 1 means paid; the order is the trade id.
-			m_packets["tSetSDKCallBack_MM"] = (q, a) =>
-			{
-				string[] parts = q.Str("result").Split('|');
-				if (parts.Length > 1 && parts[1].Trim() != "" && FindOrder(null, parts[1].Trim()) == null)
-					m_orders[parts[1].Trim()] = new Order { Account = a.Seq, Paid = parts[0].Trim() == "1" };
-				return Ok();
-			};
+			m_packets["tSetSDKCallBack_MM"] = (q, a) => Relay(a, q.Str("result"), 1);
 			// tradeid, orderreqtime -> as tGetCheckCurrentOrder_Uni.
 			m_packets["tGetCheckOrder_MM"] = (q, a) => Check(a, FindOrder(a, q.Str("tradeid")));
+			foreach (string sdk in new[] { "JSPay", "Idongjugerji" })
+			{
+				// result "code|payCode|orderID|msg": code 1 means paid; the order is the order id.
+				m_packets["tSetSDKCallBack_" + sdk] = (q, a) => Relay(a, q.Str("result"), 2);
+				// orderid -> as tGetCheckCurrentOrder_Uni.
+				m_packets["tGetCheckOrder_" + sdk] = (q, a) => Check(a, FindOrder(a, q.Str("orderid")));
+			}
+		}
+
+		/// <summary>A relayed SDK result whose field at keyField names a new order: paid when its code (field 0) is 1.</summary>
+		Dictionary<string, object> Relay(Account a, string result, int keyField)
+		{
+			string[] parts = result.Split('|');
+			string key = parts.Length > keyField ? parts[keyField].Trim() : "";
+			if (key != "" && FindOrder(null, key) == null) m_orders[key] = new Order { Account = a.Seq, Paid = parts[0].Trim() == "1" };
+			return Ok();
 		}
 
 		Order FindOrder(Account a, string key)

@@ -33,7 +33,8 @@ namespace GameServerStandIn
 			// mode, zone, stage, charindex, items, friendaccseq, randomfriend -> playseq and the balances. Charges the
 			// stage's start gold (its first map row's "gold") or 5 hourglasses (Infinite); per chosen item one held, or
 			// its store cost_gold when none is held; a random friend 500 gold (x0.2 up to level 10, x0.5 up to 20); a
-			// friend still waiting 1 diamond (a friend used waits FRIEND_WAIT_HOURS).
+			// friend still waiting 1 diamond (a friend used waits FRIEND_WAIT_HOURS), none during VIP days (PlayerView
+			// shows a VIP no friend waiting).
 			m_packets["tSetGameStart"] = (q, a) =>
 			{
 				bool stage = !q.Is("mode", "Infinite");
@@ -56,7 +57,7 @@ namespace GameServerStandIn
 				if (friend != "" && !m_accounts.ContainsKey(friend)) return Err(MESSAGE, "No such friend.");
 				if (friend != "" && q.Flag("randomfriend")) gold += a.Level <= 10 ? RANDOM_FRIEND_GOLD / 5 : a.Level <= 20 ? RANDOM_FRIEND_GOLD / 2 : RANDOM_FRIEND_GOLD;
 				else if (friend != "" && !a.Friends.Contains(friend)) return Err(MESSAGE, "This player is not your friend.");
-				else if (friend != "" && a.FriendUsable.TryGetValue(friend, out usable) && usable > DateTime.Now) diamonds += WAITING_FRIEND_DIAMONDS;
+				else if (friend != "" && !a.Vip && a.FriendUsable.TryGetValue(friend, out usable) && usable > DateTime.Now) diamonds += WAITING_FRIEND_DIAMONDS;
 				if (!stage && a.Star < INFINITY_STARS) return Err(MESSAGE, "Not enough hourglasses.");
 				if (a.Gold < gold) return Err(MESSAGE, "Not enough gold.");
 				if (a.Diamond < diamonds) return Err(MESSAGE, "Not enough diamonds.");

@@ -31,12 +31,13 @@ namespace GameServerStandIn
 			// gold, 20006-20010 diamonds, 20011-20014 hourglasses (amount each); store items that are game items
 			// (10001-99999) are granted amount times; packages (see s_contents) go to the mailbox. The payback (payback
 			// x value) goes to the mailbox, except hourglasses, added at once after the reply's balances (the client
-			// adds those itself).
+			// adds those itself). The Ten Pack (20022) is sold once.
 			m_packets["tSetBuyStoreItem"] = (q, a) =>
 			{
 				int id = q.Int("itemid");
 				Row item = m_db.StoreItem(id);
 				if (item == null) return Err(MESSAGE, "This item is not sold.");
+				if (id == 20022 && a.TenPack) return Err(MESSAGE, "The Ten Pack is sold once.");
 				bool cash = q.Is("purchasetype", "Cash");
 				int cost = cash ? item.I("cost_cash") : item.I("cost_dia"), amount = item.I("amount");
 				if (cost <= 0) return Err(MESSAGE, cash ? "This item is not sold for money." : "This item is not sold for diamonds.");

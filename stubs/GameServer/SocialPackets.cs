@@ -64,9 +64,9 @@ namespace GameServerStandIn
 				{ "seq", m.Seq }, { "itemid", m.ItemID }, { "count", m.Count }, { "grade", m.Grade }, { "sender", m.Sender },
 				{ "title", m.Title }, { "validtime", Time(m.ValidTime) },
 			}).ToList());
-			// mailseq -> its reward granted: -1 unknown or expired (or friend points at the cap, or hourglasses past it: they
-			// fill up to it and the mail is taken), -2 received already, -3 no room for another rune. Reply: balances,
-			// rewardid, rewardcount, runeclass, seq (a rune's).
+			// mailseq -> its reward granted: -1 unknown or expired (or friend points at the cap: not taken; or hourglasses
+			// past it: granted in full, as LetterPanel.syncData books them with the cap message), -2 received already, -3 no
+			// room for another rune. Reply: balances, rewardid, rewardcount, runeclass, seq (a rune's).
 			m_packets["tGetReceiveMail"] = (q, a) =>
 			{
 				long seq = q.Long("mailseq");
@@ -77,12 +77,8 @@ namespace GameServerStandIn
 				if (m.ItemID >= 501 && m.ItemID <= 1000 && a.Runes.Count >= Account.MAX_RUNES) return Goods(a, "error", -3);
 				a.Mails.Remove(m);
 				a.ReceivedMails.Add(seq);
-				if (m.ItemID == 10003 && a.Star + m.Count > Account.MAX_STAR)
-				{
-					a.Star = Math.Max(a.Star, Account.MAX_STAR);
-					return Goods(a, "error", -1, "rewardid", m.ItemID);
-				}
 				long runeSeq = a.Grant(m.ItemID, m.Count, m.Grade);
+				if (m.ItemID == 10003 && a.Star > Account.MAX_STAR) return Goods(a, "error", -1, "rewardid", m.ItemID);
 				return Goods(a, "rewardid", m.ItemID, "rewardcount", m.Count, "runeclass", m.Grade, "seq", runeSeq);
 			};
 			// Today's quests of the daily quest table open at the account's level, with today's progress (see Progress).

@@ -112,6 +112,24 @@ public class ShopTests
 		}));
 	}
 
+	// JSPaySDK reports a paid order to the server (through JavaPaySDK, as IdongjugerjiSDK does), which confirms it: one
+	// paid credit that the purchase spends.
+	[Fact]
+	public void APaidJSPayPurchaseIsConfirmedByTheServerAndGivesItsDiamonds()
+	{
+		withPaySDK("JSPaySDK", () => Engine.WithWorldMap(false, (server, panels) =>
+		{
+			GoodsShopPanel diamonds = openTab(openShop(panels), 1);
+			int diamond = count(server, "diamond");
+			Billing.AnswerPaidForTests = true;
+			MessagePopupPanel popup = tapForMessage(panels, button(diamonds.ItemList[0]));
+
+			Assert.Equal(text(20) + "10" + text(146), popup.GetMessage());
+			Assert.Equal(diamond + 10, count(server, "diamond"));
+			Assert.Equal(diamond + 10, UserDataManager.Instance.GetDiamondCount());
+		}));
+	}
+
 	[Fact]
 	public void APaidPackageGoesToTheMailboxMakesTheAccountVIPAndTheVIPButtonTellsWhatVIPGives()
 	{
@@ -256,6 +274,10 @@ public class ShopTests
 			Assert.Equal(text(172), popup.GetMessage());
 			Assert.True(count(server, "mailcount") > mails);
 			Assert.True((bool)account(server)["tenpack"]);
+			// A second one is refused, even for a payment confirmed.
+			Engine.Ask(server, "tSetSDKCallBack_MM", "result", "1|T2|O2|pay|0");
+			Engine.Ask(server, "tGetCheckOrder_MM", "tradeid", "T2");
+			Assert.Contains("The Ten Pack is sold once.", Engine.Ask(server, "tSetBuyStoreItem", "itemid", "20022", "purchasetype", "Cash"));
 			Engine.Tap(popup.Button_Confirm);
 			Engine.RunUntil(() => shop.Button_Close.IsEnable(), 120);
 			Assert.Equal("1 / 1", shop.GUIText_Paging.GetText());

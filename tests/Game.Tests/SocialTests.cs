@@ -84,8 +84,9 @@ public class SocialTests
 		});
 	}
 
+	// Past the cap the server answers -1 and grants the mail in full, as LetterPanel books it with the cap message.
 	[Fact]
-	public void AnHourglassMailPastTheCapShowsTheCapMessageAndIsTaken()
+	public void AnHourglassMailPastTheCapShowsTheCapMessageAndBothSidesCountItInFull()
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
@@ -97,9 +98,13 @@ public class SocialTests
 			Engine.RunUntil(() => panels.Panel_MessagePopup.IsOpended());
 			Assert.Equal("You can hold up to 30 Hourglass.", panels.Panel_MessagePopup.GUIText_Message2.GetText());
 			Engine.Tap(panels.Panel_MessagePopup.Button_Confirm);
-			Engine.RunUntil(() => letters.GetRemainLetterCount() == 0);
+			WorldMapGoodsCounter counter = WorldMapGUIManager.Instance.Counter_Star;
+			Engine.RunUntil(() => letters.GetRemainLetterCount() == 0 && counter.Text_ExtraGoods2.GetText() == (stars + 5 - 30).ToString());
 
-			Assert.Equal(stars, UserDataManager.Instance.GetStarCount());
+			// The counter shows what is past the cap apart: "30 +5".
+			Assert.Equal(new[] { "30", "+", (stars + 5 - 30).ToString() }, new[] { counter.Text_Goods.GetText(), counter.Text_ExtraGoods.GetText(), counter.Text_ExtraGoods2.GetText() });
+			Assert.Equal(stars + 5, UserDataManager.Instance.GetStarCount());
+			Assert.Equal(stars + 5, number(Engine.Ask(server, "tGetAccountInfo"), "star"));
 		});
 	}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -46,17 +47,28 @@ public class WorldMapTests
 		});
 	}
 
+	static void openStageStart(WorldMapPanelManager _panels)
+	{
+		Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_StageStart);
+		Engine.RunUntil(() => _panels.Panel_StageSelect.IsOpended(), 120);
+		Engine.Tap(_panels.Panel_StageSelect.Page_Current.Button_PosterList[0]);
+		Engine.RunUntil(() => _panels.Panel_GameStart.IsOpended(), 120);
+	}
+
+	// The held shield taken along is booked by the server and the client alike.
 	[Fact]
 	public void AStageChosenAndStartedSendsTheStartPacketAndLoadsGameScene()
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
-			Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_StageStart);
-			Engine.RunUntil(() => panels.Panel_StageSelect.IsOpended(), 120);
-			Engine.Tap(panels.Panel_StageSelect.Page_Current.Button_PosterList[0]);
-			Engine.RunUntil(() => panels.Panel_GameStart.IsOpended(), 120);
+			openStageStart(panels);
+			Engine.Tap(panels.Panel_GameStart.Button_ItemList[0]);
 			Engine.Tap(panels.Panel_GameStart.Button_GameStart);
 			Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 300);
+			Account account = server.FindAccount(UserDataManager.Instance.GetAccountSeq());
+			Assert.Equal(0, account.Count(10011));
+			Assert.Equal(0, UserDataManager.Instance.GetItemCountByID(10011));
+			Assert.Equal(account.Gold, UserDataManager.Instance.GetGoldCount());
 
 			Assert.Equal("GameScene", Application.loadedLevelName);
 			Assert.Equal(SelveLin.GameMode.Stage, GameDataManager.Instance.Mode);
@@ -69,6 +81,34 @@ public class WorldMapTests
 			string continued = server.Handle(new Dictionary<string, string> { { "header", "tSetContinue" }, { "accseq", UserDataManager.Instance.GetAccountSeq() },
 				{ "certkey", UserDataManager.Instance.GetCertificationKey() }, { "playseq", playSeq } });
 			Assert.Contains("\"error\":0", continued);
+		}, packet => Engine.PreparedAccount(packet).Items[10011] = 1);
+	}
+
+	// A VIP's friend, though used within the hour, is shown free and the server charges nothing for the call.
+	[Fact]
+	public void AVIPsFriendCallCostsNothing()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			int diamonds = UserDataManager.Instance.GetDiamondCount();
+			openStageStart(panels);
+			Engine.Tap(panels.Panel_GameStart.Button_FriendList[1]);
+			Assert.Equal("Runner02", panels.Panel_GameStart.GUIText_FriendNameList[1].GetText());
+			Assert.Equal(StringManager.Instance.GetData(12), panels.Panel_GameStart.GUIText_ConsumeDiamond.GetText());
+			Engine.Tap(panels.Panel_GameStart.Button_GameStart);
+			Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 300);
+
+			Assert.Equal(diamonds, server.FindAccount(UserDataManager.Instance.GetAccountSeq()).Diamond);
+			Assert.Equal(diamonds, UserDataManager.Instance.GetDiamondCount());
+		}, packet =>
+		{
+			Account account = Engine.PreparedAccount(packet);
+			string reply = Engine.Server.Handle(new Dictionary<string, string> { { "header", "tSetNewAccount" }, { "deviceid", "device2" }, { "nickname", "Runner02" } });
+			Account friend = Engine.Server.FindAccount(Regex.Match(reply, "\"accseq\":\"(\\w+)\"").Groups[1].Value);
+			account.Friends.Add(friend.Seq);
+			friend.Friends.Add(account.Seq);
+			account.FriendUsable[friend.Seq] = DateTime.Now.AddMinutes(30);
+			account.VipUntil = DateTime.Now.AddDays(1);
 		});
 	}
 
@@ -77,10 +117,7 @@ public class WorldMapTests
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
-			Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_StageStart);
-			Engine.RunUntil(() => panels.Panel_StageSelect.IsOpended(), 120);
-			Engine.Tap(panels.Panel_StageSelect.Page_Current.Button_PosterList[0]);
-			Engine.RunUntil(() => panels.Panel_GameStart.IsOpended(), 120);
+			openStageStart(panels);
 			Engine.Tap(panels.Panel_GameStart.Button_Close);
 			Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
 			Engine.Tap(WorldMapGUIManager.Instance.Button_Shop);
