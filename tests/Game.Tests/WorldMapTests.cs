@@ -162,7 +162,7 @@ public class WorldMapTests
 			Engine.Tap(start.Button_GameStart);
 			Engine.RunUntil(() => panels.Panel_Shop.TabPanelList[1].IsOpended(), 300);
 			Assert.True(panels.Panel_Shop.TabPanelList[1].IsOpended());
-		});
+		}, packet => Engine.PreparedAccount(packet).Items.Clear());   // no item held from the day's reward
 	}
 
 	[Fact]
