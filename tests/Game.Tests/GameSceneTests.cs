@@ -17,10 +17,7 @@ public class GameSceneTests
 			PreferenceManager.Instance.UserControl = _control;
 			if (_mode == GameMode.Stage)
 			{
-				Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_StageStart);
-				Engine.RunUntil(() => panels.Panel_StageSelect.IsOpended(), 120);
-				Engine.Tap(panels.Panel_StageSelect.Page_Current.Button_PosterList[0]);
-				Engine.RunUntil(() => panels.Panel_GameStart.IsOpended(), 120);
+				WorldMapTests.openStageStart(panels);
 				Engine.Tap(panels.Panel_GameStart.Button_GameStart);
 			}
 			else

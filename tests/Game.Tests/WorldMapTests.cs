@@ -47,7 +47,7 @@ public class WorldMapTests
 		});
 	}
 
-	static void openStageStart(WorldMapPanelManager _panels)
+	internal static void openStageStart(WorldMapPanelManager _panels)
 	{
 		Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_StageStart);
 		Engine.RunUntil(() => _panels.Panel_StageSelect.IsOpended(), 120);
