@@ -31,11 +31,18 @@ public class BaseUIButton : BaseUIObject
 	}
 
 	/// <summary>
-	/// Also switches the EZ control and gives the caption its enabled or disabled look.
+	/// Also switches the EZ control and gives the caption its enabled or disabled look. A disabled
+	/// button is no longer selected; panels keep a selection while they lock a button by making
+	/// its collider a trigger instead.
 	/// </summary>
 	public override void SetEnable(bool _value)
 	{
 		base.SetEnable(_value);
+
+		if (_value == false)
+		{
+			SetSelected(false);
+		}
 
 		if (m_button != null)
 		{

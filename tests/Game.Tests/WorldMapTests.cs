@@ -136,7 +136,7 @@ public class WorldMapTests
 	}
 
 	[Fact]
-	public void TheEndlessStartPanelClosesByCloseAndTheBackKeyAndTooLittleGoldForAnItemOpensTheDiamondShop()
+	public void TheEndlessStartPanelClosesByCloseAndTheBackKeyAndTooLittleGoldForAnItemOpensTheDiamondShopThenReopensWithNoItemChosen()
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
@@ -162,6 +162,16 @@ public class WorldMapTests
 			Engine.Tap(start.Button_GameStart);
 			Engine.RunUntil(() => panels.Panel_Shop.TabPanelList[1].IsOpended(), 300);
 			Assert.True(panels.Panel_Shop.TabPanelList[1].IsOpended());
+
+			// Opened again, the panel has no item chosen: the start takes the hourglasses and no gold.
+			EngineHost.KeyDown(KeyCode.Escape);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
+			open();
+			Account account = server.FindAccount(UserDataManager.Instance.GetAccountSeq());
+			int gold = account.Gold, hourglasses = account.Star;
+			Engine.Tap(start.Button_GameStart);
+			Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 300);
+			Assert.Equal((gold, hourglasses - 5), (account.Gold, account.Star));
 		}, packet => Engine.PreparedAccount(packet).Items.Clear());   // no item held from the day's reward
 	}
 
