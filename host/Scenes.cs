@@ -139,6 +139,15 @@ public static class Scenes
 		Length(typeof(AchievementPanel), 2, "TabGroup.RadioButtonList");
 		Length(typeof(FriendListPanel), 4, "RadioButtonGroup.RadioButtonList");
 		Found(typeof(TabPanel), "RadioButtonGroup.RadioButtonList");
+		// The stage and endless start panels page their friends four at a time (InfinityGameStartPanel's "With 4 buttons");
+		// their friend buttons are the friend radio group's buttons, the endless start's two rank tabs its rank group's.
+		foreach (Type start in new[] { typeof(GameStartPanel), typeof(InfinityGameStartPanel) })
+		{
+			Length(start, 4, "Button_FriendList", "Image_FriendTypeList", "Image_FriendClothList", "GUIText_FriendNameList",
+				"GUIText_FriendRemainTimeList", "GUIText_FriendCharGradeList");
+			EngineHost.RegisterLink(start, "FriendRadioButtonGroup.RadioButtonList", "Button_FriendList");
+		}
+		EngineHost.RegisterLink(typeof(InfinityGameStartPanel), "RankRadioButtonGroup.RadioButtonList", "Button_FriendRank", "Button_TopRank");
 		Found(typeof(LetterPanel), "Button_ConfirmList");
 		Found(typeof(EventShopPanel), "MentsLabelsList");
 

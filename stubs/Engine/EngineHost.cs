@@ -15,6 +15,7 @@ namespace UnityEngine
 		static readonly Dictionary<(Type, string), Type[]> s_fields = new Dictionary<(Type, string), Type[]>();
 		static readonly Dictionary<(Type, string), object> s_values = new Dictionary<(Type, string), object>();
 		static readonly Dictionary<(Type, string), string> s_names = new Dictionary<(Type, string), string>();
+		static readonly Dictionary<(Type, string), string[]> s_links = new Dictionary<(Type, string), string[]>();
 		internal static readonly Dictionary<string, Type[]> s_prefabs = new Dictionary<string, Type[]>();
 		static string s_pendingScene;
 		static AsyncOperation s_pendingOp;
@@ -42,6 +43,20 @@ namespace UnityEngine
 		// order; with none the field is left empty (the script finds its object itself; an array has no entries). As
 		// "Child.Field" (or "Array[i].Field") it is the field of the component the owner holds in its field Child.
 		public static void RegisterField(Type owner, string field, params Type[] content) { s_fields[(owner, field)] = content; }
+
+		// A "Child.Field" of an `owner` that holds objects of the owner's own: those of its field `sources[0]`, or, an
+		// array, one entry per field given (references across the scene, as a radio group's buttons placed elsewhere in
+		// the panel); it has none of its own.
+		public static void RegisterLink(Type owner, string field, params string[] sources)
+		{
+			s_fields[(owner, field)] = Type.EmptyTypes;
+			s_links[(owner, field)] = sources;
+		}
+
+		internal static IEnumerable<(string field, string[] sources)> Links(Type owner)
+		{
+			return s_links.Where(l => l.Key.Item1.IsAssignableFrom(owner)).Select(l => (l.Key.Item2, l.Value));
+		}
 
 		// The components a Resources prefab carries (path as given to Resources.Load).
 		public static void RegisterPrefab(string path, params Type[] components) { s_prefabs[path] = components; }

@@ -77,7 +77,24 @@ namespace UnityEngine
 				}
 				else if (Fillable(t)) f.SetValue(c, Make(c, content?[0] ?? t, EngineHost.ObjectName(c.GetType(), f.Name), f.Name, depth));
 			}
+			foreach (var (path, sources) in EngineHost.Links(c.GetType()))
+			{
+				string[] names = path.Split('.');
+				object child = Field(c, names[0]);
+				if (child is null) continue;
+				FieldInfo target = child.GetType().GetField(names[1]);
+				object value = Field(c, sources[0]);
+				if (sources.Length > 1)
+				{
+					Array a = Array.CreateInstance(target.FieldType.GetElementType(), sources.Length);
+					for (int i = 0; i < sources.Length; i++) a.SetValue(Field(c, sources[i]), i);
+					value = a;
+				}
+				target.SetValue(child, value);
+			}
 		}
+
+		static object Field(object o, string name) { return Array.Find(Fields(o.GetType()), f => f.Name == name)?.GetValue(o); }
 
 		static bool Fillable(Type t) { return typeof(Object).IsAssignableFrom(t) && t != typeof(Object) && t != typeof(TextAsset); }
 

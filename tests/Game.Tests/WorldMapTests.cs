@@ -112,6 +112,34 @@ public class WorldMapTests
 		});
 	}
 
+	// Solo, the random friend and five friends page four at a time; a friend chosen on page 2 is the one taken along.
+	[Fact]
+	public void TheStartPanelPagesItsFriendsFourAtATimeAndTakesTheOneChosenOnPageTwo()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			GameStartPanel start = panels.Panel_GameStart;
+			Func<string> names = () => string.Join(",", Array.ConvertAll(start.GUIText_FriendNameList, t => t.gameObject.activeInHierarchy ? t.GetText() : "-"));
+			openStageStart(panels);
+			Assert.Equal("Solo,Runner07,Runner02,Runner03", names());
+			Engine.Tap(start.Button_NextPage);
+			Assert.Equal("Runner04,Runner05,Runner06,-", names());
+			Engine.Tap(start.Button_FriendList[1]);
+			Engine.Tap(start.Button_ItemList[0]);
+			Engine.Tap(start.Button_GameStart);
+			Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 300);
+			Assert.Equal("Runner05", GameDataManager.Instance.FriendNickname);
+		}, packet =>
+		{
+			Account account = Engine.PreparedAccount(packet);
+			for (int n = 2; n <= 7; n++)
+			{
+				string reply = Engine.Server.Handle(new Dictionary<string, string> { { "header", "tSetNewAccount" }, { "deviceid", "device" + n }, { "nickname", "Runner0" + n } });
+				if (n < 7) account.Friends.Add(Regex.Match(reply, "\"accseq\":\"(\\w+)\"").Groups[1].Value);
+			}
+		});
+	}
+
 	[Fact]
 	public void PastTheTutorialTheStageStartPanelAndTheMailboxWithMailLeftCloseToAWorkingHomeScreen()
 	{
