@@ -119,6 +119,10 @@ public static class Scenes
 			typeof(RoulettePanel), typeof(CountDownPanel), typeof(LoadingPanel), typeof(ContinuePanel) })
 			Found(part, "Button_Close");
 		Found(typeof(AccountPanel), "TabPanelList[0].Button_Close", "TabPanelList[1].Button_Close");
+		// Nor on the popups that answer only through their own buttons while their opener waits for the answer: the
+		// message popup ("confirm", "cancel") and the friend warning (CONFIRM, CANCEL).
+		Found(typeof(MessagePopupPanel), "Button_Close");
+		Found(typeof(FriendsWarningPanel), "Button_Close");
 		// Array lengths: a zone's three stages (ZoneDB s_stage to e_stage); three controls and on/off options; the cut
 		// scene's eleven cuts (its last subtitle is on cut 11); two outfits a character (ClothDB) on the outfit tab, its
 		// character group as its four character buttons; the collection's page of six (ITEM_COUNT); one slot a daily quest

@@ -159,6 +159,27 @@ public class ShopTests
 		});
 	}
 
+	// The message popup answers only by its buttons: the back key leaves it up over the waiting shop, which after the
+	// popup's Confirm closes by the back key.
+	[Fact]
+	public void TheBackKeyLeavesTheShopsMessagePopupUpAndAfterItsConfirmClosesTheShop()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			ShopPanel shop = openShop(panels);
+			MessagePopupPanel popup = tapForMessage(panels, shop.Button_VIP, 120);
+			EngineHost.KeyDown(KeyCode.Escape);
+			EngineHost.Run(1f);
+			Assert.True(popup.IsOpended());
+
+			Engine.Tap(popup.Button_Confirm);
+			Engine.RunUntil(() => shop.Button_Close.IsEnable(), 120);
+			EngineHost.KeyDown(KeyCode.Escape);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
+			Assert.False(shop.IsOpended());
+		});
+	}
+
 	[Fact]
 	public void TheShopSendsABuyerShortOfDiamondsToTheDiamondTabAndRefusesGoldOverTheCap()
 	{
