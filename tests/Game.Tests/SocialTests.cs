@@ -233,7 +233,7 @@ public class SocialTests
 	}
 
 	// Another player's account (seq, cert key), made through the server's packets as the game makes one.
-	static string[] newPlayer(GameServer _server, string _nickname)
+	internal static string[] newPlayer(GameServer _server, string _nickname)
 	{
 		string reply = _server.Handle(new Dictionary<string, string> { { "header", "tSetNewAccount" }, { "deviceid", _nickname }, { "nickname", _nickname } });
 		return new[] { Regex.Match(reply, "\"accseq\":\"(\\w+)\"").Groups[1].Value, Regex.Match(reply, "\"certkey\":\"(\\w+)\"").Groups[1].Value };

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -103,8 +102,7 @@ public class WorldMapTests
 		}, packet =>
 		{
 			Account account = Engine.PreparedAccount(packet);
-			string reply = Engine.Server.Handle(new Dictionary<string, string> { { "header", "tSetNewAccount" }, { "deviceid", "device2" }, { "nickname", "Runner02" } });
-			Account friend = Engine.Server.FindAccount(Regex.Match(reply, "\"accseq\":\"(\\w+)\"").Groups[1].Value);
+			Account friend = Engine.Server.FindAccount(SocialTests.newPlayer(Engine.Server, "Runner02")[0]);
 			account.Friends.Add(friend.Seq);
 			friend.Friends.Add(account.Seq);
 			account.FriendUsable[friend.Seq] = DateTime.Now.AddMinutes(30);
@@ -134,8 +132,8 @@ public class WorldMapTests
 			Account account = Engine.PreparedAccount(packet);
 			for (int n = 2; n <= 7; n++)
 			{
-				string reply = Engine.Server.Handle(new Dictionary<string, string> { { "header", "tSetNewAccount" }, { "deviceid", "device" + n }, { "nickname", "Runner0" + n } });
-				if (n < 7) account.Friends.Add(Regex.Match(reply, "\"accseq\":\"(\\w+)\"").Groups[1].Value);
+				string seq = SocialTests.newPlayer(Engine.Server, "Runner0" + n)[0];
+				if (n < 7) account.Friends.Add(seq);
 			}
 		});
 	}
