@@ -83,14 +83,14 @@ namespace UnityEngine
 				object child = Field(c, names[0]);
 				if (child is null) continue;
 				FieldInfo target = child.GetType().GetField(names[1]);
-				object value = Field(c, sources[0]);
-				if (sources.Length > 1)
+				if (sources.Length == 1)
 				{
-					Array a = Array.CreateInstance(target.FieldType.GetElementType(), sources.Length);
-					for (int i = 0; i < sources.Length; i++) a.SetValue(Field(c, sources[i]), i);
-					value = a;
+					target.SetValue(child, Field(c, sources[0]));
+					continue;
 				}
-				target.SetValue(child, value);
+				Array a = Array.CreateInstance(target.FieldType.GetElementType(), sources.Length);
+				for (int i = 0; i < sources.Length; i++) a.SetValue(Field(c, sources[i]), i);
+				target.SetValue(child, a);
 			}
 		}
 
