@@ -271,10 +271,8 @@ public class GameStartPanel : BasePanel {
 		}
 		
 		int consumeDiamond = 0;
-		if (((m_currentPageIndex == 0) && (m_randomFriendInfo.FriendAccountSeq != string.Empty) && (FriendRadioButtonGroup.GetSelectedIndex() > 1))
-		|| ((m_randomFriendInfo.FriendAccountSeq == string.Empty) && (FriendRadioButtonGroup.GetSelectedIndex() > 0)
-		|| (m_currentPageIndex > 0))) {
-			int selectedFriendIndex = m_currentPageIndex * Button_FriendList.Length + FriendRadioButtonGroup.GetSelectedIndex() - ((m_randomFriendInfo.FriendAccountSeq != string.Empty) ? 2 : 1);
+		if (((m_randomFriendInfo.FriendAccountSeq != string.Empty) && m_selectedFriendIndex >= 2) || ((m_randomFriendInfo.FriendAccountSeq == string.Empty) && (m_selectedFriendIndex >= 1))) {
+			int selectedFriendIndex = m_selectedFriendIndex - ((m_randomFriendInfo.FriendAccountSeq != string.Empty) ? 2 : 1);
 			
 			if(selectedFriendIndex >= 0 && DateTime.Compare(DateTime.Now, m_friendInfoList[selectedFriendIndex].UseableDateTime) < 0) {
 				consumeDiamond = 1;
@@ -724,10 +722,8 @@ public class GameStartPanel : BasePanel {
 			}
 			
 			int consumeDiamond = 0;
-			if (((m_currentPageIndex == 0) && (m_randomFriendInfo.FriendAccountSeq != string.Empty) && (FriendRadioButtonGroup.GetSelectedIndex() > 1))
-			    || ((m_randomFriendInfo.FriendAccountSeq == string.Empty) && (FriendRadioButtonGroup.GetSelectedIndex() > 0)
-			    || (m_currentPageIndex > 0))) {
-				int selectedFriendIndex = m_currentPageIndex * Button_FriendList.Length + FriendRadioButtonGroup.GetSelectedIndex() - ((m_randomFriendInfo.FriendAccountSeq != string.Empty) ? 2 : 1);
+			if (((m_randomFriendInfo.FriendAccountSeq != string.Empty) && m_selectedFriendIndex >= 2) || ((m_randomFriendInfo.FriendAccountSeq == string.Empty) && (m_selectedFriendIndex >= 1))) {
+				int selectedFriendIndex = m_selectedFriendIndex - ((m_randomFriendInfo.FriendAccountSeq != string.Empty) ? 2 : 1);
 				
 				if(DateTime.Compare(DateTime.Now, m_friendInfoList[selectedFriendIndex].UseableDateTime) < 0) {
 					consumeDiamond = 1;

@@ -336,14 +336,13 @@ public class InfinityGameStartPanel : BasePanel
 		
 		int playDiamond = 0;
 	
-		// Diamond cost applies only when the selected slot is a listed friend, not the "none" slot
-		// (index 0) or the random friend (index 1 when one exists). On later pages every slot is a
-		// listed friend, so the page check alone passes.
-		if (m_currentPageIndex == 0 && m_randomFriendInfo.FriendAccountSeq != string.Empty && FriendRadioButtonGroup.GetSelectedIndex() > 1 || m_randomFriendInfo.FriendAccountSeq == string.Empty && FriendRadioButtonGroup.GetSelectedIndex() > 0 || m_currentPageIndex > 0)
+		// Diamond cost applies only when the selected friend is a listed friend, not the "none" entry
+		// (index 0) or the random friend (index 1 when one exists), whichever page is shown.
+		if (m_randomFriendInfo.FriendAccountSeq != string.Empty && m_selectedFriendIndex >= 2 || m_randomFriendInfo.FriendAccountSeq == string.Empty && m_selectedFriendIndex >= 1)
 		{
-			// Maps the radio slot on the current page back to an index in m_friendInfoList. With 4
-			// buttons, page 1, slot 2 and a random friend: 1*4 + 2 - 2 = 4.
-			int selectedIndex = m_currentPageIndex * Button_FriendList.Length + FriendRadioButtonGroup.GetSelectedIndex() - (m_randomFriendInfo.FriendAccountSeq != string.Empty ? 2 : 1);
+			// Maps the selected entry back to an index in m_friendInfoList, past the "none" and
+			// random-friend entries.
+			int selectedIndex = m_selectedFriendIndex - (m_randomFriendInfo.FriendAccountSeq != string.Empty ? 2 : 1);
 			
 			if (selectedIndex >= 0)
 			{
@@ -1034,10 +1033,10 @@ public class InfinityGameStartPanel : BasePanel
 			
 			int playDiamond = 0;
 					
-			if (m_currentPageIndex == 0 && m_randomFriendInfo.FriendAccountSeq != string.Empty && FriendRadioButtonGroup.GetSelectedIndex() > 1 || m_randomFriendInfo.FriendAccountSeq == string.Empty && FriendRadioButtonGroup.GetSelectedIndex() > 0 || m_currentPageIndex > 0)
+			if (m_randomFriendInfo.FriendAccountSeq != string.Empty && m_selectedFriendIndex >= 2 || m_randomFriendInfo.FriendAccountSeq == string.Empty && m_selectedFriendIndex >= 1)
 			{
-				// Uses the stored global index rather than the radio group's page slot, which
-				// differs from the mapping in updateInfo on pages after the first.
+				// Uses the stored global index rather than the radio group's page slot, which is -1
+				// when the selected friend is on another page.
 				int selectedFriendIndex = m_selectedFriendIndex - (m_randomFriendInfo.FriendAccountSeq != string.Empty ? 2 : 1);
 				
 				if (selectedFriendIndex >= 0)

@@ -110,23 +110,28 @@ public class WorldMapTests
 		});
 	}
 
-	// Solo, the random friend and five friends page four at a time; a friend chosen on page 2 is the one taken along.
+	// Solo, the random friend and five friends page four at a time; a waiting friend chosen on page 2 is the one
+	// taken along, and an item tapped back on page 1 still shows and charges its diamond.
 	[Fact]
-	public void TheStartPanelPagesItsFriendsFourAtATimeAndTakesTheOneChosenOnPageTwo()
+	public void TheStartPanelPagesItsFriendsFourAtATimeAndTakesAndChargesTheOneChosenOnPageTwo()
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
 			GameStartPanel start = panels.Panel_GameStart;
 			Func<string> names = () => string.Join(",", Array.ConvertAll(start.GUIText_FriendNameList, t => t.gameObject.activeInHierarchy ? t.GetText() : "-"));
+			int diamonds = UserDataManager.Instance.GetDiamondCount();
 			openStageStart(panels);
 			Assert.Equal("Solo,Runner07,Runner02,Runner03", names());
 			Engine.Tap(start.Button_NextPage);
 			Assert.Equal("Runner04,Runner05,Runner06,-", names());
 			Engine.Tap(start.Button_FriendList[1]);
+			Engine.Tap(start.Button_PrevPage);
 			Engine.Tap(start.Button_ItemList[0]);
+			Assert.Equal("X 01", start.GUIText_ConsumeDiamond.GetText());
 			Engine.Tap(start.Button_GameStart);
 			Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 300);
 			Assert.Equal("Runner05", GameDataManager.Instance.FriendNickname);
+			Assert.Equal(diamonds - 1, server.FindAccount(UserDataManager.Instance.GetAccountSeq()).Diamond);
 		}, packet =>
 		{
 			Account account = Engine.PreparedAccount(packet);
@@ -134,6 +139,7 @@ public class WorldMapTests
 			{
 				string seq = SocialTests.newPlayer(Engine.Server, "Runner0" + n)[0];
 				if (n < 7) account.Friends.Add(seq);
+				if (n == 5) account.FriendUsable[seq] = DateTime.Now.AddMinutes(30);
 			}
 		});
 	}
