@@ -349,10 +349,12 @@ public class AccountTabPanel : BasePanel
 		if(WebManager.Instance.GetHashtableResultData() != null &&
 		   errorCode != (int)SelveLin.Errors.OK)
 		{	
-			// Only DEVICE_NOT_EQUAL and NOT_LOGIN get a popup. Other error codes just dismiss the
-			// loading panel.
+			// Only DEVICE_NOT_EQUAL and NOT_LOGIN get a popup. Other error codes dismiss the
+			// loading panel and restore the controls.
 			if(errorCode == (int)SelveLin.Errors.DEVICE_NOT_EQUAL)
 			{			
+				DispatchEvent(new BaseEvent("complete", this.gameObject));
+				enableUIs();
 				string message = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetInitAccount", 0);
 				
 				WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(message);
@@ -363,6 +365,11 @@ public class AccountTabPanel : BasePanel
 				                              string.Empty, true, false);				
 				Panel_MessagePopup.AddEventListener("confirm", onConfirmFromInitAccountError);
 				Panel_MessagePopup.BringIn();
+			}
+			else
+			{
+				DispatchEvent(new BaseEvent("complete", this.gameObject));
+				enableUIs();
 			}
 		}
 		else
@@ -458,7 +465,7 @@ public class AccountTabPanel : BasePanel
 		DispatchEvent(new BaseEvent("complete", this.gameObject));
 		
 		// The server codes are split into bands. Codes above 0 or below INVALID_WORD end the
-		// handler silently, and only DB_CONN_ERROR_ETC shows the server's message. 0 and the codes
+		// handler after restoring the controls, and only DB_CONN_ERROR_ETC shows the server's message. 0 and the codes
 		// from INVALID_WORD up to 0 fall through to the result popup below.
 		if(WebManager.Instance.GetHashtableResultData() != null &&
 		   (errorCode > 0 || errorCode < (int)SelveLin.Errors.INVALID_WORD))
@@ -469,6 +476,8 @@ public class AccountTabPanel : BasePanel
 
 				WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(message);
 			}
+			enableUIs();
+			appliedUIsForRegistNickname();
 			return;
 		}
 		
