@@ -75,8 +75,8 @@ public class CSVParser : EventDispatcher, IParser
 			
 			if(firstColumnList.Length > 0)
 			{
-				// The column count comes from the first row only; a longer row after it throws
-				// IndexOutOfRangeException, and a shorter row leaves null cells.
+				// The column count comes from the first row only; extra fields in a longer row after
+				// it are dropped, and a shorter row leaves null cells.
 				m_resultData = new string[rowList.Length, firstColumnList.Length];
 			}
 		}
@@ -87,7 +87,7 @@ public class CSVParser : EventDispatcher, IParser
 			{
 				string[] columnList = rowList[row].Trim().Split(SEPARATOR_ROW);
 				
-				for(int column = 0; column < columnList.Length; ++column)
+				for(int column = 0; column < columnList.Length && column < m_resultData.GetLength(1); ++column)
 				{
 					m_resultData[row,column] = columnList[column];
 				}

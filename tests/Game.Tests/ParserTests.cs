@@ -66,14 +66,10 @@ public class ParserTests
 	}
 
 	[Fact]
-	public void ARowLongerThanTheHeaderStopsTheCsvParse()
+	public void ARowLongerThanTheHeaderDropsItsExtraFields()
 	{
 		Engine.Clear();
-		bool completed = false;
-		CSVParser csv = new CSVParser("lv,exp\n1,10,99");
-		csv.AddEventListener(BaseEvent.COMPLETE, delegate { completed = true; });
-		csv.Parse();
-		Engine.RunUntil(() => completed, 30);
-		Assert.False(completed);
+		string[,] grid = parseCsv(new CSVParser("lv,exp\n1,10,99"), new List<int[]>());
+		Assert.Equal(new[,] { { "lv", "exp" }, { "1", "10" } }, grid);
 	}
 }
