@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using SelveLin;
 
@@ -231,7 +232,7 @@ public class CharDBParser : EventDispatcher, IParser
 						case HEADER_OPTION_VALUE_2 :
 						case HEADER_OPTION_VALUE_3 :
 						{
-							option.Value = float.Parse( item );
+							option.Value = float.Parse( item, CultureInfo.InvariantCulture );
 							
 							if ( option.ID > 0 )
 							{
@@ -244,7 +245,7 @@ public class CharDBParser : EventDispatcher, IParser
 						
 						case HEADER_OPTION_INCREASE_VALUE_1 :
 						{
-							float increaseValue = float.Parse( item );
+							float increaseValue = float.Parse( item, CultureInfo.InvariantCulture );
 							// This uses whichever option was read last, so val_opt1 must sit after
 							// opt1 and before opt2 to attach to option 1.
 							if ( option.ID > 0 )

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using SelveLin;
 using UnityEngine;
@@ -91,6 +92,23 @@ public class DataParserTests
 	{
 		Engine.Clear();
 		Assert.Equal(_expected, parseTable(_table, _csv));
+	}
+
+	[Fact]
+	public void DottedDecimalsReadTheSameUnderACommaCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Engine.Clear();
+			// The summary prints in de-DE too: 1.5 as "1,5", where the current culture reads "15".
+			Assert.Equal("1:Goblie:3=1,5:[3, 0,5]", parseTable("char", "id,namek,opt1,val1,val_opt1\n1,Goblie,3,1.5,0.5"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Theory]
