@@ -132,7 +132,14 @@ public class CharacterInfoPanel : TabPanel
                 }
             }
 
-            // Throws if every remaining snapshot name has since been removed from user data.
+            // Snapshot names that have all since been removed from user data are discarded.
+            if (characterList.Count == 0)
+            {
+                m_charInventoryInfoList.Clear();
+                transferCharacterInfo();
+                return;
+            }
+
             CharacterName characterName = characterList[0];
 
             int originClothID = m_charInventoryInfoList[characterName];
