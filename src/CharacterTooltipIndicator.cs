@@ -36,7 +36,7 @@ public class CharacterTooltipIndicator : BaseUIObject
 		// re-showing keeps an active pulse visible.
 		Image_HighLight.gameObject.SetActive( false );
 
-		if( GetComponent<iTween>() != null )
+		if( _value && GetComponent<iTween>() != null )
 		{
 			Image_HighLight.gameObject.SetActive( true );
 		}
@@ -48,6 +48,7 @@ public class CharacterTooltipIndicator : BaseUIObject
 
 		if( _isHighLight == true )
 		{
+			Image_HighLight.gameObject.SetActive( true );
 			processHighLight();
 		}
 	}
