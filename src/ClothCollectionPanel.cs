@@ -77,6 +77,8 @@ public class ClothCollectionPanel : BasePanel
     {
         Button_Prev.RemoveEventListener("selected", onSelectedPagingButtons);
         Button_Next.RemoveEventListener("selected", onSelectedPagingButtons);
+        Button_PagePrev.RemoveEventListener("selected", onSelectedPagingButtons);
+        Button_PageNext.RemoveEventListener("selected", onSelectedPagingButtons);
         disableUIs();
         base.dismissStart();
     }
@@ -155,6 +157,9 @@ public class ClothCollectionPanel : BasePanel
         {
             m_totalPageCount++;
         }
+
+        Button_PagePrev.SetEnable(m_totalPageCount > 1);
+        Button_PageNext.SetEnable(m_totalPageCount > 1);
         
         // 유져 코디아이템 리스트 받아오기 
         List<int> clothList = UserDataManager.Instance.GetUserClothIDList();
@@ -178,33 +183,35 @@ public class ClothCollectionPanel : BasePanel
             int imageIdx = currentCharacterCloth[i].ImageID - (clothNumber * 100);
 
             // 현재 인덱스가 해당 페이지 범위 밖이면 무시
-            if (imageIdx < m_selectedPagingIndex * ITEM_COUNT ||
-                imageIdx >= (m_selectedPagingIndex + 1) * ITEM_COUNT)
+            if (imageIdx <= m_selectedPagingIndex * ITEM_COUNT ||
+                imageIdx > (m_selectedPagingIndex + 1) * ITEM_COUNT)
             {
                 continue;
             }
+
+            int slotIdx = imageIdx - 1 - m_selectedPagingIndex * ITEM_COUNT;
             
             // 보유중인 코스튬이라 아이콘을 활성화 시킴
-            Vector2 iconPixelDimensions = Image_ClothIconList[imageIdx - 1].pixelDimensions;
+            Vector2 iconPixelDimensions = Image_ClothIconList[slotIdx].pixelDimensions;
            
             // x, y pos값
-            Vector2 pos = Image_ClothIconList[imageIdx - 1].lowerLeftPixel;
+            Vector2 pos = Image_ClothIconList[slotIdx].lowerLeftPixel;
             // Picks the atlas column from the outfit position. For example, a 64-pixel-wide icon
             // with imageIdx 3 starts at x = 64 * 3 - 64 = 128.
             pos.x = (iconPixelDimensions.x * imageIdx) - iconPixelDimensions.x;
             // Picks the atlas row from the character index, so each character's outfits sit on
             // their own row of the sheet.
             pos.y = (iconPixelDimensions.y * clothNumber) -  1;
-            Image_ClothIconList[imageIdx - 1].SetLowerLeftPixel(pos);
+            Image_ClothIconList[slotIdx].SetLowerLeftPixel(pos);
 
-            Image_ClothIconList[imageIdx - 1].gameObject.SetActive(true);
-            Image_LockerList[imageIdx - 1].gameObject.SetActive(false);
+            Image_ClothIconList[slotIdx].gameObject.SetActive(true);
+            Image_LockerList[slotIdx].gameObject.SetActive(false);
 
             // 코디 등급표시가 0보다 크다면 등급 활성화
             if (UserDataManager.Instance.GetUserClothRefineGradeByClothID(currentCharacterCloth[i].ID) > 0)
             {
-                GUIText_ClothGradeList[imageIdx - 1].SetVisible(true);
-                GUIText_ClothGradeList[imageIdx - 1].SetText(UserDataManager.Instance.GetUserClothRefineGradeByClothID(currentCharacterCloth[i].ID).ToString());
+                GUIText_ClothGradeList[slotIdx].SetVisible(true);
+                GUIText_ClothGradeList[slotIdx].SetText(UserDataManager.Instance.GetUserClothRefineGradeByClothID(currentCharacterCloth[i].ID).ToString());
             }
         }
     }
