@@ -794,6 +794,8 @@ public class ClothPanel : BasePanel
 
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(_errMsg);
             }
+            DispatchEvent(new BaseEvent("complete", gameObject));
+            updateUIs();
         }
         else
         {
@@ -847,6 +849,11 @@ public class ClothPanel : BasePanel
 
                 DispatchEvent(new BaseEvent("complete", gameObject));
             }
+            else
+            {
+                DispatchEvent(new BaseEvent("complete", gameObject));
+                updateUIs();
+            }
         }
     }
 
@@ -869,6 +876,8 @@ public class ClothPanel : BasePanel
 
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(_errMsg);
             }
+            DispatchEvent(new BaseEvent("complete", gameObject));
+            updateUIs();
         }
         else
         {
