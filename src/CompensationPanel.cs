@@ -247,13 +247,16 @@ public class CompensationPanel : BasePanel
         {
             WebManager.Instance.RemoveEventListener("network error", onErrorNetwork);
 
-            // A message is shown only for -50; other failures show nothing, and Close stays
-            // disabled.
+            // A message is shown only for -50; other failures show nothing. The loading panel is
+            // closed and Close is enabled.
             if (errorCode == -50)
             {
                 string msg = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tGetStageReward");
                 GameGUIManager.Instance.PopupPanelManager.OpenWarningPanel(msg);
             }
+
+            Panel_DataLoading.Dismiss();
+            Button_Close.SetEnable(true);
         }
         else
         {
