@@ -305,6 +305,7 @@ public class CouponPanel : BasePanel
                 string _errorMsg = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetCoupon", 0);
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(_errorMsg);
             }
+            updateUIs();
         }
         else
         {
