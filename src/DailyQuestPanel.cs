@@ -77,7 +77,8 @@ public class DailyQuestPanel : BasePanel
 		{
 			Button_RequestRewardList[i].RemoveEventListener("selected", onSelectedRequestReward);
 		}
-		m_userDailyQuestInfoList.Clear();
+		if( m_userDailyQuestInfoList != null )
+			m_userDailyQuestInfoList.Clear();
 		// Set to null after clearing; any slot or reward handler running after dismiss would hit a
 		// null dictionary until the next response assigns a new one.
 		m_userDailyQuestInfoList = null;
