@@ -216,7 +216,7 @@ public class FriendInfoPanel : BasePanel
 		int errCode = WebResultFactory.GetErrorCode(WebManager.Instance.GetHashtableResultData(), "tSetRequestFriend");		
 		// Codes from -1 to -5 and 0 lead to a message. Positive codes and those below -5 end
 		// silently, except -50, which shows the server's message. On that early return the loading
-		// panel is closed, but the buttons are not re-enabled.
+		// panel is closed and the buttons are re-enabled.
 		if(WebManager.Instance.GetHashtableResultData() != null && (errCode > 0 || errCode < -5))
 		{
 			if(errCode == -50)
@@ -225,6 +225,8 @@ public class FriendInfoPanel : BasePanel
 				WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(errMsg);
 			}
 			
+			Button_AddFriend.SetEnable(true);
+			enableUIs();
 			return;
 		}		
 
