@@ -359,9 +359,9 @@ public class FriendListPanel : BasePanel
 	{
 		int 			pressedButtonItemIdx 	= -1;
 		
-		// ACCEPT and DELETE item events both arrive here and both set m_isAccept true, so the
-		// event type does not change the request.
-		m_isAccept = true;
+		// ACCEPT and DELETE item events both arrive here; the event type sets m_isAccept, so it
+		// picks between an accept and a delete or deny.
+		m_isAccept = ( _event.GetEventType() == GUIEvent.ACCEPT );
 		
 		GameObject		target 					= _event.GetTarget();
 		
@@ -392,6 +392,10 @@ public class FriendListPanel : BasePanel
 			if( m_isAccept == true )
 			{
 				warningStr = StringManager.Instance.GetData( (int)FriendDefine.FriendText.ACCEPT );
+			}
+			else
+			{
+				warningStr = StringManager.Instance.GetData( (int)FriendDefine.FriendText.DELETE );
 				
 				if( m_selectedFriendInfo.Type == FriendRelationShipType.Accepting )
 					warningStr =  StringManager.Instance.GetData( (int)FriendDefine.FriendText.DENIED );

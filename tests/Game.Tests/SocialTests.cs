@@ -24,8 +24,10 @@ public class SocialTests
 			Engine.RunUntil(() => pending.IsOpended() && pending.Button_FriendItemList[0].IsEnable());
 			Assert.Equal("Runner02(Lv 1)", pending.Button_FriendItemList[0].GUIText_Nickname.GetText());
 
-			// The accept, its confirm and result; the lists reload with the new friend.
+			// The accept, its question, confirm and result; the lists reload with the new friend.
 			Engine.Tap(pending.Button_FriendItemList[0].Button_Accept);
+			Engine.RunUntil(() => pending.Panel_Warning.IsOpended());
+			Assert.Equal("Accept this request?", pending.Panel_Warning.GUIText_Message.GetText());
 			confirm(pending.Panel_Warning, "You are now friends.");
 			Engine.Tap(friend.RadioButtonList[0]);
 			Engine.RunUntil(() => friends.IsOpended() && friends.Button_FriendItemList[0].IsEnable());
