@@ -450,6 +450,11 @@ public class GachaPanel : BasePanel
                 
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(message);
             }
+            
+            // 닫기 버튼 활성화.
+            Button_Close.SetEnable(true);
+            // 버튼 갱신.
+            this.updateButtons();
         }
         else if(errorCode == 0 || 
                 errorCode == -1)
