@@ -256,6 +256,7 @@ public class LetterPanel : BasePanel
             {
                 string errormessage = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tGetMailBoxList", 0);
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel (errormessage);
+                Panel_Loading.Dismiss ();
             }
             else
             {
@@ -360,6 +361,7 @@ public class LetterPanel : BasePanel
             {
                 string errormessage = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tGetReceiveMail", 0);
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel (errormessage);
+                Panel_Loading.Dismiss ();
             }
             else
             {
