@@ -97,6 +97,10 @@ public class LoginPanelManager: DispatcherObject
 	public void OpenWarningPanel(string _message="")
 	{
 		Panel_Warning.SetAddedMessage(_message);
+		if(m_hasOpenedPanel)
+		{
+			m_openedPanel.RemoveEventListener("close", onClosePanel);
+		}
 		openPanel(Panel_Warning);
 	}
 #endregion
