@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Turns a header-first grid into NPCInfo entries keyed by n_id, with up to four options per NPC.
@@ -122,7 +123,7 @@ public class NpcDBParser : EventDispatcher, IParser
 												npcInfo.TrapDamage = int.Parse( data );
 												break;
 											case HEADER_SKILLCOOL:
-												npcInfo.SkillCoolTime = float.Parse( data );
+												npcInfo.SkillCoolTime = float.Parse( data, CultureInfo.InvariantCulture );
 												break;
 											// An option ID header starts a new option; the value,
 											// duration and cooldown that follow fill it in. The
@@ -138,13 +139,13 @@ public class NpcDBParser : EventDispatcher, IParser
 											case HEADER_OPTION_VAL_2:
 											case HEADER_OPTION_VAL_3:
 											case HEADER_OPTION_VAL_4:
-												option.Value = float.Parse( data );
+												option.Value = float.Parse( data, CultureInfo.InvariantCulture );
 												break;
 											case HEADER_OPTION_DURATION_TIME_1:
 											case HEADER_OPTION_DURATION_TIME_2:
 											case HEADER_OPTION_DURATION_TIME_3:
 											case HEADER_OPTION_DURATION_TIME_4:
-												option.DurationTime = float.Parse( data );
+												option.DurationTime = float.Parse( data, CultureInfo.InvariantCulture );
 												break;
 											case HEADER_OPTION_COOLTIME_1:
 											case HEADER_OPTION_COOLTIME_2:
@@ -153,7 +154,7 @@ public class NpcDBParser : EventDispatcher, IParser
 												// The cooldown column closes an option, so it has to
 												// be the last of each group; the option is saved
 												// only if its ID is positive.
-												option.CoolTime = float.Parse( data );
+												option.CoolTime = float.Parse( data, CultureInfo.InvariantCulture );
 
 												if( option.ID > 0 )
 													optionList.Add( option.ID, option );
