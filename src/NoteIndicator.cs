@@ -85,8 +85,11 @@ public class NoteIndicator : DispatcherObject
 		{
 			NoteList[i].SetVisibleCheck(false);
 			NoteList[i].SetVisibleX(false);
-			NoteList[i].SetEnable(true);
-			NoteList[i].SetScale(Note.WAITING_SCALE);
+			NoteList[i].SetEnable(i < m_noteCount);
+			if( i < m_noteCount )
+			{
+				NoteList[i].SetScale(Note.WAITING_SCALE);
+			}
 			
 			Hashtable param = new Hashtable();
 			// Lays slots out 44 units apart, from x 0 to 176 for five slots.
@@ -281,7 +284,7 @@ public class NoteIndicator : DispatcherObject
 		++m_completeCount;
 
 		// Five slides done means the row is in place; only then does the first pulse start.
-		if( m_completeCount >= LEFT_COUNT + Note.ACTIVE_SCALE )
+		if( m_completeCount == LEFT_COUNT + Note.ACTIVE_SCALE )
 		{
 			activeCenterNote();
 

@@ -62,6 +62,8 @@ public class GameSceneTests
 			Assert.Equal(new[] { "game start" }, events);
 			Assert.Equal(GameVariables.MIN_SPEED, game.GetMoveSpeed());
 			Assert.Equal("45", gui.Text_RemainTime.Text);
+			// The first wave's three prompts leave the row's last two slots hidden.
+			Assert.Equal(0f, gui.Indicator_Note.NoteList[3].GetScale());
 
 			// Stage 1-1's first wave has a hole in the middle lane three rows on.
 			Engine.RunUntil(() => game.GetGameState() == GameState.Finish, 900);
