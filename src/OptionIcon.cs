@@ -60,6 +60,8 @@ public class OptionIcon : DispatcherObject
 	public void SetPercent(float _percent)
 	{
 		// Any running blink is stopped and its alpha and scale reset before the drain is redrawn.
+		CancelInvoke("Alarm");
+
 		if( gameObject.GetComponent<iTween>() != null )
 		{
 			iTween.Stop(gameObject);
@@ -136,7 +138,7 @@ public class OptionIcon : DispatcherObject
 		}
 
 		// Stored as the new origin so later drains crop from this icon's cell.
-		m_originLowerLeftPixel = lowerLeftPixel;
+		m_originLowerLeftPixel.x = lowerLeftPixel.x;
 		m_sprite.SetLowerLeftPixel(lowerLeftPixel);
 	}
 
