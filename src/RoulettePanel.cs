@@ -67,17 +67,21 @@ public class RoulettePanel : BasePanel
 		// slots the lower slots stay empty.
 		if(gachaInfoList.Count > Obj_SlotList.Length) loopCount = Obj_SlotList.Length;
 
+		m_selectedIndex = 0;
 		while(loopCount > 0)
 		{
 			loopCount--;
 
 			SelveLin.GachaInfo gachaInfo = gachaInfoList[Random.Range(0, gachaInfoList.Count)];
+			// The last slot takes the won reward if the random draws have not placed it yet.
+			int rewardIndex = gachaInfoList.FindIndex(info => info.Reward == m_rewardInfo.RewardID);
+			if(loopCount == 0 && rewardIndex >= 0) gachaInfo = gachaInfoList[rewardIndex];
 			// Removing the picked entry keeps a reward from appearing in two slots.
 			gachaInfoList.Remove(gachaInfo);
 
 			// Slots are filled from the last index down, so loopCount is already the index of the
-			// slot receiving this reward. If the won reward is not among the picked entries,
-			// m_selectedIndex keeps its previous value (0 after initialize).
+			// slot receiving this reward. If the won reward is not in the gacha list at all,
+			// m_selectedIndex stays 0.
 			if(gachaInfo.Reward == m_rewardInfo.RewardID) m_selectedIndex = loopCount;
 
 			string path = string.Empty;
