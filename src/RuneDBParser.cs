@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Turns a header-first grid into RuneInfo entries keyed by id, with type, up to two options and
@@ -139,15 +140,15 @@ public class RuneDBParser : EventDispatcher, IParser
 												break;
 											case HEADER_OPTION_DURATION_TIME_1:
 											case HEADER_OPTION_DURATION_TIME_2:
-												option.DurationTime = float.Parse( data );
+												option.DurationTime = float.Parse( data, CultureInfo.InvariantCulture );
 												break;
 											case HEADER_OPTION_VALUE_1:
 											case HEADER_OPTION_VALUE_2:
-												option.Value = float.Parse( data );
+												option.Value = float.Parse( data, CultureInfo.InvariantCulture );
 												break;
 											case HEADER_OPTION_COOLTIME_1:
 											case HEADER_OPTION_COOLTIME_2:
-												option.CoolTime = float.Parse( data );
+												option.CoolTime = float.Parse( data, CultureInfo.InvariantCulture );
 												// Only positive option IDs are kept; the same ID in
 												// both groups throws.
 												if( option.ID > 0 )
@@ -171,7 +172,7 @@ public class RuneDBParser : EventDispatcher, IParser
 															grade = SelveLin.RuneGrade.A;
 															break;
 													}
-												float increaseValue = float.Parse( data );
+												float increaseValue = float.Parse( data, CultureInfo.InvariantCulture );
 												runeInfo.OptionIncreaseValueList.Add( grade, increaseValue );
 												break;
 											case HEADER_MAX_REFINE:
