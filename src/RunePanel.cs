@@ -757,7 +757,7 @@ public class RunePanel : BasePanel
                     }
                 }
             }
-            else if(userRuneCountByType > 0 && userRuneCountByType > i)
+            else if(userRuneCountByType > 0 && userRuneCountByType > runeSeq)
             {
                 isVisible  = true;
                 isEnable   = true;
