@@ -171,7 +171,7 @@ namespace SelveLin
     public struct AccountSessionInfo
     {
         /// <summary>
-        /// ToString below writes this key into the log line as it stands.
+        /// ToString below only reports whether this key is set, never its value.
         /// </summary>
         public string CertificationKey;
 
@@ -183,7 +183,7 @@ namespace SelveLin
         public override string ToString ()
         {
             string ret = "[<UserSessionInfo> ";
-            ret += "CertKey(" + CertificationKey + ")";
+            ret += "CertKey(" + (string.IsNullOrEmpty(CertificationKey) ? "empty" : "set") + ")";
             ret += "]";
 
             return ret;
