@@ -104,6 +104,9 @@ public class ShopPanel : TabPanel {
                     break;
                 case SelveLin.BaseEvent.CANCEL:
                 default:
+                    tabPanel.RemoveEventListener(SelveLin.BaseEvent.COMPLETE, onEventInnerPanel);
+                    tabPanel.AddEventListener(SelveLin.BaseEvent.CHANGE, onEventInnerPanel);
+
                     foreach (BaseUIButton componentsTabButton in RadioButtonList) {
                         if (componentsTabButton.IsSelected()) {
                             componentsTabButton.collider.isTrigger = false;

@@ -197,6 +197,7 @@ public class ShopTests
 			UserDataManager.Instance.SetGoldCount(9999000);
 			MessagePopupPanel popup = tapForMessage(panels, button(openTab(shop, 0).ItemList[0]), 120);   // Gold 1000 for 1
 			Assert.Equal(text(145), popup.GetMessage());
+			Assert.False(shop.Button_Close.IsEnable());   // the gold tab still locks the shop after the refused buy
 			Assert.Equal(9999000, UserDataManager.Instance.GetGoldCount());
 			Assert.Equal(gold, count(server, "gold"));
 			Assert.Equal(diamond, count(server, "diamond"));
