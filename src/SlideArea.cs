@@ -38,7 +38,12 @@ public class SlideArea : BaseUIObject
 	/// </summary>
 	private void Start()
 	{
-		if(m_isEnable) initialize();
+		if(m_isEnable)
+		{
+			Vector2 area = m_touchableArea;
+			initialize();
+			SetTouchableArea(area);
+		}
 	}
 	
 	private void Update()
@@ -118,17 +123,17 @@ public class SlideArea : BaseUIObject
     {
         // The hit rectangle is centred on the current transform position, so it must be rebuilt
         // whenever the size changes.
-        m_actualArea = new Rect(transform.position.x - m_touchableArea.x * 0.5f,
-                                transform.position.y - m_touchableArea.y * 0.5f,
-                                m_touchableArea.x,
-                                m_touchableArea.y);
-
         Vector3 localPos = transform.localPosition;
         // Moves the object so the area's bottom edge sits on the bottom of the screen; for a
         // 1080-high screen and a 400-high area this gives y = -340.
         localPos.y = (m_touchableArea.y - Screen.height) * 0.5f;
 
         transform.localPosition = localPos;
+
+        m_actualArea = new Rect(transform.position.x - m_touchableArea.x * 0.5f,
+                                transform.position.y - m_touchableArea.y * 0.5f,
+                                m_touchableArea.x,
+                                m_touchableArea.y);
     }
 
     /// <summary>
@@ -170,10 +175,9 @@ public class SlideArea : BaseUIObject
                     break;
                 case TouchPhase.Ended:
                     {
-                        // A touch that ends without a press inside the area keeps the travel from
-                        // the previous press, so only the first touch is tracked and the value is
-                        // reset on every new press inside the area.
-                        if(Mathf.Abs(m_moveDistance) > MIN_DISTANCE)
+                        // Only a touch pressed inside the area counts; only the first touch is
+                        // tracked and the travel is reset on every new press inside the area.
+                        if(m_isDown && Mathf.Abs(m_moveDistance) > MIN_DISTANCE)
                         {
                             DispatchEvent(new BaseEvent(BaseEvent.COMPLETE, (GameObject)null));
                         }
