@@ -70,6 +70,9 @@ public class StageDBParser : EventDispatcher, IParser
 									int formIndex = Mathf.FloorToInt( ( column / (float)m_tileCount ) );
 									int tileIndex = Mathf.FloorToInt( ( column % (float)m_tileCount ) );
 
+									if( formIndex >= m_formCount )
+										continue;
+
 									// Forms are shifted down by one, and the first block goes to
 									// the last form. That uses GameDataManager's FormCount, which
 									// must match m_formCount or the index goes out of range.
