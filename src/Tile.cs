@@ -164,6 +164,7 @@ public class Tile : DispatcherObject
 				if(m_type == TileType.Hole)
 				{
 					SetTileType(m_currType, _isClear, TileEffectType.None);
+					m_isEffecting = true;
 				}
 				
 				Hashtable tweenHashtable = new Hashtable();
@@ -291,8 +292,7 @@ public class Tile : DispatcherObject
 	/// </summary>
 	public void EffectOn()
 	{
-		// Purple and Red make no object in appliedColorEffectObj, so m_tileObj stays null here and
-		// SetActive throws.
+		// Purple and Red make no object in appliedColorEffectObj, so m_tileObj can stay null here.
 		if(m_type == TileType.SilverStar || m_type == TileType.GoldStar || m_type == TileType.RainbowStar || m_type == TileType.Purple || m_type == TileType.Red)
 		{
 			if(m_tileObj != null)
@@ -305,7 +305,10 @@ public class Tile : DispatcherObject
 			else
 			{
 				appliedColorEffectObj();
-				m_tileObj.SetActive(true);
+				if(m_tileObj != null)
+				{
+					m_tileObj.SetActive(true);
+				}
 			}
 		}
 		else if(m_type == TileType.GoldCoin || m_type == TileType.SilverCoin || m_type == TileType.RainbowCoin)
