@@ -272,10 +272,11 @@ public class UXButtonController : EventDispatcher, IUXController
 	{
 		bool checkRight = m_rightTouchArea.Contains(_touchPos);
 
-		// Which touch ended is decided by where it lifted, not by its index: lifting in the right
-		// area counts as ending a Right first touch, and anywhere else counts as ending a Left
-		// one.
-		if (((checkRight && m_firstTouchName == TouchAreaName.Right) || (!checkRight && m_firstTouchName == TouchAreaName.Left)))
+		// With only the first touch held, any lift ends it. Otherwise which touch ended is decided
+		// by where it lifted, not by its index: lifting in the right area counts as ending a Right
+		// first touch, and anywhere else counts as ending a Left one.
+		if (((checkRight && m_firstTouchName == TouchAreaName.Right) || (!checkRight && m_firstTouchName == TouchAreaName.Left)
+			|| (m_firstTouchName != TouchAreaName.Empty && m_secondTouchName == TouchAreaName.Empty)))
 		{
 			if (m_firstTouchName != TouchAreaName.Empty)
 			{

@@ -94,9 +94,17 @@ public class GameSceneTests
 		WithRun(GameMode.Stage, ControlType.Button, (game, gui, events) =>
 		{
 			Transform hero = game.gameObject.GetComponentsInChildren<BaseCharacter>()[0].transform;
+			SetLane(game, 1, Many(TileType.Normal, 12));
 			EngineHost.TouchBegin(10, 100);
 			Engine.RunUntil(() => hero.localPosition.x == -1f, 30);
 			Assert.Equal(-1f, hero.localPosition.x);
+
+			// The finger slides onto the right half and lifts there; pressed there again, it moves back.
+			EngineHost.TouchMove(900, 100);
+			EngineHost.TouchEnd(900, 100);
+			EngineHost.TouchBegin(900, 100);
+			Engine.RunUntil(() => hero.localPosition.x == 0f, 30);
+			Assert.Equal(0f, hero.localPosition.x);
 
 			// A second finger, while the first is held, jumps.
 			EngineHost.TouchBegin(900, 100, 1);
