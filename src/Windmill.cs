@@ -15,15 +15,15 @@ public class Windmill : BackgroundActiveObject {
 		base.Active();
 
 		Hashtable tween = new Hashtable();
-		// A target of -720 degrees on z turns the sails two full turns clockwise in each loop.
-		tween.Add("rotation", new Vector3(0, 0, -720));
+		// An amount of -720 degrees on z turns the sails two full turns clockwise in each loop.
+		tween.Add("amount", new Vector3(0, 0, -720));
 		tween.Add("islocal", true);
 		// The integer Random.Range excludes 8, so this always gives 7 seconds.
 		tween.Add("time", Random.Range(7, 8));
 		tween.Add("easetype", iTween.EaseType.linear);
 		tween.Add("looptype", iTween.LoopType.loop);
 
-		iTween.RotateTo(this.gameObject, tween);
+		iTween.RotateAdd(this.gameObject, tween);
 	}
 	
 	public override void Inactive() {
