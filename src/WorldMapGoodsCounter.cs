@@ -131,8 +131,8 @@ public class WorldMapGoodsCounter : DispatcherObject
         }
         else
         {            
-            // With no change there is no tween, so "start" is sent at once instead of "complete".
-            DispatchEvent(new BaseEvent("start", null));
+            // With no change there is no tween, so "complete" is sent at once.
+            DispatchEvent(new BaseEvent("complete", null));
         }
     }
     #endregion
