@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using SelveLin;
 using UnityEngine;
@@ -148,10 +149,10 @@ public class XMLCharDBParser : EventDispatcher, IParser
                                 {
                                     OptionValueInfo optionValueInfo = new OptionValueInfo(optionID, 0, 0, 0);
 
-                                    // float.Parse uses the current culture, so a device locale
-                                    // with a comma decimal separator can reject "1.5".
-                                    float optionBaseValue = float.Parse(optionElement.Attributes.GetNamedItem(XML_ATTRIBUTE_KEY_VALUE).Value.ToString());
-                                    float optionIncreaseValue = float.Parse(optionElement.Attributes.GetNamedItem(XML_ATTRIBUTE_KEY_INCREASE_VALUE).Value.ToString());
+                                    // float.Parse uses the invariant culture, so "1.5" reads
+                                    // the same under any device locale.
+                                    float optionBaseValue = float.Parse(optionElement.Attributes.GetNamedItem(XML_ATTRIBUTE_KEY_VALUE).Value.ToString(), CultureInfo.InvariantCulture);
+                                    float optionIncreaseValue = float.Parse(optionElement.Attributes.GetNamedItem(XML_ATTRIBUTE_KEY_INCREASE_VALUE).Value.ToString(), CultureInfo.InvariantCulture);
 
                                     optionValueInfo.Value = optionBaseValue;
                                     optionList.Add(optionID, optionValueInfo);
