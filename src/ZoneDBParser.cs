@@ -125,10 +125,9 @@ public class ZoneDBParser : EventDispatcher, IParser
 
             float parserSplitValue = 15.0f;
             // The step is capped at columnCount - 1 so small sheets still report progress. With
-            // only a header column, the step becomes 0 and the modulo throws
-            // DivideByZeroException.
+            // only a header column, the step stays at 1.
             if (parserSplitValue > columnCount - 1)
-                parserSplitValue = columnCount - 1;
+                parserSplitValue = Mathf.Max(1, columnCount - 1);
 
             if (column % (int)parserSplitValue == 0)
             {

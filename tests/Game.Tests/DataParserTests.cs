@@ -82,7 +82,7 @@ public class DataParserTests
 	[InlineData("option", "o_id,o_type,namek,des\n0,1,Template,x\n3,1,Greed,", "3:Greed:0")]
 	[InlineData("message", "id,ch,des\n1,2,SayCC NQhiNQNNbye", "1:2:Say, \"hi\"\nbye")]
 	[InlineData("zone", "z_id,z_name,reward3,value1\n1,Woods,,7", "1:Woods:0,0,0:7,0,0")]
-	[InlineData("zone", "z_id,z_name", STOPPED)]
+	[InlineData("zone", "z_id,z_name", "")]
 	// Option groups: an option ID of 0 is not kept, a repeated option ID stops the parse, a hidden character is left out.
 	[InlineData("char", "id,namek,opt1,val1,val_opt1,opt2,val2,visible\n1,Goblie,3,5,0.5,0,9,1\n2,Hidden,1,1,1,0,0,0", "1:Goblie:3=5:[3, 0.5]")]
 	[InlineData("char", "id,opt1,val1,opt2,val2\n1,3,5,3,6", STOPPED)]
