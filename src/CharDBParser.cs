@@ -340,10 +340,10 @@ public class CharDBParser : EventDispatcher, IParser
 			
 			float parserSplitValue = 15.0f;
 			// The step is capped at columnCount - 1, so small tables still report progress. With
-			// exactly one column the step becomes 0, and the modulo below divides by zero.
+			// exactly one column the step stays at 1.
 			if (parserSplitValue > (columnCount - 1))
 			{
-				parserSplitValue = (columnCount - 1);
+				parserSplitValue = Mathf.Max(1, columnCount - 1);
 			}
 			
 			// Progress goes out and the coroutine yields once every step columns. Example: 31

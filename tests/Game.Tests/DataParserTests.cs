@@ -86,7 +86,7 @@ public class DataParserTests
 	// Option groups: an option ID of 0 is not kept, a repeated option ID stops the parse, a hidden character is left out.
 	[InlineData("char", "id,namek,opt1,val1,val_opt1,opt2,val2,visible\n1,Goblie,3,5,0.5,0,9,1\n2,Hidden,1,1,1,0,0,0", "1:Goblie:3=5:[3, 0.5]")]
 	[InlineData("char", "id,opt1,val1,opt2,val2\n1,3,5,3,6", STOPPED)]
-	[InlineData("char", "id,namek", STOPPED)]
+	[InlineData("char", "id,namek", "")]
 	[InlineData("rune", "id,type,o_id1,value1,o_cooltime1,lv_opt2\n501,9,1,11,0,2\n502,4,0,5,0,", "501:Red_Physical:1=11:[B, 2];502:Green_Time::[B, 0]")]
 	public void KeyedTablesDefaultBlankCellsAndLeaveOutKeyZero(string _table, string _csv, string _expected)
 	{
