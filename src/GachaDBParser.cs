@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using SelveLin;
 
@@ -121,7 +122,7 @@ public class GachaDBParser : EventDispatcher, IParser
 
 						case HEADER_RATE :
 						{
-							gachaInfo.Rate = float.Parse(item);
+							gachaInfo.Rate = float.Parse(item, CultureInfo.InvariantCulture);
 						}
 						break;
 
