@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// 아이템 DB 파서
@@ -111,14 +112,14 @@ public class ItemDBParser : EventDispatcher, IParser
 					case HEADER_OPTION_DURATIONTIME_1:
 					case HEADER_OPTION_DURATIONTIME_2:
 					case HEADER_OPTION_DURATIONTIME_3:
-						float durationTime = float.Parse(item);
+						float durationTime = float.Parse(item, CultureInfo.InvariantCulture);
 						
 						option.DurationTime = durationTime;
 						break;
 					case HEADER_OPTION_VAL_1:
 					case HEADER_OPTION_VAL_2:
 					case HEADER_OPTION_VAL_3:
-						float val = float.Parse(item);
+						float val = float.Parse(item, CultureInfo.InvariantCulture);
 						
 						option.Value = val;
 						
