@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using SelveLin;
 
@@ -165,21 +166,21 @@ public class ClothDBParser : EventDispatcher, IParser
 						case HEADER_OPTION_VAL_1 :
 						case HEADER_OPTION_VAL_2 :
 						{
-							option.Value = float.Parse( item );
+							option.Value = float.Parse( item, CultureInfo.InvariantCulture );
 						}
 						break;
 						
 						case HEADER_OPTION_TIME_1 :
 						case HEADER_OPTION_TIME_2 :
 						{
-							option.DurationTime = float.Parse( item );
+							option.DurationTime = float.Parse( item, CultureInfo.InvariantCulture );
 						}
 						break;
 						
 						case HEADER_OPTION_COOLTIME_1 :
 						case HEADER_OPTION_COOLTIME_2 :
 						{
-							option.CoolTime = float.Parse( item );
+							option.CoolTime = float.Parse( item, CultureInfo.InvariantCulture );
 							
 							if ( option.ID > 0 )
 							{
