@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// 맵정보 DB 파서
@@ -111,7 +112,7 @@ public class MapDBParser : EventDispatcher, IParser
 						stageInfo.NPC_ID = int.Parse(item);
 						break;
 					case HEADER_SPEED:
-						float speed = float.Parse(item);
+						float speed = float.Parse(item, CultureInfo.InvariantCulture);
 
 						if(speed <= 1.0f)
 						{
@@ -121,7 +122,7 @@ public class MapDBParser : EventDispatcher, IParser
 						stageInfo.Speed = speed;
 						break;
 					case HEADER_COLOR_TILE:
-						float colorTilePercent = float.Parse(item);
+						float colorTilePercent = float.Parse(item, CultureInfo.InvariantCulture);
 						
 						if(colorTilePercent > 0)
 						{
@@ -134,7 +135,7 @@ public class MapDBParser : EventDispatcher, IParser
 						stageInfo.ColorTilePercent = colorTilePercent;
 						break;
 					case HEADER_HOLE_TILE:
-						float holeTilePercent = float.Parse(item);
+						float holeTilePercent = float.Parse(item, CultureInfo.InvariantCulture);
 						
 						if(holeTilePercent > 0)
 						{
@@ -147,7 +148,7 @@ public class MapDBParser : EventDispatcher, IParser
 						stageInfo.HoleTilePercent = holeTilePercent;
 						break;
 					case HEADER_TRAP:
-						float trapPercent = float.Parse(item);
+						float trapPercent = float.Parse(item, CultureInfo.InvariantCulture);
 						
 						if(trapPercent > 0)
 						{
