@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Groups visible store items by tap_id into lists, in the order they appear in the sheet.
@@ -99,7 +100,7 @@ public class StoreDBParser : EventDispatcher, IParser
 												storeInfo.Amount = int.Parse( data );
 												break;
 											case HEADER_BONUS:
-												storeInfo.Bonus = float.Parse( data );
+												storeInfo.Bonus = float.Parse( data, CultureInfo.InvariantCulture );
 												break;
 											case HEADER_COST_GOLD:
 												storeInfo.CostGold = int.Parse( data );
