@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using SelveLin;
 using UnityEngine;
@@ -122,8 +123,7 @@ public class XMLRuneDBParser : EventDispatcher, IParser
                             for (int index = 0; index < attributeCollection.Count; ++index)
                             {
                                 float value = 0;
-                                if (StringUtility.IsNumeric(attributeCollection[index].Value.ToString()))
-                                    value = float.Parse(attributeCollection[index].Value.ToString());
+                                float.TryParse(attributeCollection[index].Value.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 
                                 switch (attributeCollection[index].LocalName)
                                 {
@@ -145,9 +145,9 @@ public class XMLRuneDBParser : EventDispatcher, IParser
                                 if (optionID > 0)
                                 {
                                     OptionValueInfo optionValueInfo = new OptionValueInfo(optionID, 0, 0, 0);
-                                    optionValueInfo.Value = float.Parse(optionNode.Attributes.GetNamedItem(XML_ATTRIBUTE_KEY_VALUE).Value.ToString());
-                                    optionValueInfo.DurationTime = float.Parse(optionNode.Attributes.GetNamedItem(XML_ATTRIBUTE_KEY_DURING_TIME).Value.ToString());
-                                    optionValueInfo.CoolTime = float.Parse(optionNode.Attributes.GetNamedItem(XML_ATTRIBUTE_KEY_COOL_TIME).Value.ToString());
+                                    optionValueInfo.Value = float.Parse(optionNode.Attributes.GetNamedItem(XML_ATTRIBUTE_KEY_VALUE).Value.ToString(), CultureInfo.InvariantCulture);
+                                    optionValueInfo.DurationTime = float.Parse(optionNode.Attributes.GetNamedItem(XML_ATTRIBUTE_KEY_DURING_TIME).Value.ToString(), CultureInfo.InvariantCulture);
+                                    optionValueInfo.CoolTime = float.Parse(optionNode.Attributes.GetNamedItem(XML_ATTRIBUTE_KEY_COOL_TIME).Value.ToString(), CultureInfo.InvariantCulture);
 
                                     optionList.Add(optionID, optionValueInfo);
                                 }
