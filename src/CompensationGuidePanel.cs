@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using OmnibusLibrary;
 using SelveLin;
@@ -137,7 +138,7 @@ public class CompensationGuidePanel : BasePanel
                         {
                             i2 = rank.IndexOf('P');
                         }
-                        currRank = float.Parse(rank.Remove(i2)) / 100f;
+                        currRank = float.Parse(rank.Remove(i2), CultureInfo.InvariantCulture) / 100f;
                     }
 
                     // The stored percent is scaled the same way, so a Percent of 3 becomes 0.03
