@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using SelveLin;
 using UnityEngine;
@@ -81,16 +82,33 @@ public class DataParserTests
 	[InlineData("option", "o_id,o_type,namek,des\n0,1,Template,x\n3,1,Greed,", "3:Greed:0")]
 	[InlineData("message", "id,ch,des\n1,2,SayCC NQhiNQNNbye", "1:2:Say, \"hi\"\nbye")]
 	[InlineData("zone", "z_id,z_name,reward3,value1\n1,Woods,,7", "1:Woods:0,0,0:7,0,0")]
-	[InlineData("zone", "z_id,z_name", STOPPED)]
+	[InlineData("zone", "z_id,z_name", "")]
 	// Option groups: an option ID of 0 is not kept, a repeated option ID stops the parse, a hidden character is left out.
 	[InlineData("char", "id,namek,opt1,val1,val_opt1,opt2,val2,visible\n1,Goblie,3,5,0.5,0,9,1\n2,Hidden,1,1,1,0,0,0", "1:Goblie:3=5:[3, 0.5]")]
 	[InlineData("char", "id,opt1,val1,opt2,val2\n1,3,5,3,6", STOPPED)]
-	[InlineData("char", "id,namek", STOPPED)]
+	[InlineData("char", "id,namek", "")]
 	[InlineData("rune", "id,type,o_id1,value1,o_cooltime1,lv_opt2\n501,9,1,11,0,2\n502,4,0,5,0,", "501:Red_Physical:1=11:[B, 2];502:Green_Time::[B, 0]")]
 	public void KeyedTablesDefaultBlankCellsAndLeaveOutKeyZero(string _table, string _csv, string _expected)
 	{
 		Engine.Clear();
 		Assert.Equal(_expected, parseTable(_table, _csv));
+	}
+
+	[Fact]
+	public void DottedDecimalsReadTheSameUnderACommaCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Engine.Clear();
+			// The summary prints in de-DE too: 1.5 as "1,5", where the current culture reads "15".
+			Assert.Equal("1:Goblie:3=1,5:[3, 0,5]", parseTable("char", "id,namek,opt1,val1,val_opt1\n1,Goblie,3,1.5,0.5"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Theory]

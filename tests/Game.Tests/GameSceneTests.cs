@@ -62,6 +62,8 @@ public class GameSceneTests
 			Assert.Equal(new[] { "game start" }, events);
 			Assert.Equal(GameVariables.MIN_SPEED, game.GetMoveSpeed());
 			Assert.Equal("45", gui.Text_RemainTime.Text);
+			// The first wave's three prompts leave the row's last two slots hidden.
+			Assert.Equal(0f, gui.Indicator_Note.NoteList[3].GetScale());
 
 			// Stage 1-1's first wave has a hole in the middle lane three rows on.
 			Engine.RunUntil(() => game.GetGameState() == GameState.Finish, 900);
@@ -92,9 +94,17 @@ public class GameSceneTests
 		WithRun(GameMode.Stage, ControlType.Button, (game, gui, events) =>
 		{
 			Transform hero = game.gameObject.GetComponentsInChildren<BaseCharacter>()[0].transform;
+			SetLane(game, 1, Many(TileType.Normal, 12));
 			EngineHost.TouchBegin(10, 100);
 			Engine.RunUntil(() => hero.localPosition.x == -1f, 30);
 			Assert.Equal(-1f, hero.localPosition.x);
+
+			// The finger slides onto the right half and lifts there; pressed there again, it moves back.
+			EngineHost.TouchMove(900, 100);
+			EngineHost.TouchEnd(900, 100);
+			EngineHost.TouchBegin(900, 100);
+			Engine.RunUntil(() => hero.localPosition.x == 0f, 30);
+			Assert.Equal(0f, hero.localPosition.x);
 
 			// A second finger, while the first is held, jumps.
 			EngineHost.TouchBegin(900, 100, 1);
