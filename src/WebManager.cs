@@ -136,7 +136,7 @@ public class WebManager : DispatcherObject
 
 		Hashtable reply = null;
 		if (string.IsNullOrEmpty(www.error))
-			reply = MinJSON.jsonDecode(www.text) as Hashtable;
+			reply = MiniJSON.jsonDecode(www.text) as Hashtable;
 
 		if (reply == null)
 		{

@@ -13,7 +13,7 @@ public class ShopTests
 	static Hashtable account(GameServer _server)
 	{
 		string reply = Engine.Ask(_server, "tGetAccountInfo");
-		return (Hashtable)((ArrayList)((Hashtable)MinJSON.jsonDecode(reply))["tGetAccountInfo"])[0];
+		return (Hashtable)((ArrayList)((Hashtable)MiniJSON.jsonDecode(reply))["tGetAccountInfo"])[0];
 	}
 
 	static int count(GameServer _server, string _key) { return Convert.ToInt32(account(_server)[_key]); }

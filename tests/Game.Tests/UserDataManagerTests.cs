@@ -23,7 +23,7 @@ public class UserDataManagerTests
 		new GameObject("UserDataManager").AddComponent<UserDataManager>();
 		UserDataManager user = UserDataManager.Instance;
 
-		Assert.True(user.SetAccountData((Hashtable)MinJSON.jsonDecode(AccountReply.Replace('\'', '"'))));
+		Assert.True(user.SetAccountData((Hashtable)MiniJSON.jsonDecode(AccountReply.Replace('\'', '"'))));
 
 		Assert.Equal("1001", user.GetAccountSeq());
 		Assert.Equal("Runner", user.GetNickName());

@@ -8,7 +8,7 @@ public class WebResultFactoryTests
 {
 	static Hashtable Reply(string _json)
 	{
-		return (Hashtable)MinJSON.jsonDecode(_json.Replace('\'', '"'));
+		return (Hashtable)MiniJSON.jsonDecode(_json.Replace('\'', '"'));
 	}
 
 	[Fact]

@@ -1,29 +1,29 @@
 using System.Collections;
 using System.Collections.Generic;
 
-public static class MinJSONExtensions
+public static class MiniJsonExtensions
 {
 	public static string toJson( this Hashtable obj )
 	{
-		return MinJSON.jsonEncode( obj as Hashtable );
+		return MiniJSON.jsonEncode( obj as Hashtable );
 	}
 	
 	
 	public static string toJson( this Dictionary<string,string> obj )
 	{
-		return MinJSON.jsonEncode( obj );
+		return MiniJSON.jsonEncode( obj );
 	}
 	
 	
 	public static ArrayList arrayListFromJson( this string json )
 	{
-		return MinJSON.jsonDecode( json ) as ArrayList;
+		return MiniJSON.jsonDecode( json ) as ArrayList;
 	}
 	
 	
 	public static Hashtable hashtableFromJson( this string json )
 	{
-		return MinJSON.jsonDecode( json ) as Hashtable;
+		return MiniJSON.jsonDecode( json ) as Hashtable;
 	}
 
 }

@@ -1,4 +1,4 @@
-// Stand-in for the MinJSON library (global class MinJSON): jsonEncode/jsonDecode on top of System.Text.Json.
+// Stand-in for the MiniJSON library (global class MiniJSON): jsonEncode/jsonDecode on top of System.Text.Json.
 using System;
 using System.Collections;
 using System.IO;
@@ -6,7 +6,7 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 
-public static class MinJSON
+public static class MiniJSON
 {
 	// Objects become Hashtable, arrays ArrayList, numbers double; invalid JSON gives null.
 	public static object jsonDecode(string json)
