@@ -5,7 +5,7 @@ public static class MiniJsonExtensions
 {
 	public static string toJson( this Hashtable obj )
 	{
-		return MiniJSON.jsonEncode( obj as Hashtable );
+		return MiniJSON.jsonEncode( obj );
 	}
 	
 	
