@@ -206,7 +206,7 @@ public class StageSelectPanel : BasePanel {
 
     /// <summary>
     /// Callers change m_currentPageIndex before calling this. For "next" from index 0 to 1,
-    /// nextPageNum is 1+1-1 = 1, the outgoing zone, and currPageNum is 2, the incoming one. So
+    /// outgoingZoneNumber is 1+1-1 = 1 and incomingZoneNumber is 2. So
     /// during the tween Page_Current shows the old zone sliding out and Page_Temp brings in the new
     /// one.
     /// </summary>
@@ -227,20 +227,20 @@ public class StageSelectPanel : BasePanel {
         
         Page_Temp.transform.localPosition = tempVector;
 
-        int nextPageNum = m_currentPageIndex + 1 + Mathf.FloorToInt(targetPosition);
-        int currPageNum = m_currentPageIndex + 1;
-        int selectedZoneNumber = -1;
-        int selectedStageNumber = -1;
+        int outgoingZoneNumber = m_currentPageIndex + 1 + Mathf.FloorToInt(targetPosition);
+        int incomingZoneNumber = m_currentPageIndex + 1;
+        int outgoingSelectedStage = -1;
+        int incomingSelectedStage = -1;
 
-        if (currPageNum == m_selectedZoneNumber) {
-            selectedStageNumber = m_selectedStageNumber;
+        if (incomingZoneNumber == m_selectedZoneNumber) {
+            incomingSelectedStage = m_selectedStageNumber;
         }
-        else if (nextPageNum == m_selectedZoneNumber) {
-            selectedZoneNumber = m_selectedStageNumber;
+        else if (outgoingZoneNumber == m_selectedZoneNumber) {
+            outgoingSelectedStage = m_selectedStageNumber;
         }
 
-        Page_Current.SetZoneInfo(DBManager.Instance.GetZoneInfoByNumber(nextPageNum), selectedZoneNumber);
-        Page_Temp.SetZoneInfo(DBManager.Instance.GetZoneInfoByNumber(currPageNum), selectedStageNumber);
+        Page_Current.SetZoneInfo(DBManager.Instance.GetZoneInfoByNumber(outgoingZoneNumber), outgoingSelectedStage);
+        Page_Temp.SetZoneInfo(DBManager.Instance.GetZoneInfoByNumber(incomingZoneNumber), incomingSelectedStage);
 
         // The tween is shorter when Page_Current is already off centre. At x = Screen.width/2 it
         // gives 0.5 - 0.5*0.5 = 0.25 seconds. At x = 0 it gives the full 0.5 seconds.
