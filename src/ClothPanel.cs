@@ -502,27 +502,25 @@ public class ClothPanel : BasePanel
         {
             bool isEnable = false;
             int currentCharacterIndex = m_currentPageIndex * this.Button_CharacterList.Length + i;
-            // Despite the name, this is the one-based character number used as the key into the
-            // character list and for ID building.
-            int currentLevel = currentCharacterIndex + 1;
+            int characterID = currentCharacterIndex + 1;
 
             int wearingClothID = 0;
             int refineLevel = 0;
 
             // 캐릭터가 있다면!
-            if (DBManager.Instance.GetCharList().ContainsKey(currentLevel))
+            if (DBManager.Instance.GetCharList().ContainsKey(characterID))
             {
                 isEnable = true;
-                if (UserDataManager.Instance.HasCharacterByName(CharacterUtility.ConvertIndexToCharacterName(currentLevel)))
+                if (UserDataManager.Instance.HasCharacterByName(CharacterUtility.ConvertIndexToCharacterName(characterID)))
                 {
-                    wearingClothID = UserDataManager.Instance.GetWearingClothIDByCharacter(CharacterUtility.ConvertIndexToCharacterName(currentLevel));
-                    refineLevel = UserDataManager.Instance.GetUserCharacterInfoByName(CharacterUtility.ConvertIndexToCharacterName(currentLevel)).RefineLevel;
+                    wearingClothID = UserDataManager.Instance.GetWearingClothIDByCharacter(CharacterUtility.ConvertIndexToCharacterName(characterID));
+                    refineLevel = UserDataManager.Instance.GetUserCharacterInfoByName(CharacterUtility.ConvertIndexToCharacterName(characterID)).RefineLevel;
                 }
                 else
                 {
                     // A character the player does not own shows its first outfit (slot 1) as a
                     // preview.
-                    wearingClothID = 1000 + (currentLevel * 100) + 1;
+                    wearingClothID = 1000 + (characterID * 100) + 1;
                 }
             }
 
