@@ -130,15 +130,15 @@ public class GoodsShopPanel : BasePanel
 				if(nIndexInList < storeInfoList.Count)
 					storeInfo = storeInfoList[nIndexInList];
 				
-				bool isAPPLE = false;
+				bool hasItem = false;
 				if(storeInfo.ItemID > 0)
 				{
 					enableShopItemCount++;
-					isAPPLE = true;
+					hasItem = true;
 				}
 				
 				ItemList[nItemIndex].SetItemInfo(storeInfo);
-				ItemList[nItemIndex].SetEnable(isAPPLE);
+				ItemList[nItemIndex].SetEnable(hasItem);
 				ItemList[nItemIndex].SetVisible(false);
 			}
 			
