@@ -261,7 +261,7 @@ public class InfinityGameStartPanel : BasePanel
 		for (int i = 0; i < Image_ItemList.Length; i++)
 		{
 			bool _visible = false;
-			bool _wasReversed = false;
+			bool _hasItem = false;
 			int _count = 0;
 			
 			if (i < m_usableItemInfoList.Count)
@@ -273,7 +273,7 @@ public class InfinityGameStartPanel : BasePanel
 				
 				Image_ItemList[i].SetItemID(_itemID);
 				
-				_wasReversed = true;
+				_hasItem = true;
 				_visible = true;
 			}
 			
@@ -285,7 +285,7 @@ public class InfinityGameStartPanel : BasePanel
 			
 			Button_ItemList[i].SetEnable(_visible);
 
-			Image_ItemList[i].gameObject.SetActive(_wasReversed);
+			Image_ItemList[i].gameObject.SetActive(_hasItem);
 			GUIText_ItemCountList[i].SetText(_count.ToString());
 			GUIText_ItemCountList[i].SetVisible(_count > 0 ? true : false);
 		}
@@ -927,22 +927,22 @@ public class InfinityGameStartPanel : BasePanel
 	{
 		GameObject _target = _event.GetTarget();
 		
-		bool _wasReversed = false;
+		bool _isPageChanged = false;
 		
 		if (m_currentPageIndex > 0 && Button_FriendPrevPage.gameObject == _target)
 		{
 			m_currentPageIndex--;
 			
-			_wasReversed = true;
+			_isPageChanged = true;
 		}
 		else if (m_currentPageIndex < m_totalPageCount - 1 && Button_FriendNextPage.gameObject == _target)
 		{
 			m_currentPageIndex++;
 			
-			_wasReversed = true;
+			_isPageChanged = true;
 		}
 		
-		if (_wasReversed)
+		if (_isPageChanged)
 		{
 			updateFriendPage();
 		}
