@@ -82,7 +82,7 @@ public class DragableArea : BaseUIObject
 	private void processTouch()
 	{
 		bool isMove = false;
-		bool isValult = false;
+		bool hasDirection = false;
 		bool isUp = false;
 		string direction = string.Empty;
 		
@@ -114,12 +114,12 @@ public class DragableArea : BaseUIObject
 							// horizontal axis, as the direction names below show.
 							if (m_touchDownPos.y > touchPos.y)
 							{
-								isValult = true;
+								hasDirection = true;
 								isUp = false;
 							}
 							else if (m_touchDownPos.y < touchPos.y)
 							{
-								isValult = true;
+								hasDirection = true;
 								isUp = true;
 							}
 						}
@@ -127,17 +127,17 @@ public class DragableArea : BaseUIObject
 						{
 							if (m_touchDownPos.x > touchPos.x)
 							{
-								isValult = true;
+								hasDirection = true;
 								isUp = true;
 							}
 							else if (m_touchDownPos.x < touchPos.x)
 							{
-								isValult = true;
+								hasDirection = true;
 								isUp = false;
 							}
 						}
 
-						if (isValult)
+						if (hasDirection)
 						{
 							m_touchDownPos = touchPos;
 							isMove = true;
