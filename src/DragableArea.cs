@@ -83,7 +83,7 @@ public class DragableArea : BaseUIObject
 	{
 		bool isMove = false;
 		bool hasDirection = false;
-		bool isUp = false;
+		bool isDownOrLeft = false;
 		string direction = string.Empty;
 		
 		// Only the first touch is tracked. A Moved or Ended phase counts even if the touch began
@@ -110,17 +110,15 @@ public class DragableArea : BaseUIObject
 					{
 						if (IsVertical)
 						{
-							// isUp actually means down on the vertical axis and left on the
-							// horizontal axis, as the direction names below show.
 							if (m_touchDownPos.y > touchPos.y)
 							{
 								hasDirection = true;
-								isUp = false;
+								isDownOrLeft = false;
 							}
 							else if (m_touchDownPos.y < touchPos.y)
 							{
 								hasDirection = true;
-								isUp = true;
+								isDownOrLeft = true;
 							}
 						}
 						else
@@ -128,12 +126,12 @@ public class DragableArea : BaseUIObject
 							if (m_touchDownPos.x > touchPos.x)
 							{
 								hasDirection = true;
-								isUp = true;
+								isDownOrLeft = true;
 							}
 							else if (m_touchDownPos.x < touchPos.x)
 							{
 								hasDirection = true;
-								isUp = false;
+								isDownOrLeft = false;
 							}
 						}
 
@@ -145,7 +143,7 @@ public class DragableArea : BaseUIObject
 							if (IsVertical)
 							{
 								direction = "up";
-								if (isUp)
+								if (isDownOrLeft)
 								{
 									direction = "down";
 								}
@@ -153,7 +151,7 @@ public class DragableArea : BaseUIObject
 							else
 							{
 								direction = "right";
-								if (isUp)
+								if (isDownOrLeft)
 								{
 									direction = "left";
 								}
