@@ -263,10 +263,10 @@ public class CharDBParser : EventDispatcher, IParser
 						
 						case HEADER_REWARD_GRADE :
 						{
-							int a = int.Parse(item);
+							int rewardGradeCode = int.Parse(item);
 							// Codes 2 and 3 cast straight to RuneGrade; any other code, including
 							// 0 from a blank cell, maps to 1.
-							RuneGrade grade = (RuneGrade)(a == 2 ? 2 : a == 3 ? 3 : 1);
+							RuneGrade grade = (RuneGrade)(rewardGradeCode == 2 ? 2 : rewardGradeCode == 3 ? 3 : 1);
 							charInfo.RewardGrade = grade;
 						}
 						break;
