@@ -210,7 +210,7 @@ public class RuneDetailsInfoPanel: BasePanel
 
 	private void onSelectedButtons(BaseEvent _event)
 	{
-		UnityEngine.GameObject target = _event.GetTarget() as UnityEngine.GameObject;
+		UnityEngine.GameObject target = _event.GetTarget();
 
 		if(target == Button_Improve.gameObject)
 		{

@@ -1851,7 +1851,7 @@ public class RunePanel : BasePanel
         
         if(WebManager.Instance.GetHashtableResultData() == null || errorCode != 1)
         {
-            ArrayList tempData = (WebManager.Instance.GetHashtableResultData() != null) ? WebManager.Instance.GetHashtableResultData() [(object)"tSetRune"] as ArrayList : null;
+            ArrayList tempData = (WebManager.Instance.GetHashtableResultData() != null) ? WebManager.Instance.GetHashtableResultData() ["tSetRune"] as ArrayList : null;
 
             if(tempData != null && tempData.Count > 0 && (tempData[0] as Hashtable)["error"] != null && StringUtility.IsNumeric((tempData[0] as Hashtable)["error"].ToString()))
             {
@@ -2054,7 +2054,7 @@ public class RunePanel : BasePanel
         int errorCode = WebResultFactory.GetErrorCode(WebManager.Instance.GetHashtableResultData(), "tSetRune");
         if(WebManager.Instance.GetHashtableResultData() == null || errorCode != 2)
         {
-            ArrayList tempData = (WebManager.Instance.GetHashtableResultData() != null) ? WebManager.Instance.GetHashtableResultData()[(object)"tSetRune"] as ArrayList : null;
+            ArrayList tempData = (WebManager.Instance.GetHashtableResultData() != null) ? WebManager.Instance.GetHashtableResultData()["tSetRune"] as ArrayList : null;
     
             if(tempData != null && tempData.Count > 0 && (tempData[0] as Hashtable)["error"] != null && StringUtility.IsNumeric((tempData[0] as Hashtable)["error"].ToString()))
             {

@@ -55,7 +55,7 @@ public class StringDBParser : EventDispatcher, IParser
 
     public ICollection GetData()
     {
-        return m_stringDataInfoList as ICollection;
+        return m_stringDataInfoList;
     }
 
     //Coroutines

@@ -66,7 +66,7 @@ public class XMLCharDBParser : EventDispatcher, IParser
 
     public ICollection GetData()
     {
-        return m_resultData as ICollection;
+        return m_resultData;
     }
 
     //Coroutines

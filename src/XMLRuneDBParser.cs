@@ -62,7 +62,7 @@ public class XMLRuneDBParser : EventDispatcher, IParser
 
     public ICollection GetData()
     {
-        return m_resultData as ICollection;
+        return m_resultData;
     }
 
     //Coroutines

@@ -54,7 +54,7 @@ public class ZoneDBParser : EventDispatcher, IParser
 
     public ICollection GetData()
     {
-        return m_zoneInfoList as ICollection;
+        return m_zoneInfoList;
     }
 
     private IEnumerator processParsing()

@@ -36,7 +36,7 @@ public class FinishTests
 		Engine.RunUntil(() => _panels.Panel_TutorialMessage.IsOpended() || _panels.Panel_Finish.IsOpended(), 120);
 		Engine.RunUntil(() => _panels.Panel_TutorialMessage.IsOpended(), 30);
 		Assert.Equal(_inTutorial, _panels.Panel_TutorialMessage.IsOpended());
-		if (_inTutorial) Engine.Tap(((TutorialMessagePanel)_panels.Panel_TutorialMessage).Button_Confirm);
+		if (_inTutorial) Engine.Tap(_panels.Panel_TutorialMessage.Button_Confirm);
 		CloseFinish(_panels.Panel_Finish);
 
 		CompensationPanel chests = (CompensationPanel)_panels.Panel_Compensation;
