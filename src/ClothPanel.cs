@@ -786,7 +786,7 @@ public class ClothPanel : BasePanel
         if (WebManager.Instance.GetHashtableResultData() == null || result > 0 || result < -2)
         {
             //	패킷 리턴 값 실패	
-            if (result == -50)
+            if (result == (int)WebErrorCode.MESSAGE)
             {
                 string _errMsg = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetBuyClothMat", 0);
 
@@ -868,7 +868,7 @@ public class ClothPanel : BasePanel
         if (WebManager.Instance.GetHashtableResultData() == null || result > 0 || result < -4)
         {
             //	패킷 리턴 값 실패	
-            if (result == -50)
+            if (result == (int)WebErrorCode.MESSAGE)
             {
                 string _errMsg = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetCloth", 0);
 

@@ -249,7 +249,7 @@ public class CompensationPanel : BasePanel
 
             // A message is shown only for -50; other failures show nothing. The loading panel is
             // closed and Close is enabled.
-            if (errorCode == -50)
+            if (errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string msg = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tGetStageReward");
                 GameGUIManager.Instance.PopupPanelManager.OpenWarningPanel(msg);
@@ -419,7 +419,7 @@ public class CompensationPanel : BasePanel
         // the UI is not refreshed.
         if (WebManager.Instance.GetHashtableResultData() != null && errorCode != 0)
         {
-            if (errorCode == -50)
+            if (errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string msg = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetFriendlyPoint");
                 GameGUIManager.Instance.PopupPanelManager.OpenWarningPanel(msg);

@@ -236,7 +236,7 @@ public class CouponPanel : BasePanel
         // the page still opens with empty notices.
         if (WebManager.Instance.GetHashtableResultData() != null && errorCode != 0)
         {
-            if (errorCode == -50)
+            if (errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string _errorMsg = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tGetCouponMSG", 0);
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(_errorMsg);
@@ -300,7 +300,7 @@ public class CouponPanel : BasePanel
         // codes of 1 or more, gets no popup, and only -50 shows a warning.
         if (WebManager.Instance.GetHashtableResultData() != null && (errorCode <= -4 || errorCode >= 1))
         {
-            if (errorCode == -50)
+            if (errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string _errorMsg = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetCoupon", 0);
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(_errorMsg);

@@ -219,7 +219,7 @@ public class FriendInfoPanel : BasePanel
 		// panel is closed and the buttons are re-enabled.
 		if(WebManager.Instance.GetHashtableResultData() != null && (errCode > 0 || errCode < -5))
 		{
-			if(errCode == -50)
+			if(errCode == (int)WebErrorCode.MESSAGE)
 			{
 				string errMsg = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetRequestFriend");
 				WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(errMsg);

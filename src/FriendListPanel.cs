@@ -552,7 +552,7 @@ public class FriendListPanel : BasePanel
 				Panel_Warning.SetWarningInfo( false, resultMessage, m_selectedFriendInfo.Nickname );
 				Panel_Warning.BringIn();
 			}
-			else if( error_cd == -50 )
+			else if( error_cd == (int)WebErrorCode.MESSAGE )
 			{
 				string 			errorMessage 	= WebResultFactory.GetErrorMessage( WebManager.Instance.GetHashtableResultData(), apiKey, 0 );
 				

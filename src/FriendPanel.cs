@@ -128,7 +128,7 @@ public class FriendPanel : TabPanel
 		}
 		else
 		{
-			if( get_friend_list_error_cd == -50 )
+			if( get_friend_list_error_cd == (int)WebErrorCode.MESSAGE )
 			{
 				string 			errorMessage 	= WebResultFactory.GetErrorMessage( WebManager.Instance.GetHashtableResultData(), "tGetFriendList", 0 );
 

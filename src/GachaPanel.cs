@@ -350,7 +350,7 @@ public class GachaPanel : BasePanel
                 UserDataManager.Instance.AddFriendPoint(accountInfo.FriendPoint);
             }
         }
-        else if(errorCode == -50)
+        else if(errorCode == (int)WebErrorCode.MESSAGE)
         {
             string message = WebResultFactory.GetErrorMessage(
                 WebManager.Instance.GetHashtableResultData(), 
@@ -442,7 +442,7 @@ public class GachaPanel : BasePanel
             errorCode != -9 &&
             errorCode != -10)
         {
-            if(errorCode == -50)
+            if(errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string message = WebResultFactory.GetErrorMessage(
                     WebManager.Instance.GetHashtableResultData(), 

@@ -806,7 +806,7 @@ public class GameStartPanel : BasePanel {
 			}
 		}
 		else {
-			if (errorCode == -50) {
+			if (errorCode == (int)WebErrorCode.MESSAGE) {
 				string errMessage = WebResultFactory.GetErrorMessage (WebManager.Instance.GetHashtableResultData(), "tGetPrepareMode");
 				WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(errMessage);
 			}

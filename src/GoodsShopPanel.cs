@@ -629,7 +629,7 @@ public class GoodsShopPanel : BasePanel
 				WorldMapGUIManager.Instance.PopupPanelManager.OpenDiscardNetwork();
 			#endregion
 		}
-		else if(nResultCode == -50)
+		else if(nResultCode == (int)WebErrorCode.MESSAGE)
 		{
 			string sErrorMessage = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetBuyStoreItem", 0);
 			WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(sErrorMessage);
@@ -651,7 +651,7 @@ public class GoodsShopPanel : BasePanel
 			Panel_MessagePopup.AddEventListener("confirm", onConfirmMessage);
 			Panel_MessagePopup.BringIn();
 		}
-		else if(nResultCode == -50)
+		else if(nResultCode == (int)WebErrorCode.MESSAGE)
 		{
 			string sErrorMessage = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tGetDailyQuest", 0);
 			WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(sErrorMessage);

@@ -654,7 +654,7 @@ public class InfinityFinishPanel : BasePanel
         if (WebManager.Instance.GetHashtableResultData() != null && result != 0)
         {
             // 서버 권한 획득 실패인 경우 팝업 창으로 알림
-            if (result == -50)
+            if (result == (int)WebErrorCode.MESSAGE)
             {
                 string errorMessage = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetFriendlyPoint", 0);
                 GameGUIManager.Instance.PopupPanelManager.OpenWarningPanel(errorMessage);

@@ -1086,7 +1086,7 @@ public class InfinityGameStartPanel : BasePanel
 		
 		if (WebManager.Instance.GetHashtableResultData() != null && errorCode != 0 && errorCode != -1)
 		{
-			if (errorCode == -50)
+			if (errorCode == (int)WebErrorCode.MESSAGE)
 			{
 				string errorMessage = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tGetPrepareMode");
 				
@@ -1245,7 +1245,7 @@ public class InfinityGameStartPanel : BasePanel
 		// Unlike the prepare request, any non-zero code here skips the update, including -1.
 		if (WebManager.Instance.GetHashtableResultData() == null || errorCode != 0)
 		{
-			if (errorCode == -50)
+			if (errorCode == (int)WebErrorCode.MESSAGE)
 			{
 				string errorMessage = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tGetInfinityRank");
 				

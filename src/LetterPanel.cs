@@ -252,7 +252,7 @@ public class LetterPanel : BasePanel
         {
             // -50 shows the server's own message. Any other error shows a popup that quits the app
             // when confirmed.
-            if(errorCode == -50)
+            if(errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string errormessage = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tGetMailBoxList", 0);
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel (errormessage);
@@ -357,7 +357,7 @@ public class LetterPanel : BasePanel
         // -1, -2 and -3 are claim outcomes with their own messages, not request failures.
         if (WebManager.Instance.GetHashtableResultData() == null || errorCode != 0 && errorCode != -1 && errorCode != -2 && errorCode != -3)
         {
-            if(errorCode == -50)
+            if(errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string errormessage = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tGetReceiveMail", 0);
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel (errormessage);

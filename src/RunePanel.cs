@@ -1612,7 +1612,7 @@ public class RunePanel : BasePanel
             errorCode > 0 || 
             errorCode < -7)
         {
-            if(errorCode == -50)
+            if(errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string message = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetRune");
                 
@@ -1738,7 +1738,7 @@ public class RunePanel : BasePanel
 
         if(WebManager.Instance.GetHashtableResultData() == null || errorCode != 0)
         {
-            if(errorCode == -50)
+            if(errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string message = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetRuneExtract");
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(message);
@@ -1871,7 +1871,7 @@ public class RunePanel : BasePanel
                         break;
                 }
             }
-            else if(errorCode == -50)
+            else if(errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string message = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetRune");
                 
@@ -2066,7 +2066,7 @@ public class RunePanel : BasePanel
                     case -6 :  isContinue = true;  isSuccess  = false; break;
                 }
             }
-            else if(errorCode == -50)
+            else if(errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string message = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetRune");
                 
