@@ -240,7 +240,7 @@ public class GoodsShopPanel : BasePanel
 					   storeInfo.ItemID == 20003 || storeInfo.ItemID == 20004 || 
 					   storeInfo.ItemID == 20005)
 					{
-						if((UserDataManager.Instance.GetGoldCount() + storeInfo.Amount) > 9999999)
+						if((UserDataManager.Instance.GetGoldCount() + storeInfo.Amount) > GameVariables.MAX_GOLD_COUNT)
 						{
 							isNotEnoughGoods = false;
 							sUsingResultMessage = StringManager.Instance.GetData(145);	// 보유 가능 골드를 초과하는 구매는 할 수 없습니다.

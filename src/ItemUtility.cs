@@ -82,7 +82,7 @@ public class ItemUtility
 				// example, holding 9999000 grants 999.
 				if(cntAddGold < 0)
 				{
-					cntAddGold = 9999999 - UserDataManager.Instance.GetGoldCount();
+					cntAddGold = GameVariables.MAX_GOLD_COUNT - UserDataManager.Instance.GetGoldCount();
 				}
 
 				// 월드맵이라면 보상 획득시 GUI 화폐 갱신.

@@ -212,7 +212,7 @@ public class WorldMapGoodsCounter : DispatcherObject
         {
             case SelveLin.GoodsType.Gold:
                 {
-                    maxValue = 9999999;
+                    maxValue = GameVariables.MAX_GOLD_COUNT;
                 }            
                 break;
             case SelveLin.GoodsType.Diamond:
