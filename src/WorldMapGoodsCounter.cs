@@ -217,7 +217,7 @@ public class WorldMapGoodsCounter : DispatcherObject
                 break;
             case SelveLin.GoodsType.Diamond:
                 {
-                    maxValue = 99999999;
+                    maxValue = GameVariables.MAX_DIAMOND_COUNT;
                 }
                 break;
             case SelveLin.GoodsType.Star:
