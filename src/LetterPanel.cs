@@ -391,7 +391,7 @@ public class LetterPanel : BasePanel
                 // local data.
                 if(m_goodsInfo.RewardID == 10003)
                 {
-                    int resultValue = 30;       
+                    int resultValue = GameVariables.MAX_STAR_COUNT;       
                     warningMessage = StringManager.Instance.GetData(193).Replace("%v1", DBManager.Instance.GetItemInfoByID(m_goodsInfo.RewardID).Name).Replace("%v2", resultValue.ToString());
                     m_isToSync = true;
                 }
@@ -489,10 +489,10 @@ public class LetterPanel : BasePanel
             ItemUtility.ProcessGettingReward(rewardInfo, RewardGettingType.Letter, mailInfo.Title);
             
             // Stars are capped at 30; the excess is folded into changingStar before saving.
-            if (currentStar > 30)
+            if (currentStar > GameVariables.MAX_STAR_COUNT)
             {
-                changingStar -= (currentStar - 30);
-                currentStar = 30;
+                changingStar -= (currentStar - GameVariables.MAX_STAR_COUNT);
+                currentStar = GameVariables.MAX_STAR_COUNT;
             }
             
             UserDataManager.Instance.SetGoldCount(currentGold - changingGold);

@@ -222,7 +222,7 @@ public class WorldMapGoodsCounter : DispatcherObject
                 break;
             case SelveLin.GoodsType.Star:
                 {
-                    maxValue = 30;
+                    maxValue = GameVariables.MAX_STAR_COUNT;
                 }
                 break;
             default:
