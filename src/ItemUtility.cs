@@ -153,7 +153,7 @@ public class ItemUtility
 				if(cntAddFriendPoint < 0)
 				{
 					// Friend points fill up to 30000.
-					cntAddFriendPoint = 30000 - UserDataManager.Instance.GetFriendPoint();
+					cntAddFriendPoint = GameVariables.MAX_FRIEND_POINT - UserDataManager.Instance.GetFriendPoint();
 				}
 				UserDataManager.Instance.AddFriendPoint(cntAddFriendPoint);
 				trackEventAmountType = "우정 포인트 획득 수량";

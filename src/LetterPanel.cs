@@ -397,7 +397,7 @@ public class LetterPanel : BasePanel
                 }
                 else if(m_goodsInfo.RewardID == 10004)
                 {
-                    int resultValue = 30000;                                    
+                    int resultValue = GameVariables.MAX_FRIEND_POINT;                                    
                     warningMessage = StringManager.Instance.GetData(193).Replace("%v1", DBManager.Instance.GetItemInfoByID(m_goodsInfo.RewardID).Name).Replace("%v2", resultValue.ToString());
                     m_isToSync = true;
                 }

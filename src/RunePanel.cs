@@ -1041,7 +1041,7 @@ public class RunePanel : BasePanel
         string message     = StringManager.Instance.GetData(153).Replace("%v", friendPointCount.ToString());
         
         // Dismantling is refused when the total after it would be 30000 or more.
-        if(UserDataManager.Instance.GetFriendPoint() + friendPointCount >= 30000)
+        if(UserDataManager.Instance.GetFriendPoint() + friendPointCount >= GameVariables.MAX_FRIEND_POINT)
         {
             isEnableButton = false;
             buttonLabel = string.Empty;

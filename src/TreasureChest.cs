@@ -177,9 +177,9 @@ public class TreasureChest : DispatcherObject
                                 descString = resourceTitle + " x" + Mathf.Abs(m_rewardInfo.Count);
                                 // When the friend point total is over 30000, string 66 with %v set
                                 // to 30000 is appended to the description.
-                                if (UserDataManager.Instance.GetFriendPoint() > 30000)
+                                if (UserDataManager.Instance.GetFriendPoint() > GameVariables.MAX_FRIEND_POINT)
                                 {
-                                    descString += StringManager.Instance.GetData(66).Replace("%v", 30000.ToString());
+                                    descString += StringManager.Instance.GetData(66).Replace("%v", GameVariables.MAX_FRIEND_POINT.ToString());
                                 }
                                 break;
 
