@@ -177,7 +177,7 @@ public class ItemUtility
 				if(cntAddPotion < 0)
 				{
 					// Potions fill up to 99 per item ID.
-					cntAddPotion = 99 - UserDataManager.Instance.GetItemCountByID(_rewardInfo.RewardID);
+					cntAddPotion = GameVariables.MAX_ITEM_COUNT - UserDataManager.Instance.GetItemCountByID(_rewardInfo.RewardID);
 				}
 				UserDataManager.Instance.AddItem(_rewardInfo.RewardID, cntAddPotion);
 				string itemName = string.Empty;

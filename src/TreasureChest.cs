@@ -187,9 +187,9 @@ public class TreasureChest : DispatcherObject
                                 descString = resourceTitle + " x" + Mathf.Abs(m_rewardInfo.Count);
                                 // When the player already holds more than 99 of this item, string
                                 // 65 with %v set to 99 is appended to the description.
-                                if (UserDataManager.Instance.GetItemCountByID(m_rewardInfo.RewardID) > 99)
+                                if (UserDataManager.Instance.GetItemCountByID(m_rewardInfo.RewardID) > GameVariables.MAX_ITEM_COUNT)
                                 {
-                                    descString += StringManager.Instance.GetData(65).Replace("%v", 99.ToString());
+                                    descString += StringManager.Instance.GetData(65).Replace("%v", GameVariables.MAX_ITEM_COUNT.ToString());
                                 }
                                 break;
                         }                                
