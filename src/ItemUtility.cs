@@ -224,7 +224,7 @@ public class ItemUtility
 				if(cntAddMaterial < 0)
 				{
 					// Each material colour fills up to 999.
-					cntAddMaterial = 999 - UserDataManager.Instance.GetClothMaterialCount(materialType);
+					cntAddMaterial = GameVariables.MAX_CLOTH_MATERIAL_COUNT - UserDataManager.Instance.GetClothMaterialCount(materialType);
 				}
 				UserDataManager.Instance.AddClothMaterial(materialType, cntAddMaterial);
 
