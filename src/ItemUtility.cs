@@ -267,7 +267,7 @@ public class ItemUtility
 				if(cntAddUpgradeMaterial < 0)
 				{
 					// Upgrade material fills up to 99999.
-					cntAddUpgradeMaterial = 99999 - UserDataManager.Instance.GetRuneUpgradeMaterialCount();
+					cntAddUpgradeMaterial = GameVariables.MAX_RUNE_UPGRADE_MATERIAL - UserDataManager.Instance.GetRuneUpgradeMaterialCount();
 				}
 				UserDataManager.Instance.SetRuneUpgradeMaterialCount(UserDataManager.Instance.GetRuneUpgradeMaterialCount() + cntAddUpgradeMaterial);
 
