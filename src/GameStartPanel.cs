@@ -263,7 +263,7 @@ public class GameStartPanel : BasePanel {
 		int consumeGold = calcStageConsumeGoods() + m_selectedItemsGold;		
 		
 		if (m_isSelectedRandomFriend) {
-			int addGold = 500;
+			int addGold = GameVariables.CONSUME_GOLD_BY_RANDOM_FRIEND;
 			if (UserDataManager.Instance.GetLevel() <= 10) addGold = Mathf.FloorToInt(addGold * 0.2f);
 			else if (UserDataManager.Instance.GetLevel() <= 20) addGold = Mathf.FloorToInt(addGold * 0.5f);
 			
@@ -602,7 +602,7 @@ public class GameStartPanel : BasePanel {
 			
 			m_isSelectedRandomFriend = false;
 			if(m_selectedFriendIndex == 1 && m_randomFriendInfo.FriendAccountSeq != string.Empty) {
-				int addGold = 500;
+				int addGold = GameVariables.CONSUME_GOLD_BY_RANDOM_FRIEND;
 				if (UserDataManager.Instance.GetLevel() <= 10) addGold = Mathf.FloorToInt(addGold * 0.2f);
 				else if (UserDataManager.Instance.GetLevel() <= 20) addGold = Mathf.FloorToInt(addGold * 0.5f);
 				
@@ -714,7 +714,7 @@ public class GameStartPanel : BasePanel {
 			int consumeGold = calcStageConsumeGoods() + m_selectedItemsGold;
 			
 			if (m_isSelectedRandomFriend) {
-				int addGold = 500;
+				int addGold = GameVariables.CONSUME_GOLD_BY_RANDOM_FRIEND;
 				if (UserDataManager.Instance.GetLevel() <= 10) addGold = Mathf.FloorToInt(addGold * 0.2f);
 				else if (UserDataManager.Instance.GetLevel() <= 20) addGold = Mathf.FloorToInt(addGold * 0.5f);
 				

@@ -320,7 +320,7 @@ public class InfinityGameStartPanel : BasePanel
 			// Extra gold for the random friend is 500, scaled by player level: level 10 or lower
 			// pays floor(500*0.2)=100, levels 11 to 20 pay floor(500*0.5)=250, above 20 the full
 			// 500.
-			int _startGoldByRandomFriend = 500;
+			int _startGoldByRandomFriend = GameVariables.CONSUME_GOLD_BY_RANDOM_FRIEND;
 			
 			if (UserDataManager.Instance.GetLevel() <= 10)
 			{
@@ -890,7 +890,7 @@ public class InfinityGameStartPanel : BasePanel
 			// start gold.
 			if (m_selectedFriendIndex == 1 && m_randomFriendInfo.FriendAccountSeq != string.Empty)
 			{
-				int _startGoldByRandomFriend = 500;
+				int _startGoldByRandomFriend = GameVariables.CONSUME_GOLD_BY_RANDOM_FRIEND;
 				
 				if (UserDataManager.Instance.GetLevel() <= 10)
 				{
@@ -1017,7 +1017,7 @@ public class InfinityGameStartPanel : BasePanel
 			
 			if (m_isSelectedRandomFriend == true)
 			{
-				int _startGoldByRandomFriend = 500;
+				int _startGoldByRandomFriend = GameVariables.CONSUME_GOLD_BY_RANDOM_FRIEND;
 				
 				if (UserDataManager.Instance.GetLevel() <= 10)
 				{
