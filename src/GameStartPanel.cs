@@ -275,7 +275,7 @@ public class GameStartPanel : BasePanel {
 			int selectedFriendIndex = m_selectedFriendIndex - ((m_randomFriendInfo.FriendAccountSeq != string.Empty) ? 2 : 1);
 			
 			if(selectedFriendIndex >= 0 && DateTime.Compare(DateTime.Now, m_friendInfoList[selectedFriendIndex].UseableDateTime) < 0) {
-				consumeDiamond = 1;
+				consumeDiamond = GameVariables.CONSUME_DIAMOND_BY_WAITING_FRIEND;
 			}
 		}
 		
@@ -615,7 +615,7 @@ public class GameStartPanel : BasePanel {
 
 				// 친구 대기 시간 설정
 				if(selectedFriendIndex >= 0 && DateTime.Compare(DateTime.Now, m_friendInfoList[selectedFriendIndex].UseableDateTime) < 0) {					
-					consumeDiamond = 1;
+					consumeDiamond = GameVariables.CONSUME_DIAMOND_BY_WAITING_FRIEND;
 				}
 			}
 			
@@ -726,7 +726,7 @@ public class GameStartPanel : BasePanel {
 				int selectedFriendIndex = m_selectedFriendIndex - ((m_randomFriendInfo.FriendAccountSeq != string.Empty) ? 2 : 1);
 				
 				if(DateTime.Compare(DateTime.Now, m_friendInfoList[selectedFriendIndex].UseableDateTime) < 0) {
-					consumeDiamond = 1;
+					consumeDiamond = GameVariables.CONSUME_DIAMOND_BY_WAITING_FRIEND;
 				}
 			}
 			

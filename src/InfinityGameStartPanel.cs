@@ -350,7 +350,7 @@ public class InfinityGameStartPanel : BasePanel
 				// diamond to use now.
 				if ( DateTime.Compare(System.DateTime.Now, m_friendInfoList[selectedIndex].UseableDateTime) < 0)
 				{
-					playDiamond = 1;	
+					playDiamond = GameVariables.CONSUME_DIAMOND_BY_WAITING_FRIEND;	
 				}
 			}
 		}
@@ -914,7 +914,7 @@ public class InfinityGameStartPanel : BasePanel
 				
 				if (DateTime.Compare(System.DateTime.Now, m_friendInfoList[selectedFriendIndex].UseableDateTime) < 0)
 				{
-					playDiamond = 1;
+					playDiamond = GameVariables.CONSUME_DIAMOND_BY_WAITING_FRIEND;
 				}
 			}
 			
@@ -1043,7 +1043,7 @@ public class InfinityGameStartPanel : BasePanel
 				{
 					if ( DateTime.Compare(System.DateTime.Now, m_friendInfoList[selectedFriendIndex].UseableDateTime) < 0)
 					{
-						playDiamond = 1;	
+						playDiamond = GameVariables.CONSUME_DIAMOND_BY_WAITING_FRIEND;	
 					}
 				}
 			}
