@@ -68,7 +68,7 @@ public class ContinuePanel : BasePanel
         string messageText = StringManager.Instance.GetData(140).Replace("%v", (GameManager.Instance.GetCurrentWave() + 1).ToString());
         // The continue cost is fixed at 5 diamonds, the same value checked below and in
         // onSelectedButtons.
-        Text_ConsumeDiamond.Text = "X " + 5;
+        Text_ConsumeDiamond.Text = "X " + GameVariables.CONTINUE_CONSUME_DIAMOND;
 
         GUIText_Message.SetText(messageText);
         GUIText_Message.SetVisible(true);
@@ -88,7 +88,7 @@ public class ContinuePanel : BasePanel
 
         // The diamond button is enabled only if the player can pay now; the balance is checked
         // again on click in case it changed.
-        if (UserDataManager.Instance.GetDiamondCount() >= 5)
+        if (UserDataManager.Instance.GetDiamondCount() >= GameVariables.CONTINUE_CONSUME_DIAMOND)
         {
             Button_Diamond.SetEnable(true);
         }
@@ -144,7 +144,7 @@ public class ContinuePanel : BasePanel
 
         if (selectedButton == Button_Diamond.gameObject)
         {
-            if (UserDataManager.Instance.GetDiamondCount() >= 5)
+            if (UserDataManager.Instance.GetDiamondCount() >= GameVariables.CONTINUE_CONSUME_DIAMOND)
             {
                 isContinueAvailable = true;
                 eventType = "continue diamond";
