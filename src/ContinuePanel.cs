@@ -74,7 +74,7 @@ public class ContinuePanel : BasePanel
         GUIText_Message.SetVisible(true);
 
         // The countdown restarts at 5 seconds each time the panel opens.
-        m_countDown = 5;
+        m_countDown = GameVariables.CONTINUE_START_COUNT_DOWN;
 
         if (m_enableFree)
             Button_FreeOrCancel.Type_Label = LabelType.Button_Free;
