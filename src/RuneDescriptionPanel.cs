@@ -56,7 +56,7 @@ public class RuneDescriptionPanel : BasePanel
 				SelveLin.RuneGrade grade = SelveLin.RuneGrade.C;
 				int refineLevel = 0;
 
-				tempString = OptionUtility.CreateOptionDescriptionForRune(optionValuePair.Key, optionValue, refineLevel, userRuneInfo.OptionIncreaseValueList[grade], 12);
+				tempString = OptionUtility.CreateOptionDescriptionForRune(optionValuePair.Key, optionValue, refineLevel, userRuneInfo.OptionIncreaseValueList[grade], GameVariables.OPTION_NEWLINE_INDEX_FOR_RUNEDESC);
 
 				if(tempString != string.Empty)
 				{
