@@ -110,11 +110,11 @@ public class GameStartPanel : BasePanel {
 		Button_GameStart.AddEventListener("selected", onSelectedGameStartButton);
 
 		m_usableItemInfoList = new List<SelveLin.ItemInfo>();
-		foreach (SelveLin.ItemInfo itemInfo in DBManager.Instance.GetItemInfoListByUse(1)) {
+		foreach (SelveLin.ItemInfo itemInfo in DBManager.Instance.GetItemInfoListByUse(GameVariables.ITEM_USE_TYPE_FOR_ALL_MODE)) {
 			m_usableItemInfoList.Add(itemInfo);
 		}
 
-		foreach (SelveLin.ItemInfo itemInfo in DBManager.Instance.GetItemInfoListByUse(2)) {			
+		foreach (SelveLin.ItemInfo itemInfo in DBManager.Instance.GetItemInfoListByUse(GameVariables.ITEM_USE_TYPE_FOR_STAGE_MODE)) {			
 			m_usableItemInfoList.Add(itemInfo);
 		}
 

@@ -154,12 +154,12 @@ public class InfinityGameStartPanel : BasePanel
 				
 		// Usable items are those with use types 1 and 3, merged and sorted by item ID so button
 		// order stays stable.
-		foreach (ItemInfo _itemInfo in DBManager.Instance.GetItemInfoListByUse(1))
+		foreach (ItemInfo _itemInfo in DBManager.Instance.GetItemInfoListByUse(GameVariables.ITEM_USE_TYPE_FOR_ALL_MODE))
 		{
 			m_usableItemInfoList.Add(_itemInfo);
 		}
 		
-		foreach (ItemInfo _itemInfo in DBManager.Instance.GetItemInfoListByUse(3))
+		foreach (ItemInfo _itemInfo in DBManager.Instance.GetItemInfoListByUse(GameVariables.ITEM_USE_TYPE_FOR_INFINITY_MODE))
 		{
 			m_usableItemInfoList.Add(_itemInfo);
 		}

@@ -52,8 +52,8 @@ public class DBManagerTests
 
 		// Items: the text's NN is a line break; the use lists the start panels show.
 		Assert.Contains("\n", db.GetItemInfoByID(10014).Desc);
-		Assert.Equal(new[] { 10011, 10012, 10013 }, db.GetItemInfoListByUse(1).Select(i => i.ID));
-		Assert.Equal(new[] { 10016, 10017 }, db.GetItemInfoListByUse(3).Select(i => i.ID));
+		Assert.Equal(new[] { 10011, 10012, 10013 }, db.GetItemInfoListByUse(GameVariables.ITEM_USE_TYPE_FOR_ALL_MODE).Select(i => i.ID));
+		Assert.Equal(new[] { 10016, 10017 }, db.GetItemInfoListByUse(GameVariables.ITEM_USE_TYPE_FOR_INFINITY_MODE).Select(i => i.ID));
 
 		// Runes (XML) and options.
 		Assert.Equal(Enumerable.Range(501, 7), db.GetRuneIDListByRuneType(RuneType.None));
