@@ -449,7 +449,7 @@ public class GameStartPanel : BasePanel {
 			Image_FriendClothList[i].gameObject.SetActive(isVisibleImage);
 			Image_FriendTypeList[i].SetItemID((int)friendSelectType);
 			Image_FriendTypeList[i].gameObject.SetActive(true);
-			if((int)friendSelectType == 0) Image_FriendTypeList[i].gameObject.SetActive(false);
+			if(friendSelectType == SelveLin.FriendSelectType.None) Image_FriendTypeList[i].gameObject.SetActive(false);
 			Button_FriendList[i].SetEnable(isButtonEnabled);
 			Button_FriendList[i].SetVisible(isVisibleText);
 		}
