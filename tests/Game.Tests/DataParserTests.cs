@@ -174,7 +174,7 @@ public class DataParserTests
 
 		foreach (LabelType labelType in Enum.GetValues(typeof(LabelType)).Cast<LabelType>().Where(l => l != LabelType.None))
 			Assert.DoesNotContain("Not found", strings.GetData((int)labelType));
-		Assert.Equal("    ", strings.GetData(302));
+		Assert.Equal("    ", strings.GetData((int)TermTextType.TERM_BLANK_FOURCHARS));
 		Assert.Equal(3, strings.GetDataListByType(StringType.Loading).Count);
 	}
 }
