@@ -93,12 +93,12 @@ public class CSVParser : EventDispatcher, IParser
 				}
 
 				// 한번에 15줄 씩 넘어가고 progress count를 체크한다.
-				if(row % 15 == 0)
+				if(row % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0)
 				{
 					// Reported every 15 rows; for example 46 rows give a total of 3 and a current
 					// value of 0, 1, 2 and 3.
-					int curr = Mathf.RoundToInt((float)row / 15.0f);
-					int total = Mathf.RoundToInt((float)(rowList.Length - 1) / 15.0f);
+					int curr = Mathf.RoundToInt((float)row / GameVariables.PARSER_LOADING_SPLIT_VALUE);
+					int total = Mathf.RoundToInt((float)(rowList.Length - 1) / GameVariables.PARSER_LOADING_SPLIT_VALUE);
 					
 					DispatchEvent(new ProgressEvent(ProgressEvent.PROGRESS, null, curr, total));
 					

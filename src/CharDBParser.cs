@@ -338,7 +338,7 @@ public class CharDBParser : EventDispatcher, IParser
 				m_charInfoList.Add( charInfo.ID, charInfo );
 			}
 			
-			float parserSplitValue = 15.0f;
+			float parserSplitValue = GameVariables.PARSER_LOADING_SPLIT_VALUE;
 			// The step is capped at columnCount - 1, so small tables still report progress. With
 			// exactly one column the step stays at 1.
 			if (parserSplitValue > (columnCount - 1))

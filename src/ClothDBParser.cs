@@ -243,10 +243,10 @@ public class ClothDBParser : EventDispatcher, IParser
 			
 			// Reports and yields every 15 columns. Example: 31 columns give reports of 0/2, 1/2
 			// and 2/2.
-			if ( column % 15 == 0 )
+			if ( column % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0 )
 			{
-				int curr = Mathf.RoundToInt( column / 15.0f );
-				int total = Mathf.RoundToInt( (columnCount - 1) / 15.0f );
+				int curr = Mathf.RoundToInt( column / GameVariables.PARSER_LOADING_SPLIT_VALUE );
+				int total = Mathf.RoundToInt( (columnCount - 1) / GameVariables.PARSER_LOADING_SPLIT_VALUE );
 				DispatchEvent( new ProgressEvent(ProgressEvent.PROGRESS, null, curr, total) );
 				yield return true;
 			}

@@ -184,10 +184,10 @@ public class DailyQuestDBParser : EventDispatcher, IParser
 			}
 
 			// Reports and yields every 15 columns. Example: 16 columns give 0/1 and then 1/1.
-			if ( column % 15 == 0 )
+			if ( column % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0 )
 			{
-				int curr = Mathf.RoundToInt( column / 15.0f );
-				int total = Mathf.RoundToInt( (columnCount - 1) / 15.0f );
+				int curr = Mathf.RoundToInt( column / GameVariables.PARSER_LOADING_SPLIT_VALUE );
+				int total = Mathf.RoundToInt( (columnCount - 1) / GameVariables.PARSER_LOADING_SPLIT_VALUE );
 				DispatchEvent( new ProgressEvent(ProgressEvent.PROGRESS, null, curr, total) );
 				yield return true;
 			}

@@ -161,10 +161,10 @@ public class ItemDBParser : EventDispatcher, IParser
 				m_itemInfoList.Add(itemInfo.ID, itemInfo);
 			}
 			
-			if(j % 15 == 0)
+			if(j % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0)
 			{
-				int curr = Mathf.RoundToInt((float)j / 15.0f);
-				int total = Mathf.RoundToInt((float)(columnCount - 1) / 15.0f);
+				int curr = Mathf.RoundToInt((float)j / GameVariables.PARSER_LOADING_SPLIT_VALUE);
+				int total = Mathf.RoundToInt((float)(columnCount - 1) / GameVariables.PARSER_LOADING_SPLIT_VALUE);
 				
 				DispatchEvent(new ProgressEvent(ProgressEvent.PROGRESS, null, curr, total));
 				yield return true;

@@ -100,10 +100,10 @@ public class LevelDBParser : EventDispatcher, IParser
 				m_levelInfoList.Add(levelInfo.Level, levelInfo);
 			}
 			
-			if(j % 15 == 0)
+			if(j % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0)
 			{
-				int curr = Mathf.RoundToInt((float)j / 15.0f);
-				int total = Mathf.RoundToInt((float)(columnCount - 1) / 15.0f);
+				int curr = Mathf.RoundToInt((float)j / GameVariables.PARSER_LOADING_SPLIT_VALUE);
+				int total = Mathf.RoundToInt((float)(columnCount - 1) / GameVariables.PARSER_LOADING_SPLIT_VALUE);
 				
 				DispatchEvent(new ProgressEvent(ProgressEvent.PROGRESS, null, curr, total));
 				yield return true;

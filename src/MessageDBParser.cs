@@ -96,9 +96,9 @@ public class MessageDBParser : EventDispatcher, IParser {
 				m_messageInfoList.Add(messageInfo.ID, messageInfo);
 			}
 			
-			if(x % 15 == 0) {
-                int curr = Mathf.RoundToInt((float)x / 15.0f);
-				int total = Mathf.RoundToInt((float)(columnCount - 1) / 15.0f);
+			if(x % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0) {
+                int curr = Mathf.RoundToInt((float)x / GameVariables.PARSER_LOADING_SPLIT_VALUE);
+				int total = Mathf.RoundToInt((float)(columnCount - 1) / GameVariables.PARSER_LOADING_SPLIT_VALUE);
 
 				DispatchEvent(new ProgressEvent(ProgressEvent.PROGRESS, null, curr, total));
 				yield return true;

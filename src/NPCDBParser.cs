@@ -193,10 +193,10 @@ public class NpcDBParser : EventDispatcher, IParser
 
 					// Yields every 15 records. With 46 columns it reports 0/3, 1/3, 2/3, 3/3, then
 					// 100/100.
-					if( column % 15 == 0 )
+					if( column % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0 )
 						{
-							int curr = Mathf.RoundToInt( (float)column / 15f );
-							int total = Mathf.RoundToInt( ( columnCount - 1 ) / 15f );
+							int curr = Mathf.RoundToInt( (float)column / GameVariables.PARSER_LOADING_SPLIT_VALUE );
+							int total = Mathf.RoundToInt( ( columnCount - 1 ) / GameVariables.PARSER_LOADING_SPLIT_VALUE );
 
 							DispatchEvent( new ProgressEvent( ProgressEvent.PROGRESS, null, curr, total ) );
 

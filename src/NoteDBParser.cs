@@ -144,7 +144,7 @@ public class NoteDBParser : EventDispatcher, IParser
 					// Yields every 15 records, or every (records - 1) when fewer, so small tables
 					// still report progress. With 31 columns: yields at 0, 15, 30, reporting 0/2,
 					// 1/2, 2/2.
-					float parserSplitValue = 15f;
+					float parserSplitValue = GameVariables.PARSER_LOADING_SPLIT_VALUE;
 
 					// With a single column this becomes 0, and column % 0 on a float is NaN, so no
 					// progress is reported.

@@ -110,10 +110,10 @@ public class OptionDBParser : EventDispatcher, IParser
 
 					// Yields every 15 records; total is (records - 1) / 15 rounded, so 16 columns
 					// give 0/1 and then 1/1.
-					if( column % 15 == 0 )
+					if( column % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0 )
 						{
-							int curr = Mathf.RoundToInt( (float)column / 15f );
-							int total = Mathf.RoundToInt( ( columnCount - 1 ) / 15f );
+							int curr = Mathf.RoundToInt( (float)column / GameVariables.PARSER_LOADING_SPLIT_VALUE );
+							int total = Mathf.RoundToInt( ( columnCount - 1 ) / GameVariables.PARSER_LOADING_SPLIT_VALUE );
 
 							DispatchEvent( new ProgressEvent( ProgressEvent.PROGRESS, null, curr, total ) );
 

@@ -211,10 +211,10 @@ public class RuneDBParser : EventDispatcher, IParser
 						}
 					#endregion
 
-					if( column % 15 == 0 )
+					if( column % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0 )
 						{
-							int curr = Mathf.RoundToInt( (float)column / 15f );
-							int total = Mathf.RoundToInt( ( columnCount - 1 ) / 15f );
+							int curr = Mathf.RoundToInt( (float)column / GameVariables.PARSER_LOADING_SPLIT_VALUE );
+							int total = Mathf.RoundToInt( ( columnCount - 1 ) / GameVariables.PARSER_LOADING_SPLIT_VALUE );
 
 							DispatchEvent( new ProgressEvent( ProgressEvent.PROGRESS, null, curr, total ) );
 

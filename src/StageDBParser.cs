@@ -108,10 +108,10 @@ public class StageDBParser : EventDispatcher, IParser
 								}
 						}
 
-					if( row % 15 == 0 )
+					if( row % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0 )
 						{
-							int curr = Mathf.RoundToInt( (float)row / 15f );
-							int total = Mathf.RoundToInt( ( rowCount - 1 ) / 15f );
+							int curr = Mathf.RoundToInt( (float)row / GameVariables.PARSER_LOADING_SPLIT_VALUE );
+							int total = Mathf.RoundToInt( ( rowCount - 1 ) / GameVariables.PARSER_LOADING_SPLIT_VALUE );
 
 							DispatchEvent( new ProgressEvent( ProgressEvent.PROGRESS, null, curr, total ) );
 

@@ -166,10 +166,10 @@ public class StoreDBParser : EventDispatcher, IParser
 
 					// Yields every 15 records, reporting column / 15 out of (records - 1) / 15,
 					// both rounded.
-					if( column % 15 == 0 )
+					if( column % GameVariables.PARSER_LOADING_SPLIT_VALUE == 0 )
 						{
-							int curr = Mathf.RoundToInt( (float)column / 15f );
-							int total = Mathf.RoundToInt( ( columnCount - 1 ) / 15f );
+							int curr = Mathf.RoundToInt( (float)column / GameVariables.PARSER_LOADING_SPLIT_VALUE );
+							int total = Mathf.RoundToInt( ( columnCount - 1 ) / GameVariables.PARSER_LOADING_SPLIT_VALUE );
 
 							DispatchEvent( new ProgressEvent( ProgressEvent.PROGRESS, null, curr, total ) );
 

@@ -118,7 +118,7 @@ public class StringDBParser : EventDispatcher, IParser
             if (stringDataInfo.Index > 0)
                 m_stringDataInfoList.Add(stringDataInfo);
 
-            float parserSplitValue = 15.0f;
+            float parserSplitValue = GameVariables.PARSER_LOADING_SPLIT_VALUE;
 
             // This yields once every 15 columns. With 31 columns, it reports 0/2, 1/2 and 2/2 at
             // columns 0, 15 and 30.

@@ -123,7 +123,7 @@ public class ZoneDBParser : EventDispatcher, IParser
             if(zoneInfo.ID > 0)
                 m_zoneInfoList.Add(zoneInfo.ID, zoneInfo);
 
-            float parserSplitValue = 15.0f;
+            float parserSplitValue = GameVariables.PARSER_LOADING_SPLIT_VALUE;
             // The step is capped at columnCount - 1 so small sheets still report progress. With
             // only a header column, the step stays at 1.
             if (parserSplitValue > columnCount - 1)
