@@ -496,12 +496,9 @@ public class RunePanel : BasePanel
         
         characterName.Append("Lv.");
         
-        // temp refers to the same builder as characterName, so this gives "Lv.<level> <name>".
-        StringBuilder temp = characterName;
-        
         SelveLin.UserCharInfo userCharInfo = UserDataManager.Instance.GetUserCharacterInfoByName(m_selectedCharacterName);
         
-        temp.Append(userCharInfo.RefineLevel.ToString());
+        characterName.Append(userCharInfo.RefineLevel.ToString());
         
         characterName.Append(" ");
         
