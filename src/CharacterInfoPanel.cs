@@ -235,13 +235,18 @@ public class CharacterInfoPanel : TabPanel
 
         int errorCode = WebResultFactory.GetErrorCode(WebManager.Instance.GetHashtableResultData(), "tSetCharacter", 0);
 
-        // On failure the chain stops: loading stays open and the panel is not dismissed.
+        // On failure the warning opens; it dismisses this panel first, which sends the remaining
+        // characters before really closing.
         if (WebManager.Instance.GetHashtableResultData() == null || errorCode != (int)WebErrorCode.SUCCESS)
         {
             if (errorCode == (int)WebErrorCode.MESSAGE)
             {
                 string errorMessage = WebResultFactory.GetErrorMessage(WebManager.Instance.GetHashtableResultData(), "tSetCharacter", 0);
                 WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel(errorMessage);
+            }
+            else
+            {
+                WorldMapGUIManager.Instance.PopupPanelManager.OpenWarningPanel();
             }
         }
         else

@@ -80,6 +80,14 @@ public class CollectionTests
 			Engine.Tap(panels.Panel_CharacterInfo.Button_Close);
 			Engine.RunUntil(() => !panels.HasOpenedPanel(), 300);
 			Assert.Equal(1101, Engine.Send(server, "tGetAccountInfo").GetProperty("characters")[0].GetProperty("clothid").GetInt32());
+
+			// A save that the server refuses (signed in elsewhere since) opens the warning, which closes the panel.
+			Engine.Tap(openClothTab(panels).Button_ClothList[1]);
+			server.FindAccount(UserDataManager.Instance.GetAccountSeq()).CertKey = "elsewhere";
+			Engine.Tap(panels.Panel_CharacterInfo.Button_Close);
+			Engine.RunUntil(() => panels.Panel_Warning.IsOpended(), 300);
+			Assert.True(panels.Panel_Warning.IsOpended());
+			Assert.False(panels.Panel_CharacterInfo.IsOpended());
 		});
 	}
 
