@@ -370,7 +370,9 @@ public class EventShopPanel : BasePanel
 		Area_Dragable.SetEnable(true);
 		Button_PrevPage.SetEnable(true);
 		Button_NextPage.SetEnable(true);
-		m_pageList[m_currentPageIndex].SetEnable(true);
+		// The ten-pack buy may have removed the only page.
+		if( m_pageList.Count > 0 )
+			m_pageList[m_currentPageIndex].SetEnable(true);
 		
 		updatePaging();
 	}
