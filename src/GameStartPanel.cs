@@ -792,6 +792,7 @@ public class GameStartPanel : BasePanel {
 			ArrayList friends = WebResultFactory.CreatePrepareData (WebManager.Instance.GetHashtableResultData(), SelveLin.GameMode.Stage);
 			
 			List<SelveLin.AccountFriendInfo> temp = friends[0] as List<SelveLin.AccountFriendInfo>;
+			m_randomFriendInfo = new SelveLin.AccountFriendInfo (string.Empty, 0, string.Empty, SelveLin.CharacterName.None, 0, 0, 0, 0, 0, SelveLin.FriendRelationShipType.None);
 			if(temp.Count > 0) {
 				if(temp[0].FriendAccountSeq != string.Empty) {
 					m_randomFriendInfo = temp[0];

@@ -1101,6 +1101,7 @@ public class InfinityGameStartPanel : BasePanel
 			
 			// The random friend is kept only when the server returns one with a non-empty account;
 			// an empty FriendAccountSeq throughout means "no random friend".
+			m_randomFriendInfo = new AccountFriendInfo(string.Empty, 0, string.Empty, CharacterName.None, 0, 0, 0, 0, 0, FriendRelationShipType.None);
 			if (listRandomFriendInfo.Count > 0)
 			{
 				if (listRandomFriendInfo[0].FriendAccountSeq != string.Empty)

@@ -149,7 +149,17 @@ public class WorldMapTests
 	{
 		Engine.WithWorldMap(false, (server, panels) =>
 		{
+			// Runner02, the random friend at first, is only a friend when the panel opens again.
+			string friend = SocialTests.newPlayer(server, "Runner02")[0];
+			GUITextDelegator[] names = panels.Panel_GameStart.GUIText_FriendNameList;
 			openStageStart(panels);
+			Assert.Equal("Runner02", names[1].GetText());
+			Engine.Tap(panels.Panel_GameStart.Button_Close);
+			Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
+			server.FindAccount(UserDataManager.Instance.GetAccountSeq()).Friends.Add(friend);
+			openStageStart(panels);
+			Assert.Equal("Runner02", names[1].GetText());
+			Assert.False(names[2].gameObject.activeInHierarchy);
 			Engine.Tap(panels.Panel_GameStart.Button_Close);
 			Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
 			Engine.Tap(WorldMapGUIManager.Instance.Button_Shop);
@@ -180,12 +190,17 @@ public class WorldMapTests
 				Engine.RunUntil(() => start.IsOpended(), 120);
 				EngineHost.Run(1f);
 			};
+			// Runner02 shows once: as the random friend, then, opened again, as the friend it has become.
+			string friend = SocialTests.newPlayer(server, "Runner02")[0];
 			foreach (Action close in new Action[] { () => Engine.Tap(start.Button_Close), () => EngineHost.KeyDown(KeyCode.Escape) })
 			{
 				open();
+				Assert.Equal("Runner02", start.GUIText_FriendNameList[1].GetText());
+				Assert.False(start.GUIText_FriendNameList[2].gameObject.activeInHierarchy);
 				close();
 				Engine.RunUntil(() => !panels.HasOpenedPanel(), 120);
 				Assert.False(start.IsOpended());
+				server.FindAccount(UserDataManager.Instance.GetAccountSeq()).Friends.Add(friend);
 			}
 
 			UserDataManager.Instance.SetGoldCount(0);
