@@ -71,9 +71,9 @@ public class CompensationGuidePanel : BasePanel
 
                 foreach (RewardInfo _rewardInfo in _info.RewardList)
                 {
-                    // Each rank row may carry a 10002 entry shown with the gold icon and a 10001
+                    // Each rank row may carry a 10001 entry shown with the gold icon and a 10002
                     // entry shown with the diamond icon.
-                    if (_rewardInfo.RewardID == 10002)
+                    if (_rewardInfo.RewardID == 10001)
                     {
                         Image_GoldIconList[i].SetItemID((int)EveryPlayFriendTypeIconSpriteIndex.Gold);
                         Image_GoldIconList[i].SetSize(22, 22);
@@ -86,7 +86,7 @@ public class CompensationGuidePanel : BasePanel
                         GUIText_RankGoldList[i].SetVisible(true);
 
                     }
-                    else if (_rewardInfo.RewardID == 10001)
+                    else if (_rewardInfo.RewardID == 10002)
                     {
                         bool isActive = false;
 

@@ -251,6 +251,20 @@ public class WorldMapTests
 		EngineHost.Run(5 * EngineHost.FrameTime);
 	}
 
+	// The rank guide's rank rows show gold (10001) and diamonds (10002) as its score rows do.
+	[Fact]
+	public void TheRankGuideShowsEachRanksGoldAndDiamonds()
+	{
+		Engine.WithWorldMap(false, (server, panels) =>
+		{
+			CompensationGuidePanel guide = (CompensationGuidePanel)panels.Panel_CompensationGuide;
+			Engine.Tap(WorldMapGUIManager.Instance.Selector_Game.Button_RankGuide);
+			Engine.RunUntil(() => guide.IsOpended(), 120);
+			Assert.Equal(new[] { "5,000", "30", "1,000 G" },
+				new[] { guide.GUIText_RankGoldList[0].GetText(), guide.GUIText_RankDiamondList[0].GetText(), guide.GUIText_ScoreGoldList[0].GetText() });
+		});
+	}
+
 	[Fact]
 	public void TheEndlessStartIsRefusedWithoutFiveHourglassesAndOpensTheShop()
 	{
